@@ -1,0 +1,19 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// Shared lookup of eliminate rows, one instance for the game.
+	/// </summary>
+	public class EliminateDataManager : GameDataBase< CoreEliminateData >
+	{
+		private EliminateDataManager( )
+		{
+		}
+        private static EliminateDataManager m_Instance = new EliminateDataManager();
+		public static EliminateDataManager Instance{
+			get
+			{
+				return m_Instance;
+			}
+		}
+	}	
+}

@@ -1,0 +1,20 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// Shared lookup of match rows, one instance for the game.
+	/// </summary>
+	public class MatchDataManager : GameDataBase< CoreMatchData >
+	{
+		private MatchDataManager( )
+		{
+		}
+        private static MatchDataManager m_Instance = new MatchDataManager();
+		public static MatchDataManager Instance
+		{
+			get
+			{
+				return m_Instance;
+			}
+		}
+	}	
+}

@@ -1,0 +1,19 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// Shared lookup of move rows, one instance for the game.
+	/// </summary>
+	public class MoveDataManager : GameDataBase< CoreMoveData >
+	{
+		private MoveDataManager( ){}
+        private static MoveDataManager m_Instance = new MoveDataManager();
+		public static MoveDataManager Instance
+		{
+			get
+			{
+                
+				return m_Instance;
+			}
+		}
+	}	
+}

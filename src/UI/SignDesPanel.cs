@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Garvibex.UI
+{
+    /// <summary>
+    /// 签到描述界面
+    /// </summary>
+    public class SignDesPanel : UIPanelBase
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using MelneVio.PlatForm;
+
+
+namespace Garvibex
+{
+    public class WXHelper 
+    {
+}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Garvibex
+{
+    public class YISDKofflineHelper 
+    {
+	}
+}

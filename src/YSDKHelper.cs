@@ -1,0 +1,10 @@
+using PelviRio;
+using MelneVio.PlatForm;
+using UnityEngine;
+
+namespace Garvibex
+{
+    public class YSDKHelper 
+    {
+	}
+}
