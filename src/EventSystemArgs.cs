@@ -1,0 +1,110 @@
+using System;
+using UnityEngine;
+using Garvibex.UI;
+
+namespace Garvibex
+{
+    public class BattleAddScoreArg : EventArgs
+    {
+        public int Score;
+    }
+
+    public class BattleLimitArg : EventArgs
+    {
+        public int LimitValue;
+    }
+
+    public class BattleTurnEndArg : EventArgs
+    {
+        public bool IsThisTurnSwitch;
+    }
+
+    public class CollectProperArg : EventArgs
+    {
+        public int Id;
+        public int Count;
+    }
+
+    public class EndLastBonusArg : EventArgs
+    {
+    }
+
+    public class EnterEnemyMoveArg : EventArgs
+    {
+    }
+
+    public class EnterLastBonusArg : EventArgs
+    {
+    }
+
+    public class PlayerSkillStateArg : EventArgs
+    {
+        public bool IsEnd;
+    }
+
+    public class ResetGamePuzzleArg : EventArgs
+    {
+        public bool IsFirstReset;
+    }
+
+    public class HideWorldCameraArg : EventArgs
+    {
+        public bool isHide;
+    }
+
+    public class ShowMainUIArg : EventArgs
+    {
+        public bool isShow;
+    }
+
+    public class HideBattleCameraArg : EventArgs
+    {
+        public bool isshow;
+    }
+
+    public class ShowMainUIAnimArg : EventArgs
+    {
+        public bool IsShow;
+    }
+
+    public class BuySomethingSuccessArg : EventArgs
+    {
+        public string ProductId;
+    }
+
+    /// <summary>
+    /// Raised by LevelManager as it leaves the level From for the level To.
+    /// </summary>
+    public class ChangeSceneArg : EventArgs
+    {
+        public Level From;
+        public Level To;
+    }
+
+    public class PanelShowedArg : EventArgs
+    {
+        public UIPanelType type;
+        public bool isShow;
+    }
+
+    public class RefreshCurrentLevelArg : EventArgs
+    {
+        public int Levelid;
+    }
+
+    public class RefreshGameUICameraArg : EventArgs
+    {
+        public Camera mainCamera;
+    }
+
+    public class TutorialEndArg : EventArgs
+    {
+        public int ID;
+    }
+
+    public class WantedChangeIndexArg : EventArgs
+    {
+        public int index;
+        public bool complete;
+    }
+}

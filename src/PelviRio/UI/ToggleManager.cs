@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PelviRio.UI
+{
+    /// <summary>
+    /// A row of toggles of which one is on; switching one on tells the manager its index.
+    /// </summary>
+    public class ToggleManager : MonoBehaviour
+    {
+        public List<Toggle> m_Toggles = new List<Toggle>();
+
+        private IToggleManager m_Manager;
+
+        /// <summary>
+        /// Switches the toggle at index on before listening, so the manager hears only later
+        /// clicks.
+        /// </summary>
+        public void Init(IToggleManager manager, int index = 0)
+        {
+            for (int i = 0; i < m_Toggles.Count; i++)
+            {
+                int toggleIndex = i;
+                m_Toggles[i].onValueChanged.RemoveAllListeners();
+                m_Toggles[i].isOn = i == index;
+                m_Toggles[i].onValueChanged.AddListener((isOn) =>
+                {
+                    if (isOn)
+                    {
+                        OnToggleClick(toggleIndex);
+                    }
+                });
+            }
+            m_Manager = manager;
+        }
+
+        /// <summary>
+        /// Tells the manager the toggle at index was switched on.
+        /// </summary>
+        public void OnToggleClick(int index)
+        {
+            if (m_Manager != null)
+            {
+                m_Manager.ToggleClick(index);
+            }
+        }
+    }
+}
