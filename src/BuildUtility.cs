@@ -1,24 +1,22 @@
-using UnityEngine;
-
 namespace Garvibex
 {
     /// <summary>
-    /// The version shown on screen: the app version is "major.res", the version code counts builds.
+    /// The version shown on screen: major version, resource version and the build's version code.
     /// </summary>
     public static class BuildUtility
     {
+        public const int MAJOR_VERSION = 1;
+        public const int RES_VERSION = 0;
         public const int VERSION_CODE = 1;
 
-        public static string GetMajorVersion()
+        public static int GetMajorVersion()
         {
-            return Application.version.Split('.')[0];
+            return MAJOR_VERSION;
         }
 
-        public static string GetResVersion()
+        public static int GetResVersion()
         {
-            string version = Application.version;
-            int dot = version.IndexOf('.');
-            return dot < 0 ? "0" : version.Substring(dot + 1);
+            return RES_VERSION;
         }
 
         public static int GetVersionCode()

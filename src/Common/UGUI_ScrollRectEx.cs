@@ -7,10 +7,10 @@ using PelviRio.UI;
 namespace Common
 {
     /// <summary>
-    /// Pages the UGUI_Gird on its object one cell at a time: a drag ends on the nearest cell, and
+    /// Pages the UGUI_Gird on its object one cell at a time: letting go ends on the nearest cell, and
     /// every page change reports the cell's index.
     /// </summary>
-    public class UGUI_ScrollRectEx : MonoBehaviour, IEndDragHandler
+    public class UGUI_ScrollRectEx : MonoBehaviour, IPointerUpHandler
     {
         public float m_MoveTime = 0.2f;
 
@@ -51,9 +51,9 @@ namespace Common
             }
         }
 
-        public void OnEndDrag(PointerEventData eventData)
+        public void OnPointerUp(PointerEventData eventData)
         {
-            int index = Mathf.RoundToInt(-Gird.Scroll.content.anchoredPosition.x / Gird.m_CellSize.x);
+            int index = Mathf.FloorToInt(-Gird.Scroll.content.anchoredPosition.x / Gird.m_CellSize.x + 0.5f);
             SetDragIndex(Mathf.Clamp(index, 0, Mathf.Max(Gird.DataCount - 1, 0)), true);
         }
     }
