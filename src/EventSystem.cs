@@ -74,6 +74,8 @@ namespace Garvibex
         public event EventHandler<RefreshGameUICameraArg> RefreshGameUICameraHandler;
         public event EventHandler<TutorialEndArg> TutorialEndHandler;
         public event EventHandler<WantedChangeIndexArg> WantedChangeIndexHandler;
+        public event EventHandler<CheckCDKEYArg> CheckCDKEYHandler;
+        public event EventHandler<CheckLoginTokenArg> CheckLoginTokenHandler;
         #endregion
 
         #region fire
@@ -255,6 +257,16 @@ namespace Garvibex
         public void FireTutorialEndEvent(object sender, TutorialEndArg arg)
         {
             Fire(TutorialEndHandler, sender, arg);
+        }
+
+        public void FireCheckCDKEYEvent(object sender, CheckCDKEYArg arg)
+        {
+            Fire(CheckCDKEYHandler, sender, arg);
+        }
+
+        public void FireCheckLoginTokenEvent(object sender, CheckLoginTokenArg arg)
+        {
+            Fire(CheckLoginTokenHandler, sender, arg);
         }
         #endregion
     }

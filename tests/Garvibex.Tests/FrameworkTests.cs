@@ -1,0 +1,123 @@
+using System;
+using UnityEngine;
+using UnityEngine.Host;
+using PelviRio;
+using Garvibex;
+using Garvibex.UI;
+using Xunit;
+
+namespace Garvibex.Tests
+{
+    public class FrameworkTests
+    {
+        // LoadingMain (the Loading scene's script) is not in the build yet, so the test makes its
+        // last call, loading LoadingLevel from the Loading scene, itself.
+        [Fact]
+        public void LoadLevelWorldPassesThroughLoadingSceneToWorld()
+        {
+            Engine.Reset();
+            Engine.LoadScene("Movie");
+            LevelManager.Instance.Init();
+            Level left = Level.None;
+            EventSystem.Instance.ChangeSceneHandler += (sender, arg) => left = arg.From;
+
+            LevelManager.Instance.LoadLevel(Level.World);
+            Engine.RunFrames(2);
+            Assert.Equal("Loading", Engine.Scene);
+            Assert.Equal(Level.Movie, left);
+            Assert.Equal(Level.Loading, LevelManager.Instance.CurrentLevel);
+            Assert.Equal(Level.World, LevelManager.Instance.LoadingLevel);
+
+            int called = 0;
+            LevelManager.Instance.LoadLevel(LevelManager.Instance.LoadingLevel, () => called++);
+            Engine.RunFrames(3);
+            Assert.Equal("World", Engine.Scene);
+            Assert.Equal(Level.World, LevelManager.Instance.CurrentLevel);
+            Assert.Equal(1, called);
+        }
+
+        [Fact]
+        public void UnityTimerFiresOnceAfterItsDelay()
+        {
+            Engine.Reset();
+            int fired = 0;
+            UnityTimer.Instance.StartTimer(0.5f, () => fired++);
+            Engine.RunFrames(12);
+            Assert.Equal(0, fired);
+            Engine.RunFrames(6);
+            Assert.Equal(1, fired);
+            Engine.RunFrames(30);
+            Assert.Equal(1, fired);
+        }
+
+        [Fact]
+        public void UnityTimerStopCancelsTheTimerItNames()
+        {
+            Engine.Reset();
+            int first = 0;
+            int second = 0;
+            int pid = UnityTimer.Instance.StartTimerInPID(0.2f, () => first++);
+            UnityTimer.Instance.StartTimerInPID(0.2f, () => second++);
+            UnityTimer.Instance.Stop(pid);
+            Engine.RunFrames(15);
+            Assert.Equal(0, first);
+            Assert.Equal(1, second);
+        }
+
+        [Fact]
+        public void PoolHandsBackAReleasedObject()
+        {
+            Engine.Reset();
+            GameObject boss = new GameObject("PoolBoss");
+            boss.AddComponent<PoolBoss>();
+            Pool.Init(boss);
+            Transform first = Pool.Spawn("FX_Star", Vector3.zero, Quaternion.identity);
+            Assert.True(Pool.Despawn(first));
+            Assert.False(first.gameObject.activeSelf);
+
+            Transform second = Pool.Spawn("FX_Star", Vector3.one, Quaternion.identity);
+            Assert.Same(first, second);
+            Assert.True(second.gameObject.activeSelf);
+            Assert.False(Pool.Despawn(new GameObject("NotPooled").transform));
+        }
+
+        [Fact]
+        public void PanelOpensAndClosesThroughItsVirtualMembers()
+        {
+            Engine.Reset();
+            int shown = 0;
+            int hidden = 0;
+            EventSystem.Instance.PanelShowedHandler += (sender, arg) =>
+            {
+                if (arg.type == UIPanelType.SignDesPanel)
+                {
+                    if (arg.isShow)
+                    {
+                        shown++;
+                    }
+                    else
+                    {
+                        hidden++;
+                    }
+                }
+            };
+            UIPanelBase panel = AssetManager.Instance.LoadUIScript<UIPanelBase>("SignDesPanel", null);
+            Assert.IsType<SignDesPanel>(panel);
+            int closed = 0;
+            panel.SetCloseCallBack(() => closed++);
+
+            panel.ShowPanel(UIPanelType.SignDesPanel, true, true);
+            Assert.True(panel.IsPanelShow);
+            Assert.True(panel.m_Mask.activeSelf);
+            Engine.RunFrames(15);
+            Assert.Equal(1, shown);
+
+            panel.OnExitButtonClick();
+            Assert.False(panel.IsPanelShow);
+            Engine.RunFrames(15);
+            Assert.False(panel.gameObject.activeSelf);
+            Assert.Equal(1, hidden);
+            Assert.Equal(1, closed);
+        }
+    }
+}
