@@ -1,0 +1,117 @@
+// Stands in for UnityEngine's art assets: Texture, Texture2D, TextureFormat, Sprite, Material, Mesh and UIVertex; blank, keeping what the code sets.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGBA32 = 4,
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        private readonly Color[] m_Pixels;
+
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            m_Pixels = new Color[width * height];
+        }
+
+        public Color[] GetPixels()
+        {
+            return (Color[])m_Pixels.Clone();
+        }
+
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            Color[] block = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+            {
+                System.Array.Copy(m_Pixels, (y + j) * width + x, block, j * blockWidth, blockWidth);
+            }
+            return block;
+        }
+
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            for (int j = 0; j < blockHeight; j++)
+            {
+                System.Array.Copy(colors, j * blockWidth, m_Pixels, (y + j) * width + x, blockWidth);
+            }
+        }
+
+        public void Apply()
+        {
+        }
+    }
+
+    public class Sprite : Object
+    {
+        private Texture2D m_Texture;
+
+        public Texture2D texture
+        {
+            get { return m_Texture; }
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            Sprite s = new Sprite();
+            s.m_Texture = texture;
+            s.name = texture == null ? string.Empty : texture.name;
+            return s;
+        }
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
+
+        public Texture mainTexture { get; set; }
+
+        public Vector2 mainTextureOffset { get; set; }
+
+        public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
+
+        public void SetMatrix(string name, Matrix4x4 matrix)
+        {
+            m_Matrices[name] = matrix;
+        }
+    }
+
+    public class Mesh : Object
+    {
+        private readonly Vector3[] m_Vertices = new Vector3[0];
+        private List<Color32> m_Colors = new List<Color32>();
+
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])m_Vertices.Clone(); }
+        }
+
+        public int vertexCount
+        {
+            get { return m_Vertices.Length; }
+        }
+
+        public void SetColors(List<Color32> inColors)
+        {
+            m_Colors = new List<Color32>(inColors);
+        }
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+    }
+}

@@ -1,0 +1,37 @@
+// Stands in for UnityEngine's coroutine types: YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour m_Owner;
+        internal IEnumerator m_Root;
+        internal string m_Method;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal int m_WaitFrame;
+        internal bool m_WaitEndOfFrame;
+        internal Coroutine m_WaitFor;
+        internal AsyncOperation m_WaitOp;
+        internal bool m_Done;
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float m_Seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            m_Seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+}

@@ -1,0 +1,42 @@
+// Stands in for UnityEngine.EventSystems: PointerEventData and the pointer handler interfaces the player's pointer events reach.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
+
+        public Vector2 pressPosition { get; set; }
+
+        public Vector2 delta { get; set; }
+
+        public GameObject pointerPress { get; set; }
+    }
+
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IPointerUpHandler : IEventSystemHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+    }
+}

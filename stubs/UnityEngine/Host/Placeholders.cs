@@ -1,0 +1,207 @@
+// Stand-in engine: blank placeholder assets, prefabs carrying the game's script of the same name with their serialized fields filled, and the scene table.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.Host
+{
+    internal static class Placeholders
+    {
+        // Scene name -> the scripts its root objects carry (a class not in the build is skipped).
+        private static readonly Dictionary<string, string[]> s_Scenes = new Dictionary<string, string[]>
+        {
+            { "Main", new[] { "Scene0Manager" } },
+            { "Loading", new[] { "LoadingMain" } },
+            { "Loding", new[] { "LoadingMain" } },
+            { "World", new[] { "WorldMain" } },
+            { "Battle", new[] { "BattleMain" } },
+            { "Movie", new[] { "MovieMain" } },
+            { "FBMain", new[] { "FBMain" } },
+        };
+
+        private const int MaxDepth = 6;
+        private static readonly Dictionary<string, Type> s_Scripts = new Dictionary<string, Type>();
+        private static readonly Dictionary<(string, Type), Object> s_Assets = new Dictionary<(string, Type), Object>();
+
+        internal static string StartScene
+        {
+            get { return s_Scenes.Keys.First(); }
+        }
+
+        internal static void Clear()
+        {
+            s_Assets.Clear();
+        }
+
+        internal static Type Script(string name)
+        {
+            if (!s_Scripts.TryGetValue(name, out Type type))
+            {
+                try
+                {
+                    Assembly.Load("Garvibex");
+                }
+                catch (System.IO.IOException)
+                {
+                }
+                type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                    .SelectMany(a => a.GetTypes())
+                    .FirstOrDefault(t => t.Name == name && !t.IsAbstract && !t.ContainsGenericParameters && typeof(MonoBehaviour).IsAssignableFrom(t));
+                s_Scripts[name] = type;
+            }
+            return type;
+        }
+
+        internal static void BuildScene(string name)
+        {
+            string[] scripts;
+            if (!s_Scenes.TryGetValue(name, out scripts))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            foreach (string script in scripts)
+            {
+                Type type = Script(script);
+                if (type != null)
+                {
+                    GameObject root = new GameObject(script);
+                    root.m_ActiveSelf = false;
+                    Fill(root.AddComponent(type), new List<Type> { type });
+                    root.SetActive(true);
+                }
+            }
+        }
+
+        internal static Object Asset(string path, Type type)
+        {
+            (string, Type) key = (path, type);
+            if (s_Assets.TryGetValue(key, out Object cached) && cached != null)
+            {
+                return cached;
+            }
+            string n = path.Substring(path.LastIndexOf('/') + 1);
+            Object asset;
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = new GameObject(n, true);
+                Type script = Script(n);
+                if (script != null)
+                {
+                    Fill(prefab.AddComponent(script), new List<Type> { script });
+                }
+                asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
+            }
+            else
+            {
+                asset = Blank(type, n);
+            }
+            s_Assets[key] = asset;
+            return asset;
+        }
+
+        private static Object Blank(Type type, string n)
+        {
+            Object blank = null;
+            if (type == typeof(Sprite))
+            {
+                blank = Sprite.Create(new Texture2D(4, 4, TextureFormat.RGBA32, false), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f), 100f);
+            }
+            else if (type == typeof(Texture2D) || type == typeof(Texture))
+            {
+                blank = new Texture2D(4, 4, TextureFormat.RGBA32, false);
+            }
+            else if (!type.IsAbstract && type != typeof(TextAsset) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                blank = (Object)Activator.CreateInstance(type, true);
+            }
+            if (blank != null)
+            {
+                blank.name = n;
+            }
+            return blank;
+        }
+
+        internal static bool IsSerialized(FieldInfo f)
+        {
+            return !f.IsStatic && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
+        }
+
+        private static bool Serializable(Type t)
+        {
+            if (t.IsArray)
+            {
+                return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Serializable(t.GetGenericArguments()[0]);
+            }
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsValueType && t.Namespace == "UnityEngine")
+                || (!t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")));
+        }
+
+        // Every null serialized field gets a blank value: "" for strings, empty lists and arrays, a new
+        // [Serializable] object, and for UnityEngine.Object types a blank child (or blank asset).
+        private static void Fill(Component c, List<Type> chain)
+        {
+            if (c == null || chain.Count > MaxDepth)
+            {
+                return;
+            }
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(c);
+                    if (!IsSerialized(f) || (value is Object o ? o != null : value != null))
+                    {
+                        continue;
+                    }
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string))
+                    {
+                        value = string.Empty;
+                    }
+                    else if (ft.IsArray)
+                    {
+                        value = Array.CreateInstance(ft.GetElementType(), 0);
+                    }
+                    else if (typeof(Object).IsAssignableFrom(ft))
+                    {
+                        value = Child(c.gameObject, f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name, ft, chain);
+                    }
+                    else if (!ft.IsValueType && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        value = Activator.CreateInstance(ft);
+                    }
+                    f.SetValue(c, value);
+                }
+            }
+        }
+
+        private static Object Child(GameObject parent, string n, Type type, List<Type> chain)
+        {
+            if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                return Blank(type, n);
+            }
+            Type script = type == typeof(GameObject) ? Script(n) : type;
+            if (type.IsAbstract || (script != null && chain.Contains(script)))
+            {
+                return null;
+            }
+            GameObject child = new GameObject(n, parent.IsAsset);
+            child.transform.SetParent(parent.transform, false);
+            Component c = script == null ? null : child.GetComponent(script) ?? child.AddComponent(script);
+            if (c is MonoBehaviour && script.Assembly != typeof(Object).Assembly)
+            {
+                Fill(c, new List<Type>(chain) { script });
+            }
+            return type == typeof(GameObject) ? child : (Object)c;
+        }
+    }
+}

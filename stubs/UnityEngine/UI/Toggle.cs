@@ -1,0 +1,47 @@
+// Stands in for UnityEngine.UI.Toggle and ScrollRect: keep isOn (telling onValueChanged) and the scroll position.
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        private bool m_IsOn;
+
+        public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn != value)
+                {
+                    m_IsOn = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable && enabled)
+            {
+                isOn = !isOn;
+            }
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content { get; set; }
+
+        public bool horizontal { get; set; } = true;
+
+        public bool vertical { get; set; } = true;
+
+        public float horizontalNormalizedPosition { get; set; }
+
+        public float verticalNormalizedPosition { get; set; } = 1f;
+    }
+}
