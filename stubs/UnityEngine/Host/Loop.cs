@@ -1,4 +1,4 @@
-// Stand-in engine: the one static frame driver (Awake/OnEnable, Start, Update, Invoke, coroutines, LateUpdate, scene loads, destroys) and the scene's root list.
+// Stand-in engine: the one static frame driver (Awake/OnEnable, Start, FixedUpdate once a frame, Update, Invoke, coroutines, LateUpdate, scene loads, destroys) and the scene's root list.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -225,6 +225,7 @@ namespace UnityEngine.Host
                     }
                 }
             }
+            Call(all, "FixedUpdate");
             Call(all, "Update");
             RunInvokes();
             RunCoroutines(false);

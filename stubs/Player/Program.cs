@@ -1,0 +1,161 @@
+// Stands in for the Unity player: opens the start scene, then runs frames and sends the typed commands (frames, look, call, down/drag/up/click, quit).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+        Engine.Reset();
+        Engine.LoadScene(Engine.StartScene);
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                continue;
+            }
+            if (words[0] == "quit")
+            {
+                break;
+            }
+            try
+            {
+                Run(words);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("! " + e.Message);
+            }
+        }
+        return 0;
+    }
+
+    private static void Run(string[] words)
+    {
+        switch (words[0])
+        {
+            case "frames":
+                int n = words.Length > 1 ? int.Parse(words[1]) : 1;
+                for (int i = 0; i < n && !Engine.QuitRequested; i++)
+                {
+                    Engine.RunFrames(1);
+                }
+                break;
+            case "look":
+                Console.WriteLine("scene " + Engine.Scene + ", frame " + Time.time * 30f);
+                foreach (GameObject root in Engine.Roots)
+                {
+                    Look(root, 1);
+                }
+                break;
+            case "call":
+                Call(Target(words), words[2], words.Skip(3).ToArray());
+                break;
+            case "down":
+            case "drag":
+            case "up":
+            case "click":
+                Vector2 delta = words.Length > 3 ? new Vector2(Num(words[2]), Num(words[3])) : Vector2.zero;
+                if (!Engine.Pointer(words[0], Target(words), delta))
+                {
+                    Console.WriteLine("! nothing there handles " + words[0]);
+                }
+                break;
+            default:
+                Console.WriteLine("! commands: frames N | look | call <path> <method> [args] | down|drag|up|click <path> [dx dy] | quit");
+                break;
+        }
+    }
+
+    private static float Num(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    private static GameObject Target(string[] words)
+    {
+        GameObject go = words.Length > 1 ? Engine.Find(words[1]) : null;
+        if (go == null)
+        {
+            throw new ArgumentException("no object at " + (words.Length > 1 ? words[1] : "(no path)"));
+        }
+        return go;
+    }
+
+    private static void Look(GameObject go, int depth)
+    {
+        string pad = new string(' ', depth * 2);
+        if (!go.activeSelf)
+        {
+            Console.WriteLine(pad + go.name + " (inactive)");
+            return;
+        }
+        string parts = string.Join(" ", go.GetComponents<Component>().Skip(1).Select(Describe));
+        Console.WriteLine(pad + go.name + (parts.Length > 0 ? " " + parts : string.Empty));
+        foreach (Transform child in go.transform)
+        {
+            Look(child.gameObject, depth + 1);
+        }
+    }
+
+    private static string Describe(Component c)
+    {
+        string state = c is Behaviour b && !b.enabled ? " off" : string.Empty;
+        switch (c)
+        {
+            case Text t:
+                return "[Text" + state + " \"" + t.text.Replace("\n", "\\n") + "\"]";
+            case Image i:
+                return "[Image" + state + " " + (i.sprite == null ? "-" : i.sprite.name) + "]";
+            case Slider s:
+                return "[Slider" + state + " " + s.value.ToString(CultureInfo.InvariantCulture) + " of " + s.minValue.ToString(CultureInfo.InvariantCulture) + ".." + s.maxValue.ToString(CultureInfo.InvariantCulture) + "]";
+            case Toggle g:
+                return "[Toggle" + state + (g.isOn ? " on" : " off") + "]";
+            case InputField f:
+                return "[InputField" + state + " \"" + f.text + "\"]";
+        }
+        return "[" + c.GetType().Name + state + "]";
+    }
+
+    // Calls a public method by name on the first component of the object that has one taking that many arguments.
+    private static void Call(GameObject go, string method, string[] args)
+    {
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            if (m != null)
+            {
+                object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+                try
+                {
+                    m.Invoke(c, values);
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
+                return;
+            }
+        }
+        throw new ArgumentException("no public " + method + " with " + args.Length + " argument(s) on " + go.name);
+    }
+
+    private static object Convert(string text, Type type)
+    {
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, text);
+        }
+        return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+}
