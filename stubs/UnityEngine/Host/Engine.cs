@@ -77,6 +77,16 @@ namespace UnityEngine.Host
             return Loop.FindPath(path.Trim('/'));
         }
 
+        /// <summary>The app goes to the background (true) or comes back: OnApplicationPause and OnApplicationFocus to every active script.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in Loop.AllGameObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>()).ToArray())
+            {
+                Messages.Send(mb, "OnApplicationPause", paused);
+                Messages.Send(mb, "OnApplicationFocus", !paused);
+            }
+        }
+
         /// <summary>Sends a pointer event (down, drag, up, click) to the handlers on the object or its nearest ancestor that has them.</summary>
         public static bool Pointer(string kind, GameObject target, Vector2 delta)
         {

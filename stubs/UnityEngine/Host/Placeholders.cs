@@ -46,12 +46,24 @@ namespace UnityEngine.Host
                 catch (System.IO.IOException)
                 {
                 }
-                type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
-                    .SelectMany(a => a.GetTypes())
+                type = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a != typeof(Object).Assembly)
+                    .SelectMany(Types)
                     .FirstOrDefault(t => t.Name == name && !t.IsAbstract && !t.ContainsGenericParameters && typeof(MonoBehaviour).IsAssignableFrom(t));
                 s_Scripts[name] = type;
             }
             return type;
+        }
+
+        private static IEnumerable<Type> Types(Assembly a)
+        {
+            try
+            {
+                return a.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
         }
 
         internal static void BuildScene(string name)
