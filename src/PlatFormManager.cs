@@ -277,6 +277,7 @@ namespace Garvibex
             {
                 m_ShareSDK = this.gameObject.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
                 m_ShareSDK.Init();
+                m_ShareSDK.shareHandler = (reqID, state, type, data) => { if (state == cn.sharesdk.unity3d.ResponseState.Success) SharedSuccessCallBack(); };
             }
         }
         public void ShareContent(string title, string desc, string url, string imageurl)
