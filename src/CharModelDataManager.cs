@@ -1,0 +1,20 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// Shared lookup of CharModelData rows, one instance for the game.
+	/// </summary>
+	public class CharModelDataManager : GameDataBase< CharModelData >
+	{
+		private CharModelDataManager( )
+		{
+		}
+		private static CharModelDataManager m_Instance = new CharModelDataManager( );
+		public static CharModelDataManager Instance
+		{
+			get
+			{
+				return m_Instance;
+			}
+		}
+	}
+}

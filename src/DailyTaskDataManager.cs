@@ -1,0 +1,20 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// Shared lookup of DailyTaskData rows, one instance for the game.
+	/// </summary>
+	public class DailyTaskDataManager : GameDataBase< DailyTaskData >
+	{
+		private DailyTaskDataManager( )
+		{
+		}
+		private static DailyTaskDataManager m_Instance = new DailyTaskDataManager( );
+		public static DailyTaskDataManager Instance
+		{
+			get
+			{
+				return m_Instance;
+			}
+		}
+	}
+}

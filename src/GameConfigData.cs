@@ -1,0 +1,163 @@
+using System.Collections.Generic;
+
+namespace Garvibex
+{
+	/// <summary>
+	/// The game's settings: one row without an id, read column by column (see
+	/// BuildinGameConfigData).
+	/// </summary>
+	public class GameConfigData : CSVData
+	{
+		#region member
+		private List<int> m_Portrait;
+		private int m_CallOneStoreCost;
+		private int m_CallTenStoreCost;
+		private int m_FreeCallTime;
+		private int m_LearnSixHourCost;
+		private int m_HighLevelCanPlayTime;
+		private int m_HighLevelCanBuyTime;
+		private int m_SkillCostBlock;
+		private int m_WantedCanPlayTime;
+		private int m_WantedCanBuyTime;
+		private int m_WeekBattleCanPlayTime;
+		private int m_WeekBattleCanBuyTime;
+		#endregion
+
+		#region property
+		public List<int> Portrait
+		{
+			get
+			{
+				return m_Portrait;
+			}
+		}
+
+		public int CallOneStoreCost
+		{
+			get
+			{
+				return m_CallOneStoreCost;
+			}
+		}
+
+		public int CallTenStoreCost
+		{
+			get
+			{
+				return m_CallTenStoreCost;
+			}
+		}
+
+		public int FreeCallTime
+		{
+			get
+			{
+				return m_FreeCallTime;
+			}
+		}
+
+		public int LearnSixHourCost
+		{
+			get
+			{
+				return m_LearnSixHourCost;
+			}
+		}
+
+		public int HighLevelCanPlayTime
+		{
+			get
+			{
+				return m_HighLevelCanPlayTime;
+			}
+		}
+
+		public int HighLevelCanBuyTime
+		{
+			get
+			{
+				return m_HighLevelCanBuyTime;
+			}
+		}
+
+		public int SkillCostBlock
+		{
+			get
+			{
+				return m_SkillCostBlock;
+			}
+		}
+
+		public int WantedCanPlayTime
+		{
+			get
+			{
+				return m_WantedCanPlayTime;
+			}
+		}
+
+		public int WantedCanBuyTime
+		{
+			get
+			{
+				return m_WantedCanBuyTime;
+			}
+		}
+
+		public int WeekBattleCanPlayTime
+		{
+			get
+			{
+				return m_WeekBattleCanPlayTime;
+			}
+		}
+
+		public int WeekBattleCanBuyTime
+		{
+			get
+			{
+				return m_WeekBattleCanBuyTime;
+			}
+		}
+		#endregion
+
+		public override bool ParseCSV( string[] ItemData )
+		{
+			CSVUtility cu = new CSVUtility( ItemData );
+			_ = cu.GetString;
+			_ = cu.GetString;
+			m_Portrait = cu.GetIntList;
+			m_CallOneStoreCost = cu.GetInt;
+			m_CallTenStoreCost = cu.GetInt;
+			m_FreeCallTime = cu.GetInt;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			m_LearnSixHourCost = cu.GetInt;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			m_HighLevelCanPlayTime = cu.GetInt;
+			_ = cu.GetString;
+			m_HighLevelCanBuyTime = cu.GetInt;
+			m_SkillCostBlock = cu.GetInt;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			_ = cu.GetString;
+			m_WantedCanPlayTime = cu.GetInt;
+			m_WantedCanBuyTime = cu.GetInt;
+			_ = cu.GetString;
+			m_WeekBattleCanPlayTime = cu.GetInt;
+			m_WeekBattleCanBuyTime = cu.GetInt;
+			return true;
+		}
+	}
+}

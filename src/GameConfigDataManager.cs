@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+
+namespace Garvibex
+{
+	/// <summary>
+	/// The game's settings (the one row of GameConfigData).
+	/// </summary>
+	public class GameConfigDataManager : GameDataBase< GameConfigData >
+	{
+		private GameConfigDataManager( )
+		{
+		}
+		private static GameConfigDataManager m_Instance = new GameConfigDataManager( );
+		public static GameConfigDataManager Instance
+		{
+			get
+			{
+				return m_Instance;
+			}
+		}
+
+		GameConfigData Config
+		{
+			get
+			{
+				return GetSafeData( 0 );
+			}
+		}
+
+		public int CallOneStoreCost
+		{
+			get
+			{
+				return Config.CallOneStoreCost;
+			}
+		}
+
+		public int CallTenStoreCost
+		{
+			get
+			{
+				return Config.CallTenStoreCost;
+			}
+		}
+
+		/// <summary>
+		/// Hours between free draws.
+		/// </summary>
+		public int FreeCallTime
+		{
+			get
+			{
+				return Config.FreeCallTime;
+			}
+		}
+
+		public int LearnSixHourCost
+		{
+			get
+			{
+				return Config.LearnSixHourCost;
+			}
+		}
+
+		public int HighLevelCanPlayTime
+		{
+			get
+			{
+				return Config.HighLevelCanPlayTime;
+			}
+		}
+
+		public int HighLevelCanBuyTime
+		{
+			get
+			{
+				return Config.HighLevelCanBuyTime;
+			}
+		}
+
+		public int SkillCostBlock
+		{
+			get
+			{
+				return Config.SkillCostBlock;
+			}
+		}
+
+		public int WantedCanPlayTime
+		{
+			get
+			{
+				return Config.WantedCanPlayTime;
+			}
+		}
+
+		public int WantedCanBuyTime
+		{
+			get
+			{
+				return Config.WantedCanBuyTime;
+			}
+		}
+
+		public int WeekBattleCanPlayTime
+		{
+			get
+			{
+				return Config.WeekBattleCanPlayTime;
+			}
+		}
+
+		public int WeekBattleCanBuyTime
+		{
+			get
+			{
+				return Config.WeekBattleCanBuyTime;
+			}
+		}
+
+		/// <summary>
+		/// The icon of portrait index: the icon of that Portrait character; an index out of range
+		/// takes the first.
+		/// </summary>
+		public string GetIconStr( int index )
+		{
+			List<int> portrait = Config.Portrait;
+			if( portrait == null || portrait.Count == 0 )
+			{
+				return string.Empty;
+			}
+			if( index < 0 || index >= portrait.Count )
+			{
+				index = 0;
+			}
+			return CharacterDataManager.Instance.GetSafeData( portrait[ index ] ).Icon;
+		}
+	}
+}

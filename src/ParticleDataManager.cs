@@ -1,0 +1,20 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// Shared lookup of ParticleData rows, one instance for the game.
+	/// </summary>
+	public class ParticleDataManager : GameDataBase< ParticleData >
+	{
+		private ParticleDataManager( )
+		{
+		}
+		private static ParticleDataManager m_Instance = new ParticleDataManager( );
+		public static ParticleDataManager Instance
+		{
+			get
+			{
+				return m_Instance;
+			}
+		}
+	}
+}

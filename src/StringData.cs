@@ -1,0 +1,30 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// One row of the string table: the text shown for a string id.
+	/// </summary>
+	public class StringData : CSVData
+	{
+		#region member
+		private string m_Text;
+		#endregion
+
+		#region property
+		public string Text
+		{
+			get
+			{
+				return m_Text;
+			}
+		}
+		#endregion
+
+		public override bool ParseCSV( string[] ItemData )
+		{
+			CSVUtility cu = new CSVUtility( ItemData );
+			m_Id = cu.GetInt;
+			m_Text = cu.GetString;
+			return true;
+		}
+	}
+}

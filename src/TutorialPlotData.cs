@@ -1,0 +1,60 @@
+namespace Garvibex
+{
+	/// <summary>
+	/// One line of a tutorial plot: the speaker's name, face and image, and the text.
+	/// </summary>
+	public class TutorialPlotData : CSVData
+	{
+		#region member
+		private string m_PlotName;
+		private string m_PlotFace;
+		private string m_PlotImage;
+		private string m_PlotString;
+		#endregion
+
+		#region property
+		public string PlotName
+		{
+			get
+			{
+				return m_PlotName;
+			}
+		}
+
+		public string PlotFace
+		{
+			get
+			{
+				return m_PlotFace;
+			}
+		}
+
+		public string PlotImage
+		{
+			get
+			{
+				return m_PlotImage;
+			}
+		}
+
+		public string PlotString
+		{
+			get
+			{
+				return m_PlotString;
+			}
+		}
+		#endregion
+
+		public override bool ParseCSV( string[] ItemData )
+		{
+			CSVUtility cu = new CSVUtility( ItemData );
+			m_Id = cu.GetInt;
+			m_PlotName = cu.GetString;
+			m_PlotFace = cu.GetString;
+			m_PlotImage = cu.GetString;
+			m_PlotString = cu.GetString;
+			return true;
+		}
+	}
+}
