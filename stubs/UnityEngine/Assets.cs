@@ -17,13 +17,34 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private readonly Color[] m_Pixels;
+        private Color[] m_Pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width;
             this.height = height;
             m_Pixels = new Color[width * height];
+        }
+
+        // Takes the size from a PNG header (pixels stay blank); a JPEG keeps the size; other data is not an image.
+        public bool LoadImage(byte[] data)
+        {
+            if (data != null && data.Length > 2 && data[0] == 0xFF && data[1] == 0xD8)
+            {
+                return true;
+            }
+            if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P' || data[2] != (byte)'N' || data[3] != (byte)'G')
+            {
+                return false;
+            }
+            width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            m_Pixels = new Color[width * height];
+            return true;
         }
 
         public Color[] GetPixels()
@@ -63,7 +84,7 @@ namespace UnityEngine
             get { return m_Texture; }
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             Sprite s = new Sprite();
             s.m_Texture = texture;
