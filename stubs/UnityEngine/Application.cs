@@ -32,6 +32,13 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
+        internal static string s_PersistentDataPath = System.IO.Path.Combine(System.AppContext.BaseDirectory, "PersistentData");
+
+        public static string persistentDataPath
+        {
+            get { return System.IO.Directory.CreateDirectory(s_PersistentDataPath).FullName; }
+        }
+
         public static void Quit()
         {
             s_QuitRequested = true;

@@ -44,6 +44,13 @@ namespace UnityEngine.Host
             set { Application.s_Reachability = value; }
         }
 
+        /// <summary>Application.persistentDataPath: PersistentData beside the program unless set (a test sets its own).</summary>
+        public static string PersistentDataPath
+        {
+            get { return Application.s_PersistentDataPath; }
+            set { Application.s_PersistentDataPath = value; }
+        }
+
         public static void RunFrames(int count)
         {
             for (int i = 0; i < count; i++)

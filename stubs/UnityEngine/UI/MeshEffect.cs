@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI.BaseMeshEffect and VertexHelper: a mesh modifier over a list of UI vertices.
+// Stands in for UnityEngine.UI.BaseMeshEffect, Shadow, Outline and VertexHelper: mesh modifiers over a list of UI vertices.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -11,9 +11,24 @@ namespace UnityEngine.UI
             return enabled && gameObject.activeInHierarchy;
         }
 
-        public abstract void ModifyMesh(Mesh mesh);
+        public virtual void ModifyMesh(Mesh mesh)
+        {
+        }
 
         public abstract void ModifyMesh(VertexHelper vh);
+    }
+
+    public class Shadow : BaseMeshEffect
+    {
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
+
+        public override void ModifyMesh(VertexHelper vh)
+        {
+        }
+    }
+
+    public class Outline : Shadow
+    {
     }
 
     public class VertexHelper

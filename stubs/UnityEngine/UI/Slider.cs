@@ -15,6 +15,12 @@ namespace UnityEngine.UI
             set { m_Value = Mathf.Clamp(value, minValue, maxValue); }
         }
 
-        public RectTransform handleRect { get; set; }
+        private RectTransform m_HandleRect;
+
+        public RectTransform handleRect
+        {
+            get { return m_HandleRect == null ? (m_HandleRect = ScrollRect.BlankChild(transform, "Handle")) : m_HandleRect; }
+            set { m_HandleRect = value; }
+        }
     }
 }

@@ -34,7 +34,21 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content { get; set; }
+        internal static RectTransform BlankChild(Transform parent, string name)
+        {
+            RectTransform child = (RectTransform)new GameObject(name).transform;
+            child.SetParent(parent, false);
+            return child;
+        }
+
+        private RectTransform m_Content;
+
+        // A placeholder ScrollRect gets a blank Content child, as a prefab's would be wired.
+        public RectTransform content
+        {
+            get { return m_Content == null ? (m_Content = BlankChild(transform, "Content")) : m_Content; }
+            set { m_Content = value; }
+        }
 
         public bool horizontal { get; set; } = true;
 
