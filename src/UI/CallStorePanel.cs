@@ -207,7 +207,7 @@ namespace Garvibex.UI
                     m_CallOnePanel.InitPanel(new CallStoreItemData(randomData, subPieceData), m_CallOneNeedCoin);
                     m_MainPanel.SetActive(false);
                     Singleton<AudioManager>.Instance.Play(AudioType.Audio_Summon);
-                    Singleton<UserDataManager>.Instance.UploadAll();
+                    Singleton<UserDataManager>.Instance.UploadAll(false, false);
                     Singleton<GameAnalysisManager>.Instance.SendCallStoreCallOneEvent(randomData, 0);
                 }
             }
@@ -249,7 +249,7 @@ namespace Garvibex.UI
                     m_CallOnePanel.InitPanel(new CallStoreItemData(randomData, subPieceData), m_CallOneNeedCoin);
                     m_MainPanel.SetActive(false);
                     Singleton<AudioManager>.Instance.Play(AudioType.Audio_Summon);
-                    Singleton<UserDataManager>.Instance.UploadAll();
+                    Singleton<UserDataManager>.Instance.UploadAll(false, false);
                     Singleton<GameAnalysisManager>.Instance.SendCallStoreCallOneEvent(randomData, m_CallOneNeedCoin);
                 }
             }
@@ -329,7 +329,7 @@ namespace Garvibex.UI
                 m_CallTenPanel.InitPanel(randomDatas, m_CallTenNeedCoin);
                 m_MainPanel.SetActive(false);
                 Singleton<AudioManager>.Instance.Play(AudioType.Audio_Summon);
-                Singleton<UserDataManager>.Instance.UploadAll();
+                Singleton<UserDataManager>.Instance.UploadAll(false, false);
                 Singleton<GameAnalysisManager>.Instance.SendCallStoreCallTenEvent(randomDatas, m_CallTenNeedCoin);
             }
             else

@@ -312,7 +312,7 @@ namespace Garvibex.UI
             {
                 TutorialData    tutorialdata = new TutorialData();
                 tutorialdata.SetTutorialData( 179004, "CharStorePlot" );
-                Singleton<GameUIManager>.Instance.StartTutorial( tutorialdata );
+                Singleton<GameUIManager>.Instance.StartTutorial( tutorialdata, null );
             }
             ShowPanelDirect( UIPanelType.CharStorePanel );
         }
@@ -557,7 +557,7 @@ namespace Garvibex.UI
                                       itemdata.ItemType == ItemType.Weapon ||
                                       itemdata.ItemType == ItemType.Equipment )
                             {
-                                Singleton<GameUIManager>.Instance.OpenNewChar( itemdata );
+                                Singleton<GameUIManager>.Instance.OpenNewChar( itemdata, null );
                             }
                         }
 

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Garvibex.UI;
+
+namespace Garvibex
+{
+    /// <summary>
+    /// Makes the pictures the game shares: it fills a share layout, saves the screen to a file
+    /// under the persistent data path and returns the file's path.
+    /// </summary>
+    public class ScreenShotManager : PelviRio.Singleton<ScreenShotManager>
+    {
+        private string m_PassLevelShotPath;
+
+        public string PassLevelShotPath
+        {
+            get
+            {
+                return m_PassLevelShotPath;
+            }
+        }
+
+        public string GetNewItemShot(string name, Sprite icon, int charid, ItemType type)
+        {
+            GameObject share = LoadShare("ItemSharePanel");
+            if (share != null)
+            {
+                share.GetComponent<ItemSharePanel>().InitPanel(icon, charid, type);
+            }
+            return Capture(name, share);
+        }
+
+        /// <summary>
+        /// The passed level's picture is kept for the end panel's share.
+        /// </summary>
+        public void GetPassLevelCameraShot(GameObject bgroot, string name)
+        {
+            GameObject share = LoadShare("PassLevelSharePanel");
+            if (share != null)
+            {
+                share.GetComponent<PassLevelSharePanel>().InitPanel();
+            }
+            m_PassLevelShotPath = Capture(name, share);
+        }
+
+        /// <summary>
+        /// The rows are moved under the share layout for the shot; the caller puts them back.
+        /// </summary>
+        public string GetWantedShot(string name, List<GameObject> rows, int score)
+        {
+            GameObject share = LoadShare("WantedSharePanel");
+            if (share != null)
+            {
+                for (int i = 0; i < rows.Count; i++)
+                {
+                    rows[i].transform.SetParent(share.transform);
+                }
+            }
+            return Capture(name + score, share);
+        }
+
+        public string GetWeekBattleShot(string name, int value, string sharename)
+        {
+            return Capture(name + value, LoadShare(sharename));
+        }
+
+        private GameObject LoadShare(string layout)
+        {
+            return PelviRio.Singleton<AssetManager>.Instance.LoadInstance(layout, transform);
+        }
+
+        private string Capture(string name, GameObject share)
+        {
+            string path = PelviRio.Singleton<AssetManager>.Instance.PersistentDataPath + "/" + name + ".png";
+            ScreenCapture.CaptureScreenshot(path);
+            if (share != null)
+            {
+                Destroy(share);
+            }
+            return path;
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using PelviRio;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Garvibex.UI
+{
+    /// <summary>
+    /// Confirms one store purchase. Items are paid in coin here; cash packs and gift boxes go to
+    /// the platform's payment, and their success callback runs when that payment reports success.
+    /// </summary>
+    public class BuyItemPanel : UIPanelBase
+    {
+        [SerializeField] private Text m_ItemName;
+        [SerializeField] private Text m_Price;
+        [SerializeField] private Text m_DisCount;
+        [SerializeField] private Image m_ItemIcon;
+        private StoreItemData m_ItemData;
+        private string m_ProductName;
+        private bool m_OpenFromBattle;
+        private Callback m_BuySuccessCallBack;
+
+        void Start()
+        {
+            Singleton<EventSystem>.Instance.BuySomethingSuccessHandler += OnBuySomethingSuccess;
+        }
+
+        void OnDestroy()
+        {
+            if (Singleton<EventSystem>.Instance != null)
+            {
+                Singleton<EventSystem>.Instance.BuySomethingSuccessHandler -= OnBuySomethingSuccess;
+            }
+        }
+
+        public void InitPanel(StoreItemData data, Callback buySuccessCallBack, bool openfrombattle)
+        {
+            m_ItemData = data;
+            m_ProductName = null;
+            m_OpenFromBattle = openfrombattle;
+            m_BuySuccessCallBack = buySuccessCallBack;
+            ItemData item = ItemDataManager.Instance.GetData(data.ItemId);
+            ShowItem(item);
+            m_Price.text = data.DisCountPrice.ToString();
+            m_DisCount.gameObject.SetActive(data.IsInDisCount);
+            m_DisCount.text = data.RealDisCountStr;
+            ShowPanel(UIPanelType.BuyItemPanel, true, true);
+        }
+
+        public void InitPanel(StoreCashData data, Callback buySuccessCallBack)
+        {
+            InitPay(data.ProductName, data.ItemId, data.Price, buySuccessCallBack);
+        }
+
+        public void InitPanel(StoreGiftBoxData data, Callback buySuccessCallBack)
+        {
+            InitPay(data.ProductName, data.ItemId, data.Price, buySuccessCallBack);
+        }
+
+        private void InitPay(string productname, int itemid, int price, Callback buySuccessCallBack)
+        {
+            m_ItemData = null;
+            m_ProductName = productname;
+            m_OpenFromBattle = false;
+            m_BuySuccessCallBack = buySuccessCallBack;
+            ShowItem(ItemDataManager.Instance.GetData(itemid));
+            m_Price.text = price.ToString();
+            m_DisCount.gameObject.SetActive(false);
+            ShowPanel(UIPanelType.BuyItemPanel, true, true);
+        }
+
+        private void ShowItem(ItemData item)
+        {
+            if (item != null)
+            {
+                m_ItemName.text = item.ItemName;
+                m_ItemIcon.sprite = SpriteUtility.GetSprite(item.ItemIcon);
+            }
+        }
+
+        public void OnBuyButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            if (m_ItemData != null)
+            {
+                if (Singleton<UserDataManager>.Instance.UserCurrencyData.Coin >= m_ItemData.DisCountPrice)
+                {
+                    Singleton<UserDataManager>.Instance.AddCoin(-m_ItemData.DisCountPrice);
+                    Singleton<UserDataManager>.Instance.AddItem(m_ItemData.ItemId, m_ItemData.Count);
+                    ClosePanel();
+                    if (m_BuySuccessCallBack != null)
+                    {
+                        m_BuySuccessCallBack();
+                    }
+                }
+                else if (m_OpenFromBattle)
+                {
+                    // No store over a running battle: only the message.
+                    Singleton<GameUIManager>.Instance.ShowMessage(StringType.CoinNotEnough);
+                }
+                else
+                {
+                    ClosePanel();
+                    Singleton<GameUIManager>.Instance.OpenCoinNotEnoughPanel();
+                }
+            }
+            else if (!string.IsNullOrEmpty(m_ProductName))
+            {
+                Singleton<PlatFormManager>.Instance.StartBuySomething(m_ProductName);
+            }
+        }
+
+        private void OnBuySomethingSuccess(object sender, BuySomethingSuccessArg arg)
+        {
+            if (m_ProductName != null && arg.ProductId == m_ProductName)
+            {
+                m_ProductName = null;
+                ClosePanel();
+                if (m_BuySuccessCallBack != null)
+                {
+                    m_BuySuccessCallBack();
+                }
+            }
+        }
+
+        public override void OnExitButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            ClosePanel();
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using PelviRio;
+using PelviRio.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Garvibex.UI
+{
+    /// <summary>
+    /// The bag: one grid cell per item held, padded with empty cells to a full page. A cell
+    /// opens the item's info, whose button leads to what the item's state offers.
+    /// </summary>
+    public class PackagePanel : UIPanelBase
+    {
+        [SerializeField] private UGUI_Gird m_Gird;
+        [SerializeField] private PackageInfo m_PackageInfo;
+        [SerializeField] private Text m_ItemCount;
+        [SerializeField] private int m_PageCount = 20;
+
+        public void InitPanel()
+        {
+            List<UserItemData> items = Singleton<UserDataManager>.Instance.UserPackageData.GetAllItem();
+            m_Gird.ClearData(true);
+            for (int i = 0; i < items.Count; i++)
+            {
+                m_Gird.AddData(new PackageItemData(items[i], OnItemClick, -1));
+            }
+            Singleton<GameUIManager>.Instance.AddNullItemToGird(m_Gird, m_PageCount, OnItemClick);
+            m_Gird.Validate();
+            m_ItemCount.text = items.Count.ToString();
+            ShowPanelDirect(UIPanelType.PackagePanel, false);
+        }
+
+        private void OnItemClick(EquipItemData data)
+        {
+            if (data.ItemData.Id != 0)
+            {
+                m_PackageInfo.InitInfo(data, OnInfoButtonClick);
+            }
+        }
+
+        private void OnInfoButtonClick(EquipItemData data)
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            m_PackageInfo.ClosePanel();
+            if (data.ItemState == EquipState.CanCollect)
+            {
+                Singleton<GameUIManager>.Instance.OpenQuickGainPanel(data.ItemData.Id, UIPanelType.PackagePanel);
+            }
+            else if (data.ItemState == EquipState.CanCompound)
+            {
+                Singleton<GameUIManager>.Instance.OpenCharStorePanel();
+            }
+            else if (data.ItemData.ItemType == ItemType.Seed)
+            {
+                Singleton<GameUIManager>.Instance.OpenSeedLvUpPanel(data, InitPanel);
+            }
+        }
+
+        public override void OnExitButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            ClosePanelDirect(true);
+        }
+    }
+}
