@@ -15,9 +15,4 @@ namespace Garvibex.UI
         public LevelData data;
         public GameEndType type;
     }
-
-    public class CheckCDKEYArg : EventArgs
-    {
-        public int code;
-    }
 }
