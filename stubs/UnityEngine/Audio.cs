@@ -3,6 +3,10 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
+        public float length
+        {
+            get { return 0f; }
+        }
     }
 
     public class AudioSource : Behaviour
