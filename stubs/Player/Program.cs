@@ -51,7 +51,7 @@ public static class Program
                 }
                 break;
             case "look":
-                Console.WriteLine("scene " + Engine.Scene + ", frame " + Time.time * 30f);
+                Console.WriteLine("scene " + Engine.Scene + ", frame " + Math.Round(Time.time * 30f));
                 foreach (GameObject root in Engine.Roots)
                 {
                     Look(root, 1);
