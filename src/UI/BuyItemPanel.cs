@@ -86,7 +86,7 @@ namespace Garvibex.UI
                 if (Singleton<UserDataManager>.Instance.UserCurrencyData.Coin >= m_ItemData.DisCountPrice)
                 {
                     Singleton<UserDataManager>.Instance.AddCoin(-m_ItemData.DisCountPrice);
-                    Singleton<UserDataManager>.Instance.AddItem(m_ItemData.ItemId, m_ItemData.Count);
+                    Singleton<UserDataManager>.Instance.AddItem(m_ItemData.ItemId, 1);
                     ClosePanel();
                     if (m_BuySuccessCallBack != null)
                     {

@@ -1,5 +1,6 @@
 using System;
 using Garvibex.Battle;
+using PelviRio.UI;
 
 namespace Garvibex.UI
 {
@@ -14,5 +15,14 @@ namespace Garvibex.UI
     {
         public LevelData data;
         public GameEndType type;
+    }
+
+    /// <summary>
+    /// A rank list of a level and tab has come from the server.
+    /// </summary>
+    public class RefreshRankArg : EventArgs
+    {
+        public int Levelid;
+        public RankType type;
     }
 }

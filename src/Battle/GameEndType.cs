@@ -1,0 +1,7 @@
+namespace Garvibex.Battle
+{
+    public enum GameEndType
+    {
+        Fail,
+    }
+}
