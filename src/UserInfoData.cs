@@ -342,10 +342,10 @@ namespace Garvibex
 		/// </summary>
 		public void SetFriendSocialPortrait(string socialId, byte[] img)
 		{
-			Texture2D texture = new Texture2D(2, 2);
+			Texture2D texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
 			if (texture.LoadImage(img))
 			{
-				m_SocialPortraits[socialId] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+				m_SocialPortraits[socialId] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 			}
 		}
 
