@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SimpleJson;
+using Garvibex.UI;
 
 namespace Garvibex
 {

@@ -1,5 +1,6 @@
 using System;
 using SimpleJson;
+using Garvibex.UI;
 
 namespace Garvibex
 {
