@@ -332,9 +332,11 @@ namespace Garvibex
             m_InitProgress++;
             yield return 1;
 
-            NetworkManager.Instance.Init(SERVERURL, new HandlerFactory(new ProtocolFactoryBase()), this);
-            NetworkManager.Instance.SetServerURL(ServerType.Pay, SERVERPAYURL);
-            NetworkManager.Instance.SetServerURL(ServerType.BI, PeldaTroBIURL);
+            // GARVIBEX_SERVER_URL (the stand-in server) replaces the game, pay and BI URLs when set.
+            string serverUrl = Environment.GetEnvironmentVariable("GARVIBEX_SERVER_URL");
+            NetworkManager.Instance.Init(serverUrl ?? SERVERURL, new HandlerFactory(new ProtocolFactoryBase()), this);
+            NetworkManager.Instance.SetServerURL(ServerType.Pay, serverUrl ?? SERVERPAYURL);
+            NetworkManager.Instance.SetServerURL(ServerType.BI, serverUrl ?? PeldaTroBIURL);
             yield return 1;
 
             Singleton<GameUIManager>.Instance.Init();

@@ -1,0 +1,7 @@
+namespace PelviRio
+{
+    public interface IProtocolMessageBase
+    {
+        string GetId();
+    }
+}
