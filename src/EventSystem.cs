@@ -1,5 +1,6 @@
 using System;
 using Garvibex.UI;
+using Garvibex.Proto.Common;
 
 namespace Garvibex
 {

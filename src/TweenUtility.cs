@@ -36,7 +36,7 @@ namespace Garvibex
             {
                 points[i] = path[i].position;
             }
-            trans.DOPath(points, time, PathType.CatmullRom).SetEase(Ease.InOutQuad).OnComplete(() =>
+            trans.DOPath(points, time, PathType.CatmullRom).SetEase(Ease.InOutQuint).OnComplete(() =>
             {
                 if (callback != null)
                 {

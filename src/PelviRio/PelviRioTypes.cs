@@ -1,14 +1,6 @@
 namespace PelviRio
 {
     /// <summary>
-    /// Server error codes; a code not listed here logs as its number.
-    /// </summary>
-    public enum ErrorCode
-    {
-        Success = 0,
-    }
-
-    /// <summary>
     /// The login channel; its value is the channel id the SDK reports.
     /// </summary>
     public enum SocialType
