@@ -21,6 +21,14 @@ namespace UnityEngine.Host
             { "FBMain", new[] { "FBMain" } },
         };
 
+        // Prefab name -> its script, where the two names differ (UI panels loaded by UIPanelType name).
+        private static readonly Dictionary<string, string> s_PrefabScripts = new Dictionary<string, string>
+        {
+            { "LevelPanel", "UILevelPanel" },
+            { "GameEndPanel", "UIGameEndPanel" },
+            { "CharacterSystemPanel", "CharacterSystemManager" },
+        };
+
         private const int MaxDepth = 6;
         private static readonly Dictionary<string, Type> s_Scripts = new Dictionary<string, Type>();
         private static readonly Dictionary<(string, Type), Object> s_Assets = new Dictionary<(string, Type), Object>();
@@ -99,7 +107,7 @@ namespace UnityEngine.Host
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = new GameObject(n, true);
-                Type script = Script(n);
+                Type script = Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n);
                 if (script != null)
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
