@@ -336,6 +336,16 @@ namespace Garvibex
 			return m_WeekBattleRank == null ? null : new List<UserScore>(m_WeekBattleRank);
 		}
 
+		public void SetWantedRank(List<UserScore> rank)
+		{
+			m_WantedRank = rank;
+		}
+
+		public void SetWeekBattleRank(List<UserScore> rank)
+		{
+			m_WeekBattleRank = rank;
+		}
+
 		/// <summary>
 		/// Makes a portrait of the downloaded picture for the social id; the player's own shows in
 		/// place of the chosen icon.

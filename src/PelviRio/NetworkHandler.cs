@@ -1,20 +1,12 @@
-using System;
 using System.Collections.Generic;
 
 namespace PelviRio
 {
     /// <summary>
-    /// Turns a reply into the command's own message class and hands it to the callback.
+    /// Turns a reply into the command's own message class and hands it to Handle.
     /// </summary>
-    public class NetworkHandler<T> : INetworkHandlerBase where T : ProtocolMessage, new()
+    public abstract class NetworkHandler<T> : INetworkHandlerBase where T : ProtocolMessage, new()
     {
-        private Action<T> m_Callback;
-
-        public NetworkHandler(Action<T> callback)
-        {
-            m_Callback = callback;
-        }
-
         public IProtocolMessageBase GetProtocolMessage()
         {
             return new T();
@@ -31,7 +23,9 @@ namespace PelviRio
                     cmd[field.Key] = field.Value;
                 }
             }
-            m_Callback(cmd);
+            Handle(cmd);
         }
+
+        protected abstract void Handle(T cmd);
     }
 }

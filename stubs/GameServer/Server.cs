@@ -207,6 +207,7 @@ namespace GameServer
             string name;
             item["UDID"] = udid;
             item["Name"] = m_Names.TryGetValue(udid, out name) ? name : string.Empty;
+            item["IconIndex"] = 0;
             item["Score"] = score.ToString();
             return item;
         }
