@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SimpleJson;
+using Garvibex.UI;
 using PelviRio;
 
 namespace Garvibex
@@ -48,11 +49,6 @@ namespace Garvibex
 		public int Cash
 		{
 			get { return m_Cash; }
-		}
-
-		public int DivCash
-		{
-			get { return m_DivCash; }
 		}
 
 		public int Energy
