@@ -1,6 +1,5 @@
 using System;
 using Garvibex.UI;
-using Garvibex.Proto.Common;
 
 namespace Garvibex
 {
@@ -77,6 +76,9 @@ namespace Garvibex
         public event EventHandler<WantedChangeIndexArg> WantedChangeIndexHandler;
         public event EventHandler<CheckCDKEYArg> CheckCDKEYHandler;
         public event EventHandler<CheckLoginTokenArg> CheckLoginTokenHandler;
+        public event EventHandler<HttpCallBackArg> HttpCBHandler;
+        public event EventHandler<CheckOrderBackArg> CheckOrderBackHandler;
+        public event EventHandler<RefreshRankArg> RefreshRankHandler;
         #endregion
 
         #region fire
@@ -268,6 +270,21 @@ namespace Garvibex
         public void FireCheckLoginTokenEvent(object sender, CheckLoginTokenArg arg)
         {
             Fire(CheckLoginTokenHandler, sender, arg);
+        }
+
+        public void FireHttpCBEvent(object sender, HttpCallBackArg arg)
+        {
+            Fire(HttpCBHandler, sender, arg);
+        }
+
+        public void FireCheckOrderBackEvent(object sender, CheckOrderBackArg arg)
+        {
+            Fire(CheckOrderBackHandler, sender, arg);
+        }
+
+        public void FireRefreshRankEvent(object sender, RefreshRankArg arg)
+        {
+            Fire(RefreshRankHandler, sender, arg);
         }
         #endregion
     }

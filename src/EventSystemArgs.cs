@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using PelviRio;
 using Garvibex.UI;
 
 namespace Garvibex
@@ -106,5 +107,23 @@ namespace Garvibex
     {
         public int index;
         public bool complete;
+    }
+
+    /// <summary>
+    /// The server's answer to a CDKEY check; code is a CheckCDKEYCode.
+    /// </summary>
+    public class CheckCDKEYArg : EventArgs
+    {
+        public int code;
+    }
+
+    /// <summary>
+    /// The server's check of a social login's token.
+    /// </summary>
+    public class CheckLoginTokenArg : EventArgs
+    {
+        public bool checkok;
+        public SocialType type;
+        public string SocialUDID;
     }
 }
