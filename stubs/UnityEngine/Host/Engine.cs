@@ -156,8 +156,11 @@ namespace UnityEngine.Host
         internal static void Write(LogType type, object message)
         {
             string line = (type == LogType.Log ? string.Empty : type + ": ") + (message == null ? "Null" : message.ToString());
-            Log.Add(line);
-            Output.WriteLine(line);
+            lock (Log)
+            {
+                Log.Add(line);
+                Output.WriteLine(line);
+            }
         }
     }
 }
