@@ -500,9 +500,13 @@ namespace UnityEngine.Host
 
         internal static void Clear()
         {
-            foreach (GameObject root in s_Roots.ToArray())
+            // OnDestroy may make new objects (a singleton asked for again): destroy those too.
+            for (int i = 0; i < 10 && s_Roots.Count > 0; i++)
             {
-                DestroyNow(root);
+                foreach (GameObject root in s_Roots.ToArray())
+                {
+                    DestroyNow(root);
+                }
             }
             s_Roots.Clear();
             s_Behaviours.Clear();

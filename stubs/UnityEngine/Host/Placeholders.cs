@@ -32,6 +32,16 @@ namespace UnityEngine.Host
 
         internal static void Clear()
         {
+            foreach (Object asset in s_Assets.Values.Where(a => a != null))
+            {
+                GameObject go = asset as GameObject ?? (asset as Component)?.gameObject;
+                foreach (GameObject g in go == null ? Enumerable.Empty<GameObject>() : Loop.Subtree(go))
+                {
+                    g.m_Destroyed = true;
+                    g.m_Components.ForEach(c => c.m_Destroyed = true);
+                }
+                asset.m_Destroyed = true;
+            }
             s_Assets.Clear();
         }
 
