@@ -10,7 +10,10 @@ namespace Garvibex
 	/// </summary>
 	public class GameDataBase< T > where T : CSVData, new( )
 	{
-		protected Dictionary< int, T > m_DataList = new Dictionary< int, T >( );
+		/// <summary>
+		/// Rows by id; public and of CSVData because LoadingMain reads the tip tables through it.
+		/// </summary>
+		public Dictionary< int, CSVData > m_DataList = new Dictionary< int, CSVData >( );
 		protected List< T > m_DataOrder = new List< T >( );
 
 		public bool LoadData( string text )
@@ -50,9 +53,9 @@ namespace Garvibex
 
 		public T GetData( int id )
 		{
-			T data;
+			CSVData data;
 			m_DataList.TryGetValue( id, out data );
-			return data;
+			return data as T;
 		}
 
 		/// <summary>
