@@ -79,6 +79,7 @@ namespace Garvibex
         public event EventHandler<HttpCallBackArg> HttpCBHandler;
         public event EventHandler<CheckOrderBackArg> CheckOrderBackHandler;
         public event EventHandler<RefreshRankArg> RefreshRankHandler;
+        public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
         #endregion
 
         #region fire
@@ -285,6 +286,11 @@ namespace Garvibex
         public void FireRefreshRankEvent(object sender, RefreshRankArg arg)
         {
             Fire(RefreshRankHandler, sender, arg);
+        }
+
+        public void FireRefreshNewMaskEvent(object sender, RefreshNewMaskArg arg)
+        {
+            Fire(RefreshNewMaskHandler, sender, arg);
         }
         #endregion
     }

@@ -1,6 +1,4 @@
 using System;
-using Garvibex.Battle;
-using PelviRio.UI;
 
 namespace Garvibex.UI
 {
@@ -9,20 +7,5 @@ namespace Garvibex.UI
         public NewMaskType type;
         public NewMaskShowType showType;
         public bool HadNew;
-    }
-
-    public class ShowGameEndArg : EventArgs
-    {
-        public LevelData data;
-        public GameEndType type;
-    }
-
-    /// <summary>
-    /// A rank list of a level and tab has come from the server.
-    /// </summary>
-    public class RefreshRankArg : EventArgs
-    {
-        public int Levelid;
-        public RankType type;
     }
 }

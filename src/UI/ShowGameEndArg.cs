@@ -1,0 +1,11 @@
+using System;
+using Garvibex.Battle;
+
+namespace Garvibex.UI
+{
+    public class ShowGameEndArg : EventArgs
+    {
+        public LevelData data;
+        public GameEndType type;
+    }
+}
