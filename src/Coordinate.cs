@@ -26,6 +26,11 @@ namespace Garvibex
             return new Coordinate(a.x - b.x, a.y - b.y);
         }
 
+        public static Coordinate operator *(Coordinate a, int k)
+        {
+            return new Coordinate(a.x * k, a.y * k);
+        }
+
         public static bool operator ==(Coordinate a, Coordinate b)
         {
             return a.x == b.x && a.y == b.y;

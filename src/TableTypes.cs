@@ -7,11 +7,11 @@ namespace Garvibex
         Invalid = -1,
         None = 0,
         Warrior,
-        Wizard,
         Sniper,
-        Assassin,
+        Wizard,
         Healer,
         Supporter,
+        Assassin,
         SwitchMatch,
     }
 
@@ -32,8 +32,8 @@ namespace Garvibex
         Row,
         Column,
         X,
-        Cross,
         SameColor,
+        Cross,
         AllBlocks,
         Nearby,
         RandomRC,
