@@ -336,16 +336,26 @@ namespace Garvibex
 			return m_WeekBattleRank == null ? null : new List<UserScore>(m_WeekBattleRank);
 		}
 
+		public void SetWantedRank(List<UserScore> rank)
+		{
+			m_WantedRank = rank;
+		}
+
+		public void SetWeekBattleRank(List<UserScore> rank)
+		{
+			m_WeekBattleRank = rank;
+		}
+
 		/// <summary>
 		/// Makes a portrait of the downloaded picture for the social id; the player's own shows in
 		/// place of the chosen icon.
 		/// </summary>
 		public void SetFriendSocialPortrait(string socialId, byte[] img)
 		{
-			Texture2D texture = new Texture2D(2, 2);
+			Texture2D texture = new Texture2D(2, 2, TextureFormat.RGBA32, false);
 			if (texture.LoadImage(img))
 			{
-				m_SocialPortraits[socialId] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+				m_SocialPortraits[socialId] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 			}
 		}
 
