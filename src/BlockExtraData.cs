@@ -7,6 +7,7 @@ namespace Garvibex
 	{
 		#region member
 		private string m_Prefab;
+		private Direction m_Direction;
 		#endregion
 
 		#region property
@@ -17,6 +18,17 @@ namespace Garvibex
 				return m_Prefab;
 			}
 		}
+
+		/// <summary>
+		/// The way a belt piece carries its block.
+		/// </summary>
+		public Direction Direction
+		{
+			get
+			{
+				return m_Direction;
+			}
+		}
 		#endregion
 
 		public override bool ParseCSV( string[] ItemData )
@@ -24,6 +36,7 @@ namespace Garvibex
 			CSVUtility cu = new CSVUtility( ItemData );
 			m_Id = cu.GetInt;
 			m_Prefab = cu.GetString;
+			m_Direction = ( Direction )cu.GetInt;
 			return true;
 		}
 	}
