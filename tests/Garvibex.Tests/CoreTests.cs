@@ -93,7 +93,7 @@ namespace Garvibex.Tests
         [Fact]
         public void SwapIntoALineOfThreeClearsItAndTheColumnsFallAndRefill()
         {
-            CoreBlockPan pan = Board(1);
+            CoreBlockPan pan = Board(101);
             CoreBlock above0 = pan[C(0, 1)];
             CoreBlock above2 = pan[C(2, 2)];
             CoreBlock farTop = pan[C(8, 8)];
@@ -124,7 +124,7 @@ namespace Garvibex.Tests
         [Fact]
         public void SwapThatMakesNoLineIsRefusedAndUndone()
         {
-            CoreBlockPan pan = Board(1);
+            CoreBlockPan pan = Board(101);
             CoreBlock a = pan[C(8, 0)];
             CoreBlock b = pan[C(8, 1)];
 
@@ -137,7 +137,7 @@ namespace Garvibex.Tests
         [Fact]
         public void LineOfFourMakesALineSkillAndLineOfFiveMakesAFive()
         {
-            CoreBlockPan pan = Board(1);
+            CoreBlockPan pan = Board(101);
 
             Assert.True(Swap(pan, C(6, 7), C(6, 8)));
             Assert.Equal(MatchMethod.MatchFive, pan.MatchedUnit[0].Method);
@@ -180,7 +180,7 @@ namespace Garvibex.Tests
         [Fact]
         public void BeltMovesItsBlocksRoundAndTransporterCarriesAFallingBlockThrough()
         {
-            CoreBlockPan pan = Board(2);
+            CoreBlockPan pan = Board(102);
             Coordinate[] loop = { C(6, 1), C(7, 1), C(7, 2), C(6, 2) };
             CoreBlock[] before = new CoreBlock[4];
             for (int i = 0; i < 4; i++)
@@ -208,7 +208,7 @@ namespace Garvibex.Tests
         [Fact]
         public void MoleBurrowsAndHealsAndBatClimbsThenFliesOffTheTop()
         {
-            CoreBlockPan pan = Board(3);
+            CoreBlockPan pan = Board(103);
             CoreBlock mole = pan[C(4, 4)];
             Assert.True(pan.MoleManager.CheckAutoMove());
             pan.MoleManager.PerformAutoMove();
@@ -242,7 +242,7 @@ namespace Garvibex.Tests
         [Fact]
         public void InfectionSpreadsShieldAbsorbsItsColourAndCrystalChangesColour()
         {
-            CoreBlockPan pan = Board(4);
+            CoreBlockPan pan = Board(104);
             CoreBlock source = pan[C(1, 7)];
             Assert.True(pan.InjectManager.CheckInjection());
             CoreBlock taken = pan.InjectManager.InjectedBlocks[0];
@@ -286,7 +286,7 @@ namespace Garvibex.Tests
         [Fact]
         public void ClearTouchingJuiceSpreadsItAndRollingCellTurnsOverEveryThirdTurn()
         {
-            CoreBlockPan pan = Board(5);
+            CoreBlockPan pan = Board(105);
             Hit(pan, C(1, 8), C(2, 8), C(3, 8));
             Assert.Equal(PanBlockType.Juice, pan.PanBlockArray[2, 8].Type);
             Assert.Equal(PanBlockType.Juice, pan.PanBlockArray[3, 8].Type);
@@ -310,7 +310,7 @@ namespace Garvibex.Tests
         [Fact]
         public void BigBlockGoesAfterItsLivesWithAGiftAndBearIsCollectedWhenItsJamIsGone()
         {
-            CoreBlockPan pan = Board(6);
+            CoreBlockPan pan = Board(106);
             CoreBigBlock lantern = pan.BigBlockManager.BigBlocks[C(6, 5)];
             Assert.Equal(3, lantern.Life);
             CoreBlankBlock blank = (CoreBlankBlock)pan[C(7, 4)];
@@ -335,7 +335,7 @@ namespace Garvibex.Tests
         [Fact]
         public void CollectBlockIsTakenAtItsSpotBombCountsDownEnergyChargesBuffHoldsItsBlock()
         {
-            CoreBlockPan pan = Board(7);
+            CoreBlockPan pan = Board(107);
             CoreBlock frisbee = pan[C(4, 1)];
             pan.RemoveBlock(pan[C(4, 0)]);
             Assert.True(pan.CheckCollectBlockFall());
