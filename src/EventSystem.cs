@@ -79,6 +79,10 @@ namespace Garvibex
         public event EventHandler<HttpCallBackArg> HttpCBHandler;
         public event EventHandler<CheckOrderBackArg> CheckOrderBackHandler;
         public event EventHandler<RefreshRankArg> RefreshRankHandler;
+        public event EventHandler<BlockClickArg> BlockClickHandler;
+        public event EventHandler<BlockSwitchArg> BlockSwitchHandler;
+        public event EventHandler<DamageToEnemyEventArg> DamageToEnemyHandler;
+        public event EventHandler<RefreshLimitArg> RefreshLimitHandler;
         #endregion
 
         #region fire
@@ -285,6 +289,26 @@ namespace Garvibex
         public void FireRefreshRankEvent(object sender, RefreshRankArg arg)
         {
             Fire(RefreshRankHandler, sender, arg);
+        }
+
+        public void FireBlockClickEvent(object sender, BlockClickArg arg)
+        {
+            Fire(BlockClickHandler, sender, arg);
+        }
+
+        public void FireBlockSwitchEvent(object sender, BlockSwitchArg arg)
+        {
+            Fire(BlockSwitchHandler, sender, arg);
+        }
+
+        public void FireDamageToEnemyEvent(object sender, DamageToEnemyEventArg arg)
+        {
+            Fire(DamageToEnemyHandler, sender, arg);
+        }
+
+        public void FireRefreshLimitEvent(object sender, RefreshLimitArg arg)
+        {
+            Fire(RefreshLimitHandler, sender, arg);
         }
         #endregion
     }

@@ -126,4 +126,30 @@ namespace Garvibex
         public SocialType type;
         public string SocialUDID;
     }
+
+    public class BlockClickArg : EventArgs
+    {
+        public Coordinate coord;
+    }
+
+    public class BlockSwitchArg : EventArgs
+    {
+        public Coordinate fromCoord;
+        public Coordinate toCoord;
+    }
+
+    public class DamageToEnemyEventArg : EventArgs
+    {
+        public int Damage;
+    }
+
+    /// <summary>
+    /// Adds count moves or seconds (type) to the level's limit; BuyAddMove when they were bought.
+    /// </summary>
+    public class RefreshLimitArg : EventArgs
+    {
+        public AddType type;
+        public int count;
+        public bool BuyAddMove;
+    }
 }
