@@ -89,4 +89,28 @@ namespace Garvibex
 		Coin = 1,
 		UnLimitEnergyTime = 2,
 	}
+
+	/// <summary>
+	/// A level target's kind: the id of the block, buff or big block to collect.
+	/// </summary>
+	public enum CollectType
+	{
+		None = 0,
+		Bear_TwoFour = 200003,
+	}
+
+	/// <summary>
+	/// The block colours the hero can learn (the HeroLvUp table's LearnNewBlockType); each has
+	/// the BlockType of the same name and id.
+	/// </summary>
+	public enum LearnBlockType
+	{
+		None = 0,
+		Warrior = 140001,
+		Sniper = 140002,
+		Wizard = 140003,
+		Healer = 140004,
+		Supporter = 140005,
+		Assassin = 140006,
+	}
 }
