@@ -4,8 +4,9 @@ using PelviRio;
 namespace Garvibex
 {
     /// <summary>
-    /// The game clock: local time moved onto the server's clock once SetServerTime has run, and
-    /// shifted by DebugTime seconds. Time stamps are Unix seconds.
+    /// The game clock. It reads a base time once (the local clock in InitLocalTime, the server's
+    /// in SetServerTime) and adds the device's run time since, so changing the device clock
+    /// during play doesn't move it; DebugTime adds seconds on top. Time stamps are Unix seconds.
     /// </summary>
     public class TimeManager : Singleton<TimeManager>
     {
@@ -13,7 +14,8 @@ namespace Garvibex
         private static readonly DateTime m_Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         private bool m_HadServerTime = false;
         private int m_DebugTime = 0;
-        private double m_ServerOffset = 0;
+        private DateTime m_BaseTime = DateTime.Now;
+        private double m_BaseRunTime = Environment.TickCount64 / 1000.0;
         #endregion
 
         #region public
@@ -37,9 +39,16 @@ namespace Garvibex
             return m_HadServerTime;
         }
 
+        /// <summary>
+        /// Bases the clock on the device's clock, until the server's time comes.
+        /// </summary>
         public void InitLocalTime()
         {
-            m_DebugTime = 0;
+            if (!m_HadServerTime)
+            {
+                m_BaseTime = DateTime.Now;
+                m_BaseRunTime = GetDeviceRunTime();
+            }
         }
 
         /// <summary>
@@ -47,13 +56,14 @@ namespace Garvibex
         /// </summary>
         public void SetServerTime(long stamp)
         {
-            m_ServerOffset = (m_Epoch.AddSeconds(stamp) - DateTime.UtcNow).TotalSeconds;
+            m_BaseTime = m_Epoch.AddSeconds(stamp).ToLocalTime();
+            m_BaseRunTime = GetDeviceRunTime();
             m_HadServerTime = true;
         }
 
         public DateTime GetTimeNow()
         {
-            return DateTime.Now.AddSeconds(m_ServerOffset + m_DebugTime);
+            return m_BaseTime.AddSeconds(GetDeviceRunTime() - m_BaseRunTime + m_DebugTime);
         }
 
         public long GetTimeNowStamp()

@@ -119,5 +119,18 @@ namespace Garvibex.Tests
             Assert.Equal(1, hidden);
             Assert.Equal(1, closed);
         }
+
+        [Fact]
+        public void TimeManagerFollowsTheServerClockAndTheDebugShift()
+        {
+            Engine.Reset();
+            TimeManager clock = TimeManager.Instance;
+            Assert.False(clock.HadServerTime());
+            clock.SetServerTime(1700000000);
+            clock.DebugTime = 3600;
+            Assert.True(clock.HadServerTime());
+            long now = clock.GetTimeNowStamp();
+            Assert.InRange(now, 1700003600, 1700003602);
+        }
     }
 }
