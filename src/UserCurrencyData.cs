@@ -177,6 +177,11 @@ namespace Garvibex
 			}
 		}
 
+		public bool IsCharRewardGet(int id)
+		{
+			return m_CharRewards.Contains(id);
+		}
+
 		internal bool IsSignToday()
 		{
 			return IsToday(m_LastSignTime);

@@ -545,6 +545,7 @@ namespace Garvibex
 		public int WeekBattleId
 		{
 			get { return m_WeekBattleId; }
+			set { m_WeekBattleId = value; }
 		}
 
 		public int WeekBattleRankId

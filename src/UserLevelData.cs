@@ -82,6 +82,12 @@ namespace Garvibex
 			return m_Stars.ContainsKey(levelId);
 		}
 
+		public int GetLevelStar(int levelId)
+		{
+			int star;
+			return m_Stars.TryGetValue(levelId, out star) ? star : 0;
+		}
+
 		public int GetScoreByLevelid(int levelId)
 		{
 			int score;
