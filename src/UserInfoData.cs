@@ -5,6 +5,7 @@ using SimpleJson;
 using PelviRio;
 using PelviRio.UI;
 using Garvibex.UI;
+using Common;
 
 namespace Garvibex
 {
@@ -507,6 +508,11 @@ namespace Garvibex
 			return m_HighLevelBuyTime.TryGetValue(pool, out count) ? count : 0;
 		}
 
+		public void AddHighLevelBuyTime(int pool)
+		{
+			m_HighLevelBuyTime[pool] = GetHighLevelBuyTime(pool) + 1;
+		}
+
 		public void StartHighLevel(int pool)
 		{
 			m_HighLevelStartTime[pool] = GetHighLevelStartTime(pool) + 1;
@@ -530,6 +536,7 @@ namespace Garvibex
 		public int WantedBuyTime
 		{
 			get { CheckTime(); return m_WantedBuyTime; }
+			set { m_WantedBuyTime = value; }
 		}
 
 		/// <summary>
@@ -641,6 +648,16 @@ namespace Garvibex
 		#endregion
 
 		#region world tree
+		public List<WorldTreePlantData> GetWorldTreePlants()
+		{
+			List<WorldTreePlantData> plants = new List<WorldTreePlantData>();
+			foreach (var pair in m_PlantItems)
+			{
+				plants.Add(new WorldTreePlantData(pair.Key, pair.Value, new DateTime(m_PlantTimes[pair.Key]), m_PlantGrown.Contains(pair.Key)));
+			}
+			return plants;
+		}
+
 		public void RemoveWorldTreePlant(int index)
 		{
 			m_PlantItems.Remove(index);

@@ -30,6 +30,16 @@ namespace Garvibex
 			}
 		}
 
+		public List<UserItemData> GetAllItem()
+		{
+			List<UserItemData> items = new List<UserItemData>();
+			foreach (var pair in m_Items)
+			{
+				items.Add(new UserItemData(pair.Key, pair.Value));
+			}
+			return items;
+		}
+
 		public int GetItemCount(int itemId)
 		{
 			int count;

@@ -27,5 +27,13 @@ namespace PelviRio
                 return m_Instance;
             }
         }
+
+        protected virtual void OnDestroy()
+        {
+            if (m_Instance == this)
+            {
+                m_Instance = null;
+            }
+        }
     }
 }

@@ -47,24 +47,27 @@ namespace Garvibex.UI
             ShowPanel(UIPanelType.BuyItemPanel, true, true);
         }
 
+        /// <summary>
+        /// A cash pack or a gift box is sold as the in-app product of the same id.
+        /// </summary>
         public void InitPanel(StoreCashData data, Callback buySuccessCallBack)
         {
-            InitPay(data.ProductName, data.ItemId, data.Price, buySuccessCallBack);
+            InitPay(IAPDataManager.Instance.GetData(data.Id), buySuccessCallBack);
         }
 
         public void InitPanel(StoreGiftBoxData data, Callback buySuccessCallBack)
         {
-            InitPay(data.ProductName, data.ItemId, data.Price, buySuccessCallBack);
+            InitPay(IAPDataManager.Instance.GetData(data.Id), buySuccessCallBack);
         }
 
-        private void InitPay(string productname, int itemid, int price, Callback buySuccessCallBack)
+        private void InitPay(IAPData product, Callback buySuccessCallBack)
         {
             m_ItemData = null;
-            m_ProductName = productname;
+            m_ProductName = product.ProductName;
             m_OpenFromBattle = false;
             m_BuySuccessCallBack = buySuccessCallBack;
-            ShowItem(ItemDataManager.Instance.GetData(itemid));
-            m_Price.text = price.ToString();
+            m_ItemName.text = product.ProductName;
+            m_Price.text = product.Price.ToString();
             m_DisCount.gameObject.SetActive(false);
             ShowPanel(UIPanelType.BuyItemPanel, true, true);
         }

@@ -36,6 +36,17 @@ namespace PelviRio.UI
         }
 
         /// <summary>
+        /// Switches the toggle at index on and the others off, as a click on it does.
+        /// </summary>
+        public void ToggleClick(int index)
+        {
+            for (int i = 0; i < m_Toggles.Count; i++)
+            {
+                m_Toggles[i].isOn = i == index;
+            }
+        }
+
+        /// <summary>
         /// Tells the manager the toggle at index was switched on.
         /// </summary>
         public void OnToggleClick(int index)
