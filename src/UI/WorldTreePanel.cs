@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Common;
 using PelviRio;
 using UnityEngine;
 using UnityEngine.UI;
