@@ -77,6 +77,7 @@ namespace Garvibex
 			LoadFile( "LotteryDraw", LotteryDrawDataManager.Instance.LoadData );
 			LoadFile( "SpeLottery", SpeLotteryDataManager.Instance.LoadData );
 			LoadFile( "Tutorial", TutorialDataManager.Instance.LoadData );
+			LoadFile( "TutorialPlot", TutorialPlotDataManager.Instance.LoadData );
 			LoadFile( "TipText", TipTextDataManager.Instance.LoadData );
 			LoadFile( "TipImage", TipImageDataManager.Instance.LoadData );
 

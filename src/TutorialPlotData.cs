@@ -1,3 +1,5 @@
+using Garvibex.PlotScene;
+
 namespace Garvibex
 {
 	/// <summary>
@@ -10,6 +12,9 @@ namespace Garvibex
 		private string m_PlotFace;
 		private string m_PlotImage;
 		private string m_PlotString;
+		private PlotMode m_Mode;
+		private int m_Arg;
+		private float m_Delay;
 		#endregion
 
 		#region property
@@ -44,6 +49,29 @@ namespace Garvibex
 				return m_PlotString;
 			}
 		}
+		// The step's kind, and its argument: the dialogue kind, the wait kind (a panel wait names
+		// its panel in PlotString) or the function a step unlocks.
+		public PlotMode Mode
+		{
+			get
+			{
+				return m_Mode;
+			}
+		}
+		public int Arg
+		{
+			get
+			{
+				return m_Arg;
+			}
+		}
+		public float Delay
+		{
+			get
+			{
+				return m_Delay;
+			}
+		}
 		#endregion
 
 		public override bool ParseCSV( string[] ItemData )
@@ -54,6 +82,9 @@ namespace Garvibex
 			m_PlotFace = cu.GetString;
 			m_PlotImage = cu.GetString;
 			m_PlotString = cu.GetString;
+			m_Mode = ( PlotMode )cu.GetInt;
+			m_Arg = cu.GetInt;
+			m_Delay = cu.GetFloat;
 			return true;
 		}
 	}

@@ -27,6 +27,9 @@ namespace UnityEngine.Host
             { "LevelPanel", "UILevelPanel" },
             { "GameEndPanel", "UIGameEndPanel" },
             { "CharacterSystemPanel", "CharacterSystemManager" },
+            { "_BattlePlotDialogue", "UIDialogueUnit" },
+            { "StartGamePlot", "PlotManager" },
+            { "HummerPlot", "PlotManager" },
         };
 
         private const int MaxDepth = 6;
