@@ -23,6 +23,32 @@ namespace Garvibex
         private const string FIRST_OPEN_FX_NAME = "FX_FirstOpen";
         #endregion
 
+        #region levels and sprites
+        /// <summary>
+        /// The number a level shows to the player: its LevelIndex (0 for an unknown id).
+        /// </summary>
+        public static int GetLevelByLevelId(int levelid)
+        {
+            LevelData data = LevelDataManager.Instance.GetData(levelid);
+            return data != null ? data.LevelIndex : 0;
+        }
+
+        /// <summary>
+        /// A picture's name in the player's language: Zh_CN uses the base name, another language
+        /// adds "_" and its name, as LocalizeImage does.
+        /// </summary>
+        public static string GetLocalizeImageName(string name)
+        {
+            LanguageType language = Singleton<UserDataManager>.Instance.UserInfoData.Language;
+            return language == LanguageType.Zh_CN ? name : name + "_" + language.ToString();
+        }
+
+        public static Sprite GetSkillShowSpriteName(BlockType type)
+        {
+            return SpriteUtility.GetSprite("SkillShow_" + type.ToString());
+        }
+        #endregion
+
         #region strings
         public static string GetString(int id)
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SimpleJson;
 using Garvibex.UI;
 using PelviRio;
+using Garvibex.Proto.Common;
 
 namespace Garvibex
 {

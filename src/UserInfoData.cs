@@ -6,6 +6,7 @@ using PelviRio;
 using PelviRio.UI;
 using Garvibex.UI;
 using Common;
+using Datas;
 
 namespace Garvibex
 {
