@@ -5,6 +5,7 @@ using SimpleJson;
 using PelviRio;
 using PelviRio.UI;
 using Garvibex.UI;
+using Datas;
 using Common;
 
 namespace Garvibex
@@ -699,7 +700,7 @@ namespace Garvibex
 				}
 				ItemData item = ItemDataManager.Instance.GetData(pair.Value);
 				SeedData seed = item != null ? item.GetSeedData() : null;
-				if (seed != null && new DateTime(m_PlantTimes[pair.Key]).AddSeconds(seed.GrowTime) <= now)
+				if (seed != null && new DateTime(m_PlantTimes[pair.Key]).AddMinutes(seed.GrowTime) <= now)
 				{
 					return true;
 				}
