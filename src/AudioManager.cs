@@ -23,6 +23,9 @@ namespace Garvibex
             }
         }
 
+        /// <summary>
+        /// Reports ready to GameManager, whose start-up goes on from there.
+        /// </summary>
         public void Init()
         {
             if (m_MusicSource == null)
@@ -32,6 +35,7 @@ namespace Garvibex
                 m_SoundSource = gameObject.AddComponent<AudioSource>();
             }
             ResetBackgroundMusic();
+            Singleton<GameManager>.Instance.InitAudioManagerCallBack();
         }
 
         public void Play(AudioType type)

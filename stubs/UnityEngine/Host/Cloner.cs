@@ -85,7 +85,7 @@ namespace UnityEngine.Host
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!s_Engine.Contains(f.Name) && (engineType || Placeholders.IsSerialized(f)))
+                    if (engineType ? !s_Engine.Contains(f.Name) : Placeholders.IsSerialized(f))
                     {
                         f.SetValue(to, Remap(f.GetValue(from), map, !engineType));
                     }

@@ -21,10 +21,15 @@ namespace UnityEngine.Host
             { "FBMain", new[] { "FBMain" } },
         };
 
-        // Prefab name -> its script, where the two names differ (UI panels loaded by UIPanelType name).
+        // Prefab or child name -> the script it carries, where the two names differ (UI panels loaded
+        // by UIPanelType name, prefabs held in fields, a button's helper script).
         private static readonly Dictionary<string, string> s_PrefabScripts = new Dictionary<string, string>
         {
             { "LevelPanel", "UILevelPanel" },
+            { "CharPrefab", "CharSystemShowItem" },
+            { "LvUpButton", "ButtonAutoSize" },
+            { "DailyGird", "UGUI_ScrollRectEx" },
+            { "WeeklyGird", "UGUI_ScrollRectEx" },
             { "GameEndPanel", "UIGameEndPanel" },
             { "CharacterSystemPanel", "CharacterSystemManager" },
             { "_BattlePlotDialogue", "UIDialogueUnit" },
@@ -121,6 +126,11 @@ namespace UnityEngine.Host
             {
                 GameObject prefab = new GameObject(n, true);
                 Type script = Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n);
+                if (n.StartsWith("Sprite_"))
+                {
+                    // A sprite prefab shows its sprite through a SpriteRenderer.
+                    prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
+                }
                 if (script != null)
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
@@ -185,16 +195,35 @@ namespace UnityEngine.Host
             {
                 return;
             }
-            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            FillFields(c, c.gameObject, chain);
+        }
+
+        // A [Serializable] object's own UnityEngine.Object fields get blank children under a child
+        // named after the field that holds it.
+        private static void FillFields(object target, GameObject owner, List<Type> chain)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object value = f.GetValue(c);
-                    if (!IsSerialized(f) || (value is Object o ? o != null : value != null))
+                    if (!IsSerialized(f))
                     {
                         continue;
                     }
+                    object value = f.GetValue(target);
                     Type ft = f.FieldType;
+                    string n = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+                    if (value != null && !(value is Object) && HoldsObjects(ft) && chain.Count <= MaxDepth)
+                    {
+                        GameObject holder = new GameObject(n, owner.IsAsset);
+                        holder.transform.SetParent(owner.transform, false);
+                        FillFields(value, holder, new List<Type>(chain) { ft });
+                        continue;
+                    }
+                    if (value is Object o ? o != null : value != null)
+                    {
+                        continue;
+                    }
                     if (ft == typeof(string))
                     {
                         value = string.Empty;
@@ -205,15 +234,27 @@ namespace UnityEngine.Host
                     }
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        value = Child(c.gameObject, f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name, ft, chain);
+                        value = Child(owner, n, ft, chain);
                     }
                     else if (!ft.IsValueType && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         value = Activator.CreateInstance(ft);
+                        if (HoldsObjects(ft) && chain.Count <= MaxDepth)
+                        {
+                            GameObject holder = new GameObject(n, owner.IsAsset);
+                            holder.transform.SetParent(owner.transform, false);
+                            FillFields(value, holder, new List<Type>(chain) { ft });
+                        }
                     }
-                    f.SetValue(c, value);
+                    f.SetValue(target, value);
                 }
             }
+        }
+
+        private static bool HoldsObjects(Type t)
+        {
+            return !t.IsValueType && !t.IsArray && !t.IsGenericType && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+                && t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => IsSerialized(f) && typeof(Object).IsAssignableFrom(f.FieldType));
         }
 
         private static Object Child(GameObject parent, string n, Type type, List<Type> chain)
@@ -222,7 +263,7 @@ namespace UnityEngine.Host
             {
                 return Blank(type, n);
             }
-            Type script = type == typeof(GameObject) ? Script(n) : type;
+            Type script = type == typeof(GameObject) ? Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n) : type;
             if (type.IsAbstract || (script != null && chain.Contains(script)))
             {
                 return null;
@@ -233,6 +274,11 @@ namespace UnityEngine.Host
             if (c is MonoBehaviour && script.Assembly != typeof(Object).Assembly)
             {
                 Fill(c, new List<Type>(chain) { script });
+            }
+            Type extra = type != typeof(GameObject) && s_PrefabScripts.TryGetValue(n, out string extraName) ? Script(extraName) : null;
+            if (extra != null && extra != script)
+            {
+                Fill(child.AddComponent(extra), new List<Type>(chain) { extra });
             }
             return type == typeof(GameObject) ? child : (Object)c;
         }
