@@ -35,17 +35,25 @@ namespace Garvibex
 
         /// <summary>
         /// A picture's name in the player's language: Zh_CN uses the base name, another language
-        /// adds "_" and its name, as LocalizeImage does.
+        /// adds "_" and its name once, as LocalizeImage does.
         /// </summary>
         public static string GetLocalizeImageName(string name)
         {
             LanguageType language = Singleton<UserDataManager>.Instance.UserInfoData.Language;
-            return language == LanguageType.Zh_CN ? name : name + "_" + language.ToString();
+            if (language == LanguageType.Zh_CN || name.EndsWith("_" + language.ToString()))
+            {
+                return name;
+            }
+            return name + "_" + language.ToString();
         }
 
+        /// <summary>
+        /// The sprite that shows a block's skill, "SkillShow_" and the block's id, as LoadingMain
+        /// caches it.
+        /// </summary>
         public static Sprite GetSkillShowSpriteName(BlockType type)
         {
-            return SpriteUtility.GetSprite("SkillShow_" + type.ToString());
+            return SpriteUtility.GetSprite("SkillShow_" + (int)type);
         }
         #endregion
 
