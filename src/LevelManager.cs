@@ -24,6 +24,7 @@ namespace Garvibex
 
         private Level m_CurrentLevel = Level.Main;
         private Level m_LoadingLevel = Level.None;
+        private Callback m_LoadingCallback;
 
         private LevelManager()
         {
@@ -74,7 +75,8 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// The callback runs one frame after the scene has been loaded.
+        /// The callback runs one frame after the level has been loaded; for a World or Battle
+        /// level, once the Loading scene has loaded it.
         /// </summary>
         public void LoadLevel(Level level, Callback callback = null)
         {
@@ -82,7 +84,14 @@ namespace Garvibex
             if ((level == Level.World || level == Level.Battle) && m_CurrentLevel != Level.Loading)
             {
                 m_LoadingLevel = level;
+                m_LoadingCallback = callback;
+                callback = null;
                 target = Level.Loading;
+            }
+            else if (m_CurrentLevel == Level.Loading)
+            {
+                callback += m_LoadingCallback;
+                m_LoadingCallback = null;
             }
             ChangeSceneArg arg = new ChangeSceneArg();
             arg.From = m_CurrentLevel;

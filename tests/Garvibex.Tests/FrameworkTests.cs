@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.Host;
 using PelviRio;
@@ -10,30 +9,31 @@ namespace Garvibex.Tests
 {
     public class FrameworkTests
     {
-        // LoadingMain (the Loading scene's script) is not in the build yet, so the test makes its
-        // last call, loading LoadingLevel from the Loading scene, itself.
         [Fact]
         public void LoadLevelWorldPassesThroughLoadingSceneToWorld()
         {
             Engine.Reset();
+            GameDataManager.Instance.Init();
+            UserDataManager.Instance.Init();
             Engine.LoadScene("Movie");
             LevelManager.Instance.Init();
             Level left = Level.None;
             EventSystem.Instance.ChangeSceneHandler += (sender, arg) => left = arg.From;
+            int called = 0;
 
-            LevelManager.Instance.LoadLevel(Level.World);
+            LevelManager.Instance.LoadLevel(Level.World, () => called++);
             Engine.RunFrames(2);
             Assert.Equal("Loading", Engine.Scene);
             Assert.Equal(Level.Movie, left);
-            Assert.Equal(Level.Loading, LevelManager.Instance.CurrentLevel);
             Assert.Equal(Level.World, LevelManager.Instance.LoadingLevel);
+            Assert.NotNull(Object.FindObjectOfType(typeof(LoadingMain)));
+            Assert.Equal(0, called);
 
-            int called = 0;
-            LevelManager.Instance.LoadLevel(LevelManager.Instance.LoadingLevel, () => called++);
-            Engine.RunFrames(3);
+            Engine.RunFrames(120);
             Assert.Equal("World", Engine.Scene);
             Assert.Equal(Level.World, LevelManager.Instance.CurrentLevel);
             Assert.Equal(1, called);
+            Assert.Null(Object.FindObjectOfType(typeof(LoadingMain)));
         }
 
         [Fact]
