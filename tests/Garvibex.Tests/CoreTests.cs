@@ -90,6 +90,21 @@ namespace Garvibex.Tests
             } while (!pan.CheckEliminateEnd());
         }
 
+        // A skill's hit over the given cells, as a character skill hands it to the board.
+        static void Hit(CoreBlockPan pan, params Coordinate[] coords)
+        {
+            CoreMatchListUnit unit = new CoreMatchListUnit(pan[coords[0]], TriggerType.Skill);
+            for (int i = 1; i < coords.Length; i++)
+            {
+                unit.Coords.Add(coords[i]);
+            }
+            pan.AddMatchedUnit(unit);
+            pan.PreEliminate();
+            pan.MatchedUnit.Clear();
+            pan.Eliminate();
+            pan.EliminateUnits.Clear();
+        }
+
         [Fact]
         public void SwapIntoALineOfThreeClearsItAndTheColumnsFallAndRefill()
         {
@@ -156,16 +171,31 @@ namespace Garvibex.Tests
             Assert.True(Swap(pan, C(6, 7), C(6, 8)));
             Assert.Equal(MatchMethod.MatchFive, pan.MatchedUnit[0].Method);
             Settle(pan);
-            Assert.Equal(BlockType.MatchFive, pan[C(6, 7)].Type);
+            CoreBlock five = pan[C(6, 7)];
+            Assert.Equal(BlockType.MatchFive, five.Type);
 
             Assert.True(Swap(pan, C(2, 4), C(2, 5)));
             Assert.Equal(MatchMethod.MatchFourH, pan.MatchedUnit[0].Method);
             Settle(pan);
             Assert.Equal(BlockType.Skill_Warrior_MatchH, pan[C(2, 4)].Type);
 
+            // Hit, the H skill clears its whole row.
+            List<CoreBlock> row = new List<CoreBlock>();
+            for (int x = 0; x < 9; x++)
+            {
+                row.Add(pan[C(x, 4)]);
+            }
+            Hit(pan, C(2, 4));
+            Assert.True(row.TrueForAll(b => !b.IsActive));
+            pan.Generate();
+            pan.EndFalling();
+            Settle(pan);
+
             // The five swapped with a colour clears that whole colour.
-            MatchType colour = pan[C(6, 6)].MatchType;
-            Assert.True(Swap(pan, C(6, 7), C(6, 6)));
+            Coordinate below = five.Coord + new Coordinate(0, -1);
+            MatchType colour = pan[below].MatchType;
+            Assert.True(CoreDefine.IsMatchable(colour));
+            Assert.True(Swap(pan, five.Coord, below));
             pan.PreEliminate();
             pan.MatchedUnit.Clear();
             pan.Eliminate();
@@ -174,21 +204,6 @@ namespace Garvibex.Tests
                 CoreBlock block = pan[pan.ValidCoords[i]];
                 Assert.True(block == null || block.MatchType != colour);
             }
-        }
-
-        // A skill's hit over the given cells, as a character skill hands it to the board.
-        static void Hit(CoreBlockPan pan, params Coordinate[] coords)
-        {
-            CoreMatchListUnit unit = new CoreMatchListUnit(pan[coords[0]], TriggerType.Skill);
-            for (int i = 1; i < coords.Length; i++)
-            {
-                unit.Coords.Add(coords[i]);
-            }
-            pan.AddMatchedUnit(unit);
-            pan.PreEliminate();
-            pan.MatchedUnit.Clear();
-            pan.Eliminate();
-            pan.EliminateUnits.Clear();
         }
 
         [Fact]
