@@ -9,7 +9,7 @@ namespace Garvibex
 	/// built-in ones from BuildinAllData and the others from Resources/Data/&lt;name&gt;. A table
 	/// that is missing or has bad rows is reported and the others still load.
 	/// </summary>
-	public partial class GameDataManager : Singleton<GameDataManager>
+	public class GameDataManager : Singleton<GameDataManager>
 	{
 		const string DataPath = "Data/";
 
@@ -81,7 +81,7 @@ namespace Garvibex
 			LoadFile( "TipText", TipTextDataManager.Instance.LoadData );
 			LoadFile( "TipImage", TipImageDataManager.Instance.LoadData );
 
-			InitGameDataEnd( );
+			Singleton<GameManager>.Instance.InitGameDataCallBack( );
 		}
 
 		/// <summary>
@@ -91,8 +91,6 @@ namespace Garvibex
 		{
 			return id / 10000;
 		}
-
-		partial void InitGameDataEnd( );
 
 		void LoadFile( string name, Func<string, bool> load )
 		{

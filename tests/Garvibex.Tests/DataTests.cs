@@ -92,6 +92,24 @@ namespace Garvibex.Tests
         }
 
         [Fact]
+        public void FunctionsAndWantedEnemiesOpenByTheLevelIndex( )
+        {
+            Engine.Reset( );
+            Singleton<GameDataManager>.Instance.Init( );
+            UserLevelData level = Singleton<UserDataManager>.Instance.UserLevelData;
+            LevelData wanted = LevelDataManager.Instance.GetData( 151001 );
+
+            level.ResetLevel( 2 );
+            Assert.True( UnLockFuncDataManager.Instance.IsFuncUnLock( UnLockFuncType.LvUp ) );
+            Assert.False( UnLockFuncDataManager.Instance.IsFuncUnLock( UnLockFuncType.WeekBattle ) );
+            Assert.Equal( 2, wanted.GetWantedCanPlayEnemyCount( ) );
+            Assert.True( wanted.WantedEnemyList[ 2 ].IsEnemyLock( ) );
+
+            level.ResetLevel( 3 );
+            Assert.True( UnLockFuncDataManager.Instance.IsFuncUnLock( UnLockFuncType.WeekBattle ) );
+        }
+
+        [Fact]
         public void MissingTableFileIsReportedAndTheRestStillLoads( )
         {
             string file = Path.Combine( System.AppContext.BaseDirectory, "Resources", "Data", "TipText.txt" );
