@@ -6,18 +6,11 @@ namespace Garvibex.Core
     /// </summary>
     public class CheckNode
     {
-        private CheckTag m_tag;
         private CheckNodeStatus m_status = CheckNodeStatus.End;
         private bool m_isBlockSwitched;
 
         public CheckNode(CheckTag tag)
         {
-            m_tag = tag;
-        }
-
-        public CheckTag Tag
-        {
-            get { return m_tag; }
         }
 
         public CheckNodeStatus Status

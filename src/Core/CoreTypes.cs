@@ -98,8 +98,7 @@ namespace Garvibex.Core
     /// </summary>
     public enum TriggerType
     {
-        None = 0,
-        SwitchMatch,
+        SwitchMatch = 0,
         AutoFall,
         Collect,
         AutoMove,
@@ -126,14 +125,12 @@ namespace Garvibex.Core
     /// </summary>
     public enum MoleState
     {
-        MoleNormal_Idle = 0,
-        MoleNormal_Eat,
+        MoleNormal_Eat = 0,
     }
 
     public enum InjectAnimState
     {
-        InfectSource_Idle = 0,
-        InfectSource_Infect,
+        InfectSource_Infect = 0,
     }
 
     public enum EmotionType
@@ -211,8 +208,7 @@ namespace Garvibex.Core
 
     public enum SpawnRestrictType
     {
-        None = 0,
-        NotMatch,
+        NotMatch = 0,
     }
 
     /// <summary>
