@@ -6,8 +6,10 @@ namespace Garvibex.UI
 {
     /// <summary>
     /// A panel opens by scaling up, with its mask behind it when asked, and closes by scaling down
-    /// and going inactive. ShowPanel is for pop-ups, ShowPanelDirect for full-screen panels. Each
+    /// and going inactive. ShowPanel is for pop-ups; ShowPanelDirect is for full-screen panels,
+    /// which go on GameUIManager's panel stack (it hides and restores the world behind them). Each
     /// end of an animation calls the DoSomethingAfter... hook and reports the panel shown or hidden.
+    /// While a panel is open GameUIManager.InOpenPanel marks its type, so reloading it leaves it on.
     /// </summary>
     public class UIPanelBase : MonoBehaviour
     {
@@ -19,6 +21,7 @@ namespace Garvibex.UI
         #region private
         private UIPanelType m_ThisPanel = UIPanelType.None;
         private bool m_IsDirect = false;
+        private bool m_InQueue = false;
         private Callback m_CloseCallBack;
 
         private void Open(UIPanelType type, bool needMask, bool needAnim, bool isDirect)
@@ -26,6 +29,12 @@ namespace Garvibex.UI
             m_ThisPanel = type;
             m_IsDirect = isDirect;
             m_IsPanelShow = true;
+            SetInOpenPanel(true);
+            if (isDirect && !m_InQueue)
+            {
+                m_InQueue = true;
+                GameUIManager.Instance.EnQueueUI(type, m_AnimData);
+            }
             gameObject.SetActive(true);
             if (m_Mask != null)
             {
@@ -47,6 +56,11 @@ namespace Garvibex.UI
         private void Close()
         {
             m_IsPanelShow = false;
+            if (m_InQueue)
+            {
+                m_InQueue = false;
+                GameUIManager.Instance.DeQueueUI(m_ThisPanel, m_AnimData);
+            }
             transform.DOKill();
             if (m_AnimData.CloseTime > 0)
             {
@@ -62,12 +76,21 @@ namespace Garvibex.UI
         {
             gameObject.SetActive(false);
             transform.localScale = Vector3.one;
+            SetInOpenPanel(false);
             DoSomethingAfterCloseAnim();
             Callback callback = m_CloseCallBack;
             m_CloseCallBack = null;
             if (callback != null)
             {
                 callback();
+            }
+        }
+
+        private void SetInOpenPanel(bool isOpen)
+        {
+            if (m_ThisPanel != UIPanelType.None)
+            {
+                GameUIManager.Instance.InOpenPanel[m_ThisPanel] = isOpen;
             }
         }
 
@@ -124,7 +147,8 @@ namespace Garvibex.UI
         }
 
         /// <summary>
-        /// Closes a full-screen panel; showMainUI is false when another full-screen panel follows.
+        /// Closes a full-screen panel and takes it off the panel stack; showMainUI is false when
+        /// another full-screen panel follows.
         /// </summary>
         public void ClosePanelDirect(bool showMainUI = true)
         {
@@ -132,10 +156,11 @@ namespace Garvibex.UI
         }
 
         /// <summary>
-        /// Leaves this full-screen panel for another one, which the callback opens.
+        /// Leaves this full-screen panel for the panel type, which the callback opens.
         /// </summary>
         public void ChangePanelDirect(UIPanelType type, Callback callback)
         {
+            GameUIManager.Instance.LastChangePanelType = type;
             ClosePanelDirect(false);
             if (callback != null)
             {

@@ -121,6 +121,32 @@ namespace Garvibex.Tests
         }
 
         [Fact]
+        public void FullScreenPanelHidesTheWorldUntilItCloses()
+        {
+            Engine.Reset();
+            GameDataManager.Instance.Init();
+            UserDataManager.Instance.Init();
+            Engine.LoadScene("World");
+            LevelManager.Instance.Init();
+            Engine.RunFrames(5);
+            string camera = string.Empty;
+            EventSystem.Instance.HideWorldCameraHandler += (sender, arg) => camera += arg.isHide ? "hide " : "show ";
+            AssetManager.Instance.LoadUIScript<UIPanelBase>("WorldMainPanel", null).ShowPanelDirect(UIPanelType.WorldMain);
+            UIPanelBase panel = AssetManager.Instance.LoadUIScript<UIPanelBase>("ActivePanel", null);
+
+            panel.ShowPanelDirect(UIPanelType.ActivePanel, false);
+            Engine.RunFrames(20);
+            Assert.Equal("hide ", camera);
+            Assert.True(GameUIManager.Instance.InOpenPanel[UIPanelType.ActivePanel]);
+
+            panel.ClosePanelDirect(true);
+            Engine.RunFrames(20);
+            Assert.Equal("hide show ", camera);
+            Assert.False(GameUIManager.Instance.InOpenPanel[UIPanelType.ActivePanel]);
+            Assert.False(panel.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void TimeManagerFollowsTheServerClockAndTheDebugShift()
         {
             Engine.Reset();
