@@ -79,7 +79,7 @@ namespace GameServer
             MemoryStream body = new MemoryStream();
             context.Request.InputStream.CopyTo(body);
             JsonObject request = key != null ? m_Protobuf.decode(key, body.ToArray())
-                : (JsonObject)SimpleJson.SimpleJson.DeserializeObject(Encoding.UTF8.GetString(body.ToArray()));
+                : body.Length == 0 ? new JsonObject() : (JsonObject)SimpleJson.SimpleJson.DeserializeObject(Encoding.UTF8.GetString(body.ToArray()));
             JsonObject respond = new JsonObject();
             respond["CmdId"] = id;
             respond["Code"] = 0;

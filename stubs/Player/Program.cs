@@ -45,9 +45,16 @@ public static class Program
         {
             case "frames":
                 int n = words.Length > 1 ? int.Parse(words[1]) : 1;
+                System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
                 for (int i = 0; i < n && !Engine.QuitRequested; i++)
                 {
                     Engine.RunFrames(1);
+                    // A frame lasts 1/30 s of wall time too, so server replies arrive as on a device.
+                    long wait = (i + 1) * 1000L / 30 - clock.ElapsedMilliseconds;
+                    if (wait > 0)
+                    {
+                        System.Threading.Thread.Sleep((int)wait);
+                    }
                 }
                 break;
             case "look":

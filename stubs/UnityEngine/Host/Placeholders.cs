@@ -37,6 +37,12 @@ namespace UnityEngine.Host
             { "HummerPlot", "PlotManager" },
         };
 
+        // Prefab name -> the prefabs it holds as children (the GameManager prefab holds the UI root).
+        private static readonly Dictionary<string, string[]> s_PrefabChildren = new Dictionary<string, string[]>
+        {
+            { "GameManager", new[] { "GameUIManager" } },
+        };
+
         private const int MaxDepth = 6;
         private static readonly Dictionary<string, Type> s_Scripts = new Dictionary<string, Type>();
         private static readonly Dictionary<(string, Type), Object> s_Assets = new Dictionary<(string, Type), Object>();
@@ -139,6 +145,12 @@ namespace UnityEngine.Host
                 {
                     // The game's sprites are prefabs "Sprite_<name>" holding a SpriteRenderer.
                     prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
+                }
+                foreach (string c in s_PrefabChildren.TryGetValue(n, out string[] children) ? children : new string[0])
+                {
+                    GameObject child = new GameObject(c, true);
+                    child.transform.SetParent(prefab.transform, false);
+                    Fill(child.AddComponent(Script(c)), new List<Type> { Script(c) });
                 }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
