@@ -83,6 +83,10 @@ namespace Garvibex
         public event EventHandler<BlockSwitchArg> BlockSwitchHandler;
         public event EventHandler<DamageToEnemyEventArg> DamageToEnemyHandler;
         public event EventHandler<RefreshLimitArg> RefreshLimitHandler;
+        public event EventHandler<EliminateArg> EliminateHandler;
+        public event EventHandler<EliminateCollectArg> EliminateCollectHandler;
+        public event EventHandler<EliminateEndArg> EliminateEndHandler;
+        public event EventHandler<BattleInitArg> BattleInitEnd;
         public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
         #endregion
 
@@ -315,6 +319,21 @@ namespace Garvibex
         public void FireRefreshNewMaskEvent(object sender, RefreshNewMaskArg arg)
         {
             Fire(RefreshNewMaskHandler, sender, arg);
+        }
+
+        public void FireEliminateEvent(object sender, EliminateArg arg)
+        {
+            Fire(EliminateHandler, sender, arg);
+        }
+
+        public void FireEliminateCollectEvent(object sender, EliminateCollectArg arg)
+        {
+            Fire(EliminateCollectHandler, sender, arg);
+        }
+
+        public void FireEliminateEndEvent(object sender, EliminateEndArg arg)
+        {
+            Fire(EliminateEndHandler, sender, arg);
         }
         #endregion
     }

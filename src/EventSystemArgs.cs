@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using PelviRio;
 using Garvibex.UI;
+using Garvibex.Core;
 
 namespace Garvibex
 {
@@ -151,5 +153,36 @@ namespace Garvibex
         public AddType type;
         public int count;
         public bool BuyAddMove;
+    }
+
+    /// <summary>
+    /// Cleared elements by id, of one elimination.
+    /// </summary>
+    public class EliminateArg : EventArgs
+    {
+        public Dictionary<int, int> Counter;
+    }
+
+    public class EliminateCollectArg : EventArgs
+    {
+        public List<CoreCommand> Commands = new List<CoreCommand>();
+    }
+
+    /// <summary>
+    /// A round's eliminations are over: what they add up to, whether the round was a swap and
+    /// whether MoLi may use her skill.
+    /// </summary>
+    public class EliminateEndArg : EventArgs
+    {
+        public CoreEliminateInfoCommand Command;
+        public bool IsSwtich;
+        public bool IsMoLiCanUseSkill;
+    }
+
+    public class BattleInitArg : EventArgs
+    {
+        public LevelData LevelData;
+        public bool IsTutorial;
+        public int TutorialId;
     }
 }
