@@ -26,11 +26,6 @@ namespace Garvibex.UI
 
         private void Open(UIPanelType type, bool needMask, bool needAnim, bool isDirect)
         {
-            // A full-screen panel joins GameUIManager's stack once per opening.
-            if (isDirect && !m_IsPanelShow)
-            {
-                GameUIManager.Instance.EnQueueUI(type, m_AnimData);
-            }
             m_ThisPanel = type;
             m_IsDirect = isDirect;
             m_IsPanelShow = true;
@@ -60,10 +55,6 @@ namespace Garvibex.UI
 
         private void Close()
         {
-            if (m_IsDirect && m_IsPanelShow)
-            {
-                GameUIManager.Instance.DeQueueUI(m_ThisPanel, m_AnimData);
-            }
             m_IsPanelShow = false;
             if (m_InQueue)
             {
