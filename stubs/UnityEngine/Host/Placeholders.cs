@@ -135,11 +135,6 @@ namespace UnityEngine.Host
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
                 }
-                else if (n.StartsWith("Sprite_"))
-                {
-                    // The game's sprites are prefabs "Sprite_<name>" holding a SpriteRenderer.
-                    prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
-                }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
             else
