@@ -141,11 +141,6 @@ namespace UnityEngine.Host
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
                 }
-                else if (n.StartsWith("Sprite_"))
-                {
-                    // The game's sprites are prefabs "Sprite_<name>" holding a SpriteRenderer.
-                    prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
-                }
                 foreach (string c in s_PrefabChildren.TryGetValue(n, out string[] children) ? children : new string[0])
                 {
                     GameObject child = new GameObject(c, true);
