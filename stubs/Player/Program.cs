@@ -1,4 +1,4 @@
-// Stands in for the Unity player: opens the start scene, then runs frames and sends the typed commands (frames, look, call, down/drag/up/click, quit).
+// Stands in for the Unity player: opens the start scene, then runs frames and sends the typed commands (frames, look, call, down/drag/up/click, key, pause/resume, quit).
 using System;
 using System.Globalization;
 using System.IO;
@@ -57,6 +57,13 @@ public static class Program
                     }
                 }
                 break;
+            case "key":
+                Engine.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                break;
+            case "pause":
+            case "resume":
+                Engine.Pause(words[0] == "pause");
+                break;
             case "look":
                 Console.WriteLine("scene " + Engine.Scene + ", frame " + Math.Round(Time.time * 30f));
                 foreach (GameObject root in Engine.Roots)
@@ -78,7 +85,7 @@ public static class Program
                 }
                 break;
             default:
-                Console.WriteLine("! commands: frames N | look | call <path> <method> [args] | down|drag|up|click <path> [dx dy] | quit");
+                Console.WriteLine("! commands: frames N | look | call <path> <method> [args] | down|drag|up|click <path> [dx dy] | key <KeyCode> | pause | resume | quit");
                 break;
         }
     }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input, Touch, TouchPhase and KeyCode: no keys or touches reach the game this way (the player sends pointer events).
+// Stands in for UnityEngine.Input, Touch, TouchPhase and KeyCode: no touches reach the game this way (the player sends pointer events); a key the player presses is down for one frame.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -33,9 +33,12 @@ namespace UnityEngine
             throw new System.IndexOutOfRangeException("Index out of bounds.");
         }
 
+        internal static KeyCode s_KeyDown;
+        internal static int s_KeyFrame = -1;
+
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return key == s_KeyDown && Time.s_Frame == s_KeyFrame;
         }
     }
 }

@@ -84,6 +84,13 @@ namespace UnityEngine.Host
             return Loop.FindPath(path.Trim('/'));
         }
 
+        /// <summary>The key is down during the next frame (the Android back key is Escape).</summary>
+        public static void Key(KeyCode key)
+        {
+            Input.s_KeyDown = key;
+            Input.s_KeyFrame = Time.s_Frame + 1;
+        }
+
         /// <summary>The app goes to the background (true) or comes back: OnApplicationPause and OnApplicationFocus to every active script.</summary>
         public static void Pause(bool paused)
         {

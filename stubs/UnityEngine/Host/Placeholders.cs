@@ -28,6 +28,7 @@ namespace UnityEngine.Host
             { "LevelPanel", "UILevelPanel" },
             { "CharPrefab", "CharSystemShowItem" },
             { "LvUpButton", "ButtonAutoSize" },
+            { "WeekBattleButton", "LocalizeText" },
             { "DailyGird", "UGUI_ScrollRectEx" },
             { "WeeklyGird", "UGUI_ScrollRectEx" },
             { "GameEndPanel", "UIGameEndPanel" },
@@ -35,6 +36,12 @@ namespace UnityEngine.Host
             { "_BattlePlotDialogue", "UIDialogueUnit" },
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
+        };
+
+        // Child name -> the engine components it carries besides its script (a button's image).
+        private static readonly Dictionary<string, Type[]> s_ChildComponents = new Dictionary<string, Type[]>
+        {
+            { "WeekBattleButton", new[] { typeof(UI.Image) } },
         };
 
         // Prefab name -> the prefabs it holds as children (the GameManager prefab holds the UI root).
@@ -282,6 +289,10 @@ namespace UnityEngine.Host
             }
             GameObject child = new GameObject(n, parent.IsAsset);
             child.transform.SetParent(parent.transform, false);
+            foreach (Type t in s_ChildComponents.TryGetValue(n, out Type[] types) ? types : Type.EmptyTypes)
+            {
+                child.AddComponent(t);
+            }
             Component c = script == null ? null : child.GetComponent(script) ?? child.AddComponent(script);
             if (c is MonoBehaviour && script.Assembly != typeof(Object).Assembly)
             {
