@@ -131,5 +131,79 @@ namespace Garvibex.Tests
             }
             Assert.True(failed.Count == 0, string.Join("\n", failed));
         }
+        [Fact]
+        public void ExitButtonClosesThePanelAndTheFullScreenPanelBelowComesBack()
+        {
+            GameUIManager ui = StartUI();
+            ui.OpenPackagePanel();
+            ui.OpenStarQuestPanel();
+            Engine.RunFrames(30);
+            StarQuestPanel below = Object.FindObjectOfType<StarQuestPanel>();
+            ui.OpenWorldTreePanel();
+            Engine.RunFrames(30);
+            WorldTreePanel top = Object.FindObjectOfType<WorldTreePanel>();
+            Assert.NotEqual(Vector3.zero, below.transform.localPosition);
+
+            top.OnExitButtonClick();
+            Engine.RunFrames(30);
+
+            Assert.False(top.gameObject.activeSelf);
+            Assert.True(below.gameObject.activeInHierarchy);
+            Assert.Equal(Vector3.zero, below.transform.localPosition);
+        }
+
+        [Fact]
+        public void FreeCallBadgeShowsWhileTheFreeDrawIsReady()
+        {
+            GameUIManager ui = StartUI();
+            GameObject button = new GameObject("CallButton");
+            NewMaskItem item = button.AddComponent<NewMaskItem>();
+            item.m_Type = NewMaskItemType.Single;
+            item.m_SignType = NewMaskType.FreeCall;
+            Engine.RunFrames(1);
+            Assert.True(button.transform.Find("NewMask").gameObject.activeSelf);
+
+            UserDataManager.Instance.UserCurrencyData.SetFreeCallTime();
+            ui.RefreshNewMask(NewMaskType.FreeCall);
+
+            Assert.False(ui.GetIsNewMask(NewMaskType.FreeCall));
+            Assert.False(button.transform.Find("NewMask").gameObject.activeSelf);
+        }
+
+        // The slot badge shows in the 14-17 h and 19-22 h windows only, while that window's play
+        // is still open.
+        [Theory]
+        [InlineData(15, true)]
+        [InlineData(12, false)]
+        [InlineData(20, true)]
+        [InlineData(22, false)]
+        public void SlotBadgeShowsOnlyInItsTimeWindows(int hour, bool badge)
+        {
+            GameUIManager ui = StartUI();
+            DateTime local = new DateTime(2026, 12, 14, hour, 30, 0, DateTimeKind.Local);
+            TimeManager.Instance.SetServerTime((long)(local.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+
+            ui.RefreshNewMask(NewMaskType.Slot);
+
+            Assert.Equal(badge, ui.GetIsNewMask(NewMaskType.Slot));
+        }
+
+        [Fact]
+        public void CharStoreBadgeShowsOnceItIsUnlockedAndThePiecesMakeACharacter()
+        {
+            GameUIManager ui = StartUI();
+            UserDataManager.Instance.AddItem(99103, 30);
+            ui.RefreshNewMask(NewMaskType.CharStore);
+            Assert.False(ui.GetIsNewMask(NewMaskType.CharStore));
+
+            UserDataManager.Instance.UserLevelData.PassAllLevel();
+            UserDataManager.Instance.UserPackageData.UseItem(99103, 1);
+            ui.RefreshNewMask(NewMaskType.CharStore);
+            Assert.False(ui.GetIsNewMask(NewMaskType.CharStore));
+
+            UserDataManager.Instance.AddItem(99103, 1);
+            ui.RefreshNewMask(NewMaskType.CharStore);
+            Assert.True(ui.GetIsNewMask(NewMaskType.CharStore));
+        }
     }
 }
