@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Host;
+using Garvibex;
+using Garvibex.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Garvibex.Tests
+{
+    public class PlotTests
+    {
+        private static GameUIManager StartUI()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
+            string dir = Path.Combine(Path.GetTempPath(), "GarvibexPlotTests");
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+            Engine.PersistentDataPath = dir;
+            Object.Instantiate(Resources.Load<GameObject>("GameUIManager"));
+            GameDataManager.Instance.Init();
+            Engine.RunFrames(10);
+            return GameUIManager.Instance;
+        }
+
+        [Fact]
+        public void TutorialPlotRunsItsStepsThenEndsAndIsSaved()
+        {
+            GameUIManager ui = StartUI();
+            int ended = 0;
+            int endEvents = 0;
+            EventSystem.Instance.TutorialEndHandler += (sender, arg) => endEvents += arg.ID == 171001 ? 1 : 0;
+            ui.StartTutorial(TutorialDataManager.Instance.GetData(171001), () => ended++);
+            Assert.True(ui.InTutorial);
+
+            Engine.RunFrames(30);
+            UIDialogueUnit dialogue = Object.FindObjectOfType<UIDialogueUnit>();
+            Assert.Equal(TutorialPlotDataManager.Instance.GetData(17100101).PlotString, dialogue.Content.text);
+            Assert.True(dialogue.Tip.gameObject.activeSelf);
+            Assert.Equal(0, ended);
+
+            // The button moves on to the wait step, which ends after its one second.
+            dialogue.OnButtonPress();
+            Engine.RunFrames(20);
+            Assert.Equal(0, ended);
+            Engine.RunFrames(20);
+            Assert.Equal(1, ended);
+            Assert.Equal(1, endEvents);
+            Assert.False(ui.InTutorial);
+            Assert.True(UserDataManager.Instance.UserInfoData.IsTutorialComplete(TutorialType.Hummer));
+            Engine.RunFrames(1);
+            Assert.Null(Object.FindObjectOfType<PlotManager>());
+        }
+
+        [Fact]
+        public void ForceClosedTutorialLeavesNoPlotAndNoCallback()
+        {
+            GameUIManager ui = StartUI();
+            int ended = 0;
+            ui.StartTutorial(TutorialDataManager.Instance.GetData(171001), () => ended++);
+            Engine.RunFrames(5);
+            ui.ForceCloseTutorial();
+            Engine.RunFrames(60);
+            Assert.Null(Object.FindObjectOfType<PlotManager>());
+            Assert.Null(Object.FindObjectOfType<UIDialogueUnit>());
+            Assert.Equal(0, ended);
+            Assert.False(ui.InTutorial);
+        }
+    }
+}
