@@ -105,7 +105,11 @@ namespace Garvibex.Tests
                 Case(UIPanelType.SlotPanel, typeof(SlotPanel), () => ui.OpenSlotPanel(), "ActiveName", () => ActiveDataManager.Instance.GetActiveDataByType(ActiveType.Slot).ActiveName),
                 Case(UIPanelType.HighLevelPanel, typeof(HighLevelPanel), () => ui.StartLevel(LevelDataManager.Instance.GetAllHighLevelByPool(1)), null, null),
                 Case(UIPanelType.WantedPanel, typeof(WantedPanel), () => { user.UserLevelData.PassAllLevel(); ui.OpenWantedPanel(); }, null, null),
+                Case(UIPanelType.WantedEndPanel, typeof(WantedEndPanel), () => ui.OpenWantedEndPanel(-1, 0, 1234, null), "Score", () => "1234"),
                 Case(UIPanelType.WeekBattlePanel, typeof(WeekBattlePanel), () => ui.OpenWeekBattlePanel(), null, null),
+                Case(UIPanelType.WeekBattleEndPanel, typeof(WeekBattleEndPanel), () => ui.OpenWeekBattleEndPanel(new List<BlockLimitData> { new BlockLimitData(CollectType.Bear_TwoFour, 3) }, 50, null), "Score", () => "X3"),
+                Case(UIPanelType.SignDesPanel, typeof(SignDesPanel), () => { ui.OpenActivePanel(); Object.FindObjectOfType<ActivePanel>().OnSignDesButtonClick(); }, null, null),
+                Case(UIPanelType.PackageInfoPanel, typeof(PackageInfo), () => { ui.OpenPackagePanel(); Object.FindObjectOfType<PackageInfo>().InitInfo(new EquipItemData(coat, EquipState.None, -1), null); }, "ItemName", () => coat.Data.ItemName),
             };
             List<string> failed = new List<string>();
             foreach (PanelCase c in cases)
