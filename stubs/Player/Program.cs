@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.UI;
@@ -44,10 +45,17 @@ public static class Program
         switch (words[0])
         {
             case "frames":
+                // Frames are paced at 30 a second, as on a device, so network replies arrive in time.
                 int n = words.Length > 1 ? int.Parse(words[1]) : 1;
+                System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
                 for (int i = 0; i < n && !Engine.QuitRequested; i++)
                 {
                     Engine.RunFrames(1);
+                    int ahead = (int)((i + 1) * 1000 / 30 - clock.ElapsedMilliseconds);
+                    if (ahead > 0)
+                    {
+                        Thread.Sleep(ahead);
+                    }
                 }
                 break;
             case "look":

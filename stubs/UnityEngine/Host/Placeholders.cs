@@ -37,6 +37,13 @@ namespace UnityEngine.Host
             { "HummerPlot", "PlotManager" },
         };
 
+        // Prefab name -> the scripts of the children it holds besides its own script (the GameManager
+        // prefab holds the UI root, which nothing else loads).
+        private static readonly Dictionary<string, string[]> s_PrefabChildren = new Dictionary<string, string[]>
+        {
+            { "GameManager", new[] { "GameUIManager" } },
+        };
+
         private const int MaxDepth = 6;
         private static readonly Dictionary<string, Type> s_Scripts = new Dictionary<string, Type>();
         private static readonly Dictionary<(string, Type), Object> s_Assets = new Dictionary<(string, Type), Object>();
@@ -134,6 +141,10 @@ namespace UnityEngine.Host
                 if (script != null)
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
+                }
+                foreach (string child in s_PrefabChildren.TryGetValue(n, out string[] children) ? children : new string[0])
+                {
+                    Child(prefab, child, typeof(GameObject), new List<Type>());
                 }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
