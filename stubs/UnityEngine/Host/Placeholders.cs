@@ -37,8 +37,7 @@ namespace UnityEngine.Host
             { "HummerPlot", "PlotManager" },
         };
 
-        // Prefab name -> the scripts of the children it holds besides its own script (the GameManager
-        // prefab holds the UI root, which nothing else loads).
+        // Prefab name -> the prefabs it holds as children (the GameManager prefab holds the UI root).
         private static readonly Dictionary<string, string[]> s_PrefabChildren = new Dictionary<string, string[]>
         {
             { "GameManager", new[] { "GameUIManager" } },
@@ -142,9 +141,11 @@ namespace UnityEngine.Host
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
                 }
-                foreach (string child in s_PrefabChildren.TryGetValue(n, out string[] children) ? children : new string[0])
+                foreach (string c in s_PrefabChildren.TryGetValue(n, out string[] children) ? children : new string[0])
                 {
-                    Child(prefab, child, typeof(GameObject), new List<Type>());
+                    GameObject child = new GameObject(c, true);
+                    child.transform.SetParent(prefab.transform, false);
+                    Fill(child.AddComponent(Script(c)), new List<Type> { Script(c) });
                 }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
