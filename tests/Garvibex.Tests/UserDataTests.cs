@@ -15,6 +15,7 @@ namespace Garvibex.Tests
         {
             Engine.Reset();
             Engine.PersistentDataPath = m_Dir;
+            UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("GameUIManager"));
             Singleton<GameDataManager>.Instance.Init();
         }
 
@@ -119,6 +120,24 @@ namespace Garvibex.Tests
             Assert.False(data.UserPackageData.UseItem(90016, 4));
             Assert.True(data.UserPackageData.UseItem(90016, 2));
             Assert.Equal(1, Reload().UserPackageData.GetItemCount(90016));
+        }
+    
+        [Fact]
+        public void DrawWithTooFewCoinsSpendsNothing()
+        {
+            UserDataManager data = Reload();
+            data.UserCurrencyData.SetFreeCallTime();
+            data.AddCoin(GameConfigDataManager.Instance.CallOneStoreCost - 1);
+            GameUIManager.Instance.Init();
+            GameUIManager.Instance.OpenCallStorePanel();
+            CallStorePanel panel = (CallStorePanel)UnityEngine.Object.FindObjectOfType(typeof(CallStorePanel));
+
+            panel.OnCallOneButtonClick();
+
+            data = Reload();
+            Assert.Equal(GameConfigDataManager.Instance.CallOneStoreCost - 1, data.UserCurrencyData.Coin);
+            Assert.Empty(data.UserPackageData.GetAllItem());
+            Assert.Null(data.UserCharacterData.GetCharacterHad(60003));
         }
     }
 }
