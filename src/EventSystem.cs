@@ -1,4 +1,6 @@
 using System;
+using Garvibex.Battle;
+using Garvibex.Core;
 using Garvibex.UI;
 
 namespace Garvibex
@@ -84,6 +86,17 @@ namespace Garvibex
         public event EventHandler<DamageToEnemyEventArg> DamageToEnemyHandler;
         public event EventHandler<RefreshLimitArg> RefreshLimitHandler;
         public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
+        public event EventHandler<BattleInitArg> BattleInitEnd;
+        public event EventHandler<BattlePassLevelLimitArg> BattlePassLevelLimitHandler;
+        public event EventHandler<BattlePlayerStateChangeArg> BattlePlayerStateChangeEventHandler;
+        public event EventHandler<ShowAddMoveArg> ShowAddMoveHandler;
+        public event EventHandler<BlockProperArg> BlockProperHandler;
+        public event EventHandler<SkillReadyToPanArg> SkillReadyToPanHandler;
+        public event EventHandler<SkillToPanEventArg> SkillToPanEventHandler;
+        public event EventHandler<EliminateArg> EliminateHandler;
+        public event EventHandler<EliminateEndArg> EliminateEndHandler;
+        public event EventHandler<EliminateCollectArg> EliminateCollectHandler;
+        public event EventHandler<LevelFailArg> LevelFailHandler;
         #endregion
 
         #region fire
@@ -315,6 +328,66 @@ namespace Garvibex
         public void FireRefreshNewMaskEvent(object sender, RefreshNewMaskArg arg)
         {
             Fire(RefreshNewMaskHandler, sender, arg);
+        }
+
+        public void FireBattleFailEvent(object sender, EventArgs arg)
+        {
+            Fire(BattleFailHandler, sender, arg);
+        }
+
+        public void FireBattleTurnEndEvent(object sender, BattleTurnEndArg arg)
+        {
+            Fire(BattleTurnEndHandler, sender, arg);
+        }
+
+        public void FireLastBonusEvent(object sender, EnterLastBonusArg arg)
+        {
+            Fire(LastBonusHandler, sender, arg);
+        }
+
+        public void FirePlayerSkillStateEvent(object sender, PlayerSkillStateArg arg)
+        {
+            Fire(PlayerSkillStateHandler, sender, arg);
+        }
+
+        public void FireBattleInitEndEvent(object sender, BattleInitArg arg)
+        {
+            Fire(BattleInitEnd, sender, arg);
+        }
+
+        public void FireBattlePassLevelLimitEvent(object sender, BattlePassLevelLimitArg arg)
+        {
+            Fire(BattlePassLevelLimitHandler, sender, arg);
+        }
+
+        public void FireShowAddMoveEvent(object sender, ShowAddMoveArg arg)
+        {
+            Fire(ShowAddMoveHandler, sender, arg);
+        }
+
+        public void FireBlockProperEvent(object sender, BlockProperArg arg)
+        {
+            Fire(BlockProperHandler, sender, arg);
+        }
+
+        public void FireEliminateEvent(object sender, EliminateArg arg)
+        {
+            Fire(EliminateHandler, sender, arg);
+        }
+
+        public void FireEliminateEndEvent(object sender, EliminateEndArg arg)
+        {
+            Fire(EliminateEndHandler, sender, arg);
+        }
+
+        public void FireEliminateCollectEvent(object sender, EliminateCollectArg arg)
+        {
+            Fire(EliminateCollectHandler, sender, arg);
+        }
+
+        public void FireLevelFailEvent(object sender, LevelFailArg arg)
+        {
+            Fire(LevelFailHandler, sender, arg);
         }
         #endregion
     }

@@ -167,6 +167,23 @@ namespace Garvibex
 			}
 		}
 
+		/// <summary>
+		/// The goal shown at the level's start: each target's count and block name.
+		/// </summary>
+		public string TargetText
+		{
+			get
+			{
+				List<string> parts = new List<string>();
+				for (int i = 0; i < m_CollectTarget.Count; i++)
+				{
+					BlockInstanceData block = BlockInstanceDataManager.Instance.GetData((int)m_CollectTarget[i].Type);
+					parts.Add(m_CollectTarget[i].Count + " " + (block != null ? block.EditorName : m_CollectTarget[i].Type.ToString()));
+				}
+				return string.Join(", ", parts.ToArray());
+			}
+		}
+
 		public List<WantedData> WantedEnemyList
 		{
 			get

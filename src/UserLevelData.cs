@@ -118,6 +118,30 @@ namespace Garvibex
 			return count;
 		}
 
+		/// <summary>
+		/// Records a won level: its best stars and score are kept, and a normal level beyond the
+		/// furthest passed one becomes the current level.
+		/// </summary>
+		public void PassLevel(int levelId, int star, int score)
+		{
+			if (GetLevelStar(levelId) < star)
+			{
+				m_Stars[levelId] = star;
+			}
+			if (GetScoreByLevelid(levelId) < score)
+			{
+				m_Scores[levelId] = score;
+			}
+			LevelData data = LevelDataManager.Instance.GetData(levelId);
+			if (data != null && data.LevelType == LevelType.Normal && levelId > m_CurrentLevel)
+			{
+				m_CurrentLevel = levelId;
+				m_CurrentLevelIndex = GameUtility.GetLevelByLevelId(levelId);
+			}
+			m_FailCount = 0;
+			UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
+		}
+
 		public void IncreaseFailCount()
 		{
 			m_FailCount++;

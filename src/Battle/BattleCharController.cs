@@ -3,10 +3,17 @@ using UnityEngine;
 namespace Garvibex.Battle
 {
     /// <summary>
-    /// A character in the battle. Board commands name one as their target; its members come with
-    /// the battle.
+    /// A character in the battle and the side it fights on. Board commands name one as their
+    /// target.
     /// </summary>
     public class BattleCharController : MonoBehaviour
     {
+        private CharacterGroup m_charGroup;
+
+        public CharacterGroup CharGroup
+        {
+            get { return m_charGroup; }
+            set { m_charGroup = value; }
+        }
     }
 }

@@ -3,5 +3,6 @@ namespace Garvibex.Battle
     public enum GameEndType
     {
         Fail,
+        Win,
     }
 }

@@ -10,6 +10,7 @@ namespace Garvibex.Core
     {
         #region MemberVariables
         protected CoreBlockPan m_pan;
+        private PuzzleBlockWrapper m_wrapper;
         private BlockInstanceData m_data = new BlockInstanceData();
         private BlockBuffData m_buffData;
         private Coordinate m_coord;
@@ -88,6 +89,19 @@ namespace Garvibex.Core
         public int LifeCD
         {
             get { return m_data.TurnData.LifeCD; }
+        }
+
+        /// <summary>
+        /// The view drawing this block on the board, null while it has none.
+        /// </summary>
+        public PuzzleBlockWrapper Wrapper
+        {
+            get { return m_wrapper; }
+        }
+
+        public void SetWrapper(PuzzleBlockWrapper wrapper)
+        {
+            m_wrapper = wrapper;
         }
 
         /// <summary>

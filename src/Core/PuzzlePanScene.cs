@@ -1374,7 +1374,7 @@ namespace Garvibex.Core
                     CoreMatchListUnit matchInfo1 = m_pan.CheckMatchSingle(m_switchingPair [0].Block.Coord);
 					CoreMatchListUnit matchInfo2 = m_pan.CheckMatchSingle(m_switchingPair [1].Block.Coord);
 
-                    if (matchInfo1.Method != FindBlockMethods.None || matchInfo2.Method != FindBlockMethods.None) {
+                    if (matchInfo1.Method != MatchMethod.None || matchInfo2.Method != MatchMethod.None) {
                         PlaceTwoWrapper(m_switchingPair[0], m_switchingPair[1]);
                         m_pan.AddMatchedUnit(matchInfo1);
                         m_pan.AddMatchedUnit(matchInfo2);
@@ -2273,9 +2273,9 @@ namespace Garvibex.Core
 
             FireCollectCommand(commmand);
             
-            EliminateArg arg = new EliminateArg();
-            arg.Counter = commmand.counter.Counter;
-            EventSystem.Instance.FireEliminateEvent(this,arg);
+            EliminateArg eliminateArg = new EliminateArg();
+            eliminateArg.Counter = commmand.counter.Counter;
+            EventSystem.Instance.FireEliminateEvent(this,eliminateArg);
            
             // The eliminate node ends after the longest block explode time, so the fall stage does
             // not start while blocks are still exploding.

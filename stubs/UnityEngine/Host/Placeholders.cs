@@ -182,24 +182,57 @@ namespace UnityEngine.Host
                 || (!t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")));
         }
 
+        // Prefab lists the game's code indexes by a fixed count ("Script.field" -> count of blank elements).
+        private static readonly Dictionary<string, int> s_ListSizes = new Dictionary<string, int>
+        {
+            { "BattleTargetPanel.m_TargetObjList", 4 },
+            { "BattleTargetPanel.m_TargetTop", 4 },
+        };
+
         // Every null serialized field gets a blank value: "" for strings, empty lists and arrays, a new
-        // [Serializable] object, and for UnityEngine.Object types a blank child (or blank asset).
+        // [Serializable] object, and for UnityEngine.Object types a blank child (or blank asset). The
+        // UnityEngine.Object fields of [Serializable] objects are filled the same way, and a list named
+        // in s_ListSizes gets its count of blank elements.
         private static void Fill(Component c, List<Type> chain)
         {
             if (c == null || chain.Count > MaxDepth)
             {
                 return;
             }
-            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            FillFields(c, c.GetType(), c.gameObject, chain);
+        }
+
+        private static void FillFields(object target, Type type, GameObject go, List<Type> chain)
+        {
+            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object value = f.GetValue(c);
-                    if (!IsSerialized(f) || (value is Object o ? o != null : value != null))
+                    if (!IsSerialized(f))
                     {
                         continue;
                     }
+                    object value = f.GetValue(target);
                     Type ft = f.FieldType;
+                    string n = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+                    if (value is IList list && list.Count == 0 && s_ListSizes.TryGetValue(t.Name + "." + f.Name, out int size) && ft.IsGenericType)
+                    {
+                        Type et = ft.GetGenericArguments()[0];
+                        for (int i = 0; i < size; i++)
+                        {
+                            list.Add(Element(go, n + i, et, chain));
+                        }
+                        continue;
+                    }
+                    if (value != null && !(value is Object) && IsSerializableClass(value.GetType()))
+                    {
+                        FillFields(value, value.GetType(), go, chain);
+                        continue;
+                    }
+                    if (value is Object o ? o != null : value != null)
+                    {
+                        continue;
+                    }
                     if (ft == typeof(string))
                     {
                         value = string.Empty;
@@ -210,15 +243,37 @@ namespace UnityEngine.Host
                     }
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        value = Child(c.gameObject, f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name, ft, chain);
+                        value = Child(go, n, ft, chain);
                     }
                     else if (!ft.IsValueType && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         value = Activator.CreateInstance(ft);
+                        if (IsSerializableClass(ft))
+                        {
+                            FillFields(value, ft, go, chain);
+                        }
                     }
-                    f.SetValue(c, value);
+                    f.SetValue(target, value);
                 }
             }
+        }
+
+        private static bool IsSerializableClass(Type t)
+        {
+            return !t.IsValueType && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+        }
+
+        private static object Element(GameObject parent, string n, Type type, List<Type> chain)
+        {
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return Child(parent, n, type, chain);
+            }
+            object element = Activator.CreateInstance(type);
+            GameObject holder = new GameObject(n, parent.IsAsset);
+            holder.transform.SetParent(parent.transform, false);
+            FillFields(element, type, holder, chain);
+            return element;
         }
 
         private static Object Child(GameObject parent, string n, Type type, List<Type> chain)
