@@ -85,17 +85,17 @@ namespace Garvibex
         public event EventHandler<BlockSwitchArg> BlockSwitchHandler;
         public event EventHandler<DamageToEnemyEventArg> DamageToEnemyHandler;
         public event EventHandler<RefreshLimitArg> RefreshLimitHandler;
-        public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
+        public event EventHandler<EliminateArg> EliminateHandler;
+        public event EventHandler<EliminateCollectArg> EliminateCollectHandler;
+        public event EventHandler<EliminateEndArg> EliminateEndHandler;
         public event EventHandler<BattleInitArg> BattleInitEnd;
+        public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
         public event EventHandler<BattlePassLevelLimitArg> BattlePassLevelLimitHandler;
         public event EventHandler<BattlePlayerStateChangeArg> BattlePlayerStateChangeEventHandler;
         public event EventHandler<ShowAddMoveArg> ShowAddMoveHandler;
         public event EventHandler<BlockProperArg> BlockProperHandler;
         public event EventHandler<SkillReadyToPanArg> SkillReadyToPanHandler;
         public event EventHandler<SkillToPanEventArg> SkillToPanEventHandler;
-        public event EventHandler<EliminateArg> EliminateHandler;
-        public event EventHandler<EliminateEndArg> EliminateEndHandler;
-        public event EventHandler<EliminateCollectArg> EliminateCollectHandler;
         public event EventHandler<LevelFailArg> LevelFailHandler;
         #endregion
 
@@ -330,6 +330,21 @@ namespace Garvibex
             Fire(RefreshNewMaskHandler, sender, arg);
         }
 
+        public void FireEliminateEvent(object sender, EliminateArg arg)
+        {
+            Fire(EliminateHandler, sender, arg);
+        }
+
+        public void FireEliminateCollectEvent(object sender, EliminateCollectArg arg)
+        {
+            Fire(EliminateCollectHandler, sender, arg);
+        }
+
+        public void FireEliminateEndEvent(object sender, EliminateEndArg arg)
+        {
+            Fire(EliminateEndHandler, sender, arg);
+        }
+
         public void FireBattleFailEvent(object sender, EventArgs arg)
         {
             Fire(BattleFailHandler, sender, arg);
@@ -368,21 +383,6 @@ namespace Garvibex
         public void FireBlockProperEvent(object sender, BlockProperArg arg)
         {
             Fire(BlockProperHandler, sender, arg);
-        }
-
-        public void FireEliminateEvent(object sender, EliminateArg arg)
-        {
-            Fire(EliminateHandler, sender, arg);
-        }
-
-        public void FireEliminateEndEvent(object sender, EliminateEndArg arg)
-        {
-            Fire(EliminateEndHandler, sender, arg);
-        }
-
-        public void FireEliminateCollectEvent(object sender, EliminateCollectArg arg)
-        {
-            Fire(EliminateCollectHandler, sender, arg);
         }
 
         public void FireLevelFailEvent(object sender, LevelFailArg arg)

@@ -4,16 +4,6 @@ using System.Collections.Generic;
 namespace Garvibex.Battle
 {
     /// <summary>
-    /// Sent by BattleMain once the level is set up.
-    /// </summary>
-    public class BattleInitArg : EventArgs
-    {
-        public LevelData LevelData;
-        public bool IsTutorial;
-        public int TutorialId;
-    }
-
-    /// <summary>
     /// The level's goals left: the enemy goal (type) and the blocks still to collect.
     /// </summary>
     public class BattlePassLevelLimitArg : EventArgs

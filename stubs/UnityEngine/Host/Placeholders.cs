@@ -21,15 +21,26 @@ namespace UnityEngine.Host
             { "FBMain", new[] { "FBMain" } },
         };
 
-        // Prefab name -> its script, where the two names differ (UI panels loaded by UIPanelType name).
+        // Prefab or child name -> the script it carries, where the two names differ (UI panels loaded
+        // by UIPanelType name, prefabs held in fields, a button's helper script).
         private static readonly Dictionary<string, string> s_PrefabScripts = new Dictionary<string, string>
         {
             { "LevelPanel", "UILevelPanel" },
+            { "CharPrefab", "CharSystemShowItem" },
+            { "LvUpButton", "ButtonAutoSize" },
+            { "DailyGird", "UGUI_ScrollRectEx" },
+            { "WeeklyGird", "UGUI_ScrollRectEx" },
             { "GameEndPanel", "UIGameEndPanel" },
             { "CharacterSystemPanel", "CharacterSystemManager" },
             { "_BattlePlotDialogue", "UIDialogueUnit" },
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
+        };
+
+        // Prefab name -> the prefabs it holds as children (the GameManager prefab holds the UI root).
+        private static readonly Dictionary<string, string[]> s_PrefabChildren = new Dictionary<string, string[]>
+        {
+            { "GameManager", new[] { "GameUIManager" } },
         };
 
         private const int MaxDepth = 6;
@@ -121,14 +132,20 @@ namespace UnityEngine.Host
             {
                 GameObject prefab = new GameObject(n, true);
                 Type script = Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n);
+                if (n.StartsWith("Sprite_"))
+                {
+                    // A sprite prefab shows its sprite through a SpriteRenderer.
+                    prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
+                }
                 if (script != null)
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
                 }
-                else if (n.StartsWith("Sprite_"))
+                foreach (string c in s_PrefabChildren.TryGetValue(n, out string[] children) ? children : new string[0])
                 {
-                    // The game's sprites are prefabs "Sprite_<name>" holding a SpriteRenderer.
-                    prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
+                    GameObject child = new GameObject(c, true);
+                    child.transform.SetParent(prefab.transform, false);
+                    Fill(child.AddComponent(Script(c)), new List<Type> { Script(c) });
                 }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
@@ -182,7 +199,7 @@ namespace UnityEngine.Host
                 || (!t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")));
         }
 
-        // Prefab lists the game's code indexes by a fixed count ("Script.field" -> count of blank elements).
+        // Prefab lists the game's code indexes up to a fixed count: "Script.field" -> blank elements.
         private static readonly Dictionary<string, int> s_ListSizes = new Dictionary<string, int>
         {
             { "BattleTargetPanel.m_TargetObjList", 4 },
@@ -190,21 +207,21 @@ namespace UnityEngine.Host
         };
 
         // Every null serialized field gets a blank value: "" for strings, empty lists and arrays, a new
-        // [Serializable] object, and for UnityEngine.Object types a blank child (or blank asset). The
-        // UnityEngine.Object fields of [Serializable] objects are filled the same way, and a list named
-        // in s_ListSizes gets its count of blank elements.
+        // [Serializable] object, and for UnityEngine.Object types a blank child (or blank asset).
         private static void Fill(Component c, List<Type> chain)
         {
             if (c == null || chain.Count > MaxDepth)
             {
                 return;
             }
-            FillFields(c, c.GetType(), c.gameObject, chain);
+            FillFields(c, c.gameObject, chain);
         }
 
-        private static void FillFields(object target, Type type, GameObject go, List<Type> chain)
+        // A [Serializable] object's own UnityEngine.Object fields get blank children under a child
+        // named after the field that holds it.
+        private static void FillFields(object target, GameObject owner, List<Type> chain)
         {
-            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -215,18 +232,29 @@ namespace UnityEngine.Host
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     string n = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
-                    if (value is IList list && list.Count == 0 && s_ListSizes.TryGetValue(t.Name + "." + f.Name, out int size) && ft.IsGenericType)
+                    if (value is IList list && list.Count == 0 && ft.IsGenericType && s_ListSizes.TryGetValue(t.Name + "." + f.Name, out int size))
                     {
                         Type et = ft.GetGenericArguments()[0];
                         for (int i = 0; i < size; i++)
                         {
-                            list.Add(Element(go, n + i, et, chain));
+                            if (typeof(Object).IsAssignableFrom(et))
+                            {
+                                list.Add(Child(owner, n + i, et, chain));
+                                continue;
+                            }
+                            object element = Activator.CreateInstance(et);
+                            GameObject holder = new GameObject(n + i, owner.IsAsset);
+                            holder.transform.SetParent(owner.transform, false);
+                            FillFields(element, holder, new List<Type>(chain) { et });
+                            list.Add(element);
                         }
                         continue;
                     }
-                    if (value != null && !(value is Object) && IsSerializableClass(value.GetType()))
+                    if (value != null && !(value is Object) && HoldsObjects(ft) && chain.Count <= MaxDepth)
                     {
-                        FillFields(value, value.GetType(), go, chain);
+                        GameObject holder = new GameObject(n, owner.IsAsset);
+                        holder.transform.SetParent(owner.transform, false);
+                        FillFields(value, holder, new List<Type>(chain) { ft });
                         continue;
                     }
                     if (value is Object o ? o != null : value != null)
@@ -243,14 +271,16 @@ namespace UnityEngine.Host
                     }
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        value = Child(go, n, ft, chain);
+                        value = Child(owner, n, ft, chain);
                     }
                     else if (!ft.IsValueType && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         value = Activator.CreateInstance(ft);
-                        if (IsSerializableClass(ft))
+                        if (HoldsObjects(ft) && chain.Count <= MaxDepth)
                         {
-                            FillFields(value, ft, go, chain);
+                            GameObject holder = new GameObject(n, owner.IsAsset);
+                            holder.transform.SetParent(owner.transform, false);
+                            FillFields(value, holder, new List<Type>(chain) { ft });
                         }
                     }
                     f.SetValue(target, value);
@@ -258,22 +288,10 @@ namespace UnityEngine.Host
             }
         }
 
-        private static bool IsSerializableClass(Type t)
+        private static bool HoldsObjects(Type t)
         {
-            return !t.IsValueType && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
-        }
-
-        private static object Element(GameObject parent, string n, Type type, List<Type> chain)
-        {
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                return Child(parent, n, type, chain);
-            }
-            object element = Activator.CreateInstance(type);
-            GameObject holder = new GameObject(n, parent.IsAsset);
-            holder.transform.SetParent(parent.transform, false);
-            FillFields(element, type, holder, chain);
-            return element;
+            return !t.IsValueType && !t.IsArray && !t.IsGenericType && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+                && t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => IsSerialized(f) && typeof(Object).IsAssignableFrom(f.FieldType));
         }
 
         private static Object Child(GameObject parent, string n, Type type, List<Type> chain)
@@ -282,7 +300,7 @@ namespace UnityEngine.Host
             {
                 return Blank(type, n);
             }
-            Type script = type == typeof(GameObject) ? Script(n) : type;
+            Type script = type == typeof(GameObject) ? Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n) : type;
             if (type.IsAbstract || (script != null && chain.Contains(script)))
             {
                 return null;
@@ -293,6 +311,11 @@ namespace UnityEngine.Host
             if (c is MonoBehaviour && script.Assembly != typeof(Object).Assembly)
             {
                 Fill(c, new List<Type>(chain) { script });
+            }
+            Type extra = type != typeof(GameObject) && s_PrefabScripts.TryGetValue(n, out string extraName) ? Script(extraName) : null;
+            if (extra != null && extra != script)
+            {
+                Fill(child.AddComponent(extra), new List<Type>(chain) { extra });
             }
             return type == typeof(GameObject) ? child : (Object)c;
         }
