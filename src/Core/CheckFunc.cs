@@ -1,44 +1,19 @@
 namespace Garvibex.Core
 {
     /// <summary>
-    /// One between-turn check of the board: its test, what it does when the test holds, and
-    /// whether it runs again after a swap.
+    /// A between-turn check: its test, its perform, and whether it runs only after a swap.
     /// </summary>
     public class CheckFunc
     {
-        private CheckDelegate m_CheckFunc;
-        private PerformDelegate m_PerformFunc;
-        private bool m_ShouldCheckAfterSwitch;
+        public CheckDelegate checkFunc;
+        public PerformDelegate performFunc;
+        public bool shouldCheckAfterSwitch;
 
-        public CheckFunc(CheckDelegate checkFunc, PerformDelegate performFunc, bool shouldCheckAfterSwitch)
+        public CheckFunc(CheckDelegate check, PerformDelegate perform, bool checkAfterSwitch)
         {
-            m_CheckFunc = checkFunc;
-            m_PerformFunc = performFunc;
-            m_ShouldCheckAfterSwitch = shouldCheckAfterSwitch;
-        }
-
-        public CheckDelegate checkFunc
-        {
-            get
-            {
-                return m_CheckFunc;
-            }
-        }
-
-        public PerformDelegate performFunc
-        {
-            get
-            {
-                return m_PerformFunc;
-            }
-        }
-
-        public bool shouldCheckAfterSwitch
-        {
-            get
-            {
-                return m_ShouldCheckAfterSwitch;
-            }
+            checkFunc = check;
+            performFunc = perform;
+            shouldCheckAfterSwitch = checkAfterSwitch;
         }
     }
 }
