@@ -69,12 +69,18 @@ namespace Garvibex.Tests
         public void DamagedSaveIsReadFromItsBackup()
         {
             UserDataManager data = Reload();
+            data.UserInfoData.Name = "Mira";
             data.AddCoin(70);
             data.SaveBackUp();
+            data.UserInfoData.Name = "Noor";
+            data.WriterToFile(UserDataType.InfoData);
             data.AddCoin(5);
+            Damage("InfoData");
             Damage("CurrencyData");
 
-            Assert.Equal(70, Reload().UserCurrencyData.Coin);
+            data = Reload();
+            Assert.Equal("Mira", data.UserInfoData.Name);
+            Assert.Equal(70, data.UserCurrencyData.Coin);
         }
 
         [Fact]
