@@ -209,5 +209,39 @@ namespace Garvibex.Tests
             ui.RefreshNewMask(NewMaskType.CharStore);
             Assert.True(ui.GetIsNewMask(NewMaskType.CharStore));
         }
+        [Fact]
+        public void RewardsShowOneAtATimeInTheOrderTheyCame()
+        {
+            GameUIManager ui = StartUI();
+            ui.OpenGetRewardPanel(new List<UserItemData> { new UserItemData(90016, 2), new UserItemData(90015, 1) });
+            Engine.RunFrames(30);
+            GetRewardPanel panel = Object.FindObjectOfType<GetRewardPanel>();
+            Assert.Equal(ItemDataManager.Instance.GetData(90016).ItemName, TextOf(panel, "ItemName"));
+
+            panel.OnExitButtonClick();
+            Engine.RunFrames(30);
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(ItemDataManager.Instance.GetData(90015).ItemName, TextOf(panel, "ItemName"));
+
+            panel.OnExitButtonClick();
+            Engine.RunFrames(30);
+            Assert.False(panel.gameObject.activeSelf);
+        }
+
+        // A lock released by nobody clears itself after 10 s, unless it was taken as unsafe.
+        [Fact]
+        public void ScreenLockClearsItselfAfterTenSecondsUnlessTakenUnsafe()
+        {
+            GameUIManager ui = StartUI();
+            ui.LockScreen(true);
+            Engine.RunFrames(290);
+            Assert.True(ui.m_ScreenLock.activeSelf);
+            Engine.RunFrames(20);
+            Assert.False(ui.m_ScreenLock.activeSelf);
+
+            ui.LockScreen(true, false);
+            Engine.RunFrames(400);
+            Assert.True(ui.m_ScreenLock.activeSelf);
+        }
     }
 }
