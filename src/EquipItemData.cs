@@ -26,7 +26,7 @@ namespace Garvibex
 		}
 
 		public EquipItemData( UserItemData data, EquipState state, int limit )
-			: this( data.Data, state, limit )
+			: this( data.Data ?? new ItemData( ), state, limit )
 		{
 			m_EquipItemCount = data.Count;
 		}

@@ -16,7 +16,7 @@ namespace Garvibex.UI
     {
         public Text m_Title;
         public RectTransform m_GirdContent;
-        public string m_PreViewItemName;
+        public string m_PreViewItemName = "CallPreViewItem";
         public GameObject m_loadingImage;
 
         List<CallPreViewItem> m_PreViewItem = new List<CallPreViewItem>();

@@ -23,10 +23,15 @@ namespace Garvibex.UI
                 Singleton<EventSystem>.Instance.GetSharedRewardHandler += OnGetSharedReward;
             }
             Refresh();
+            Singleton<PlatFormManager>.Instance.TryGetSharedReward = true;
         }
 
         public void PanelExit()
         {
+            if (Singleton<PlatFormManager>.Instance != null)
+            {
+                Singleton<PlatFormManager>.Instance.TryGetSharedReward = false;
+            }
             if (m_Registed && Singleton<EventSystem>.Instance != null)
             {
                 Singleton<EventSystem>.Instance.GetSharedRewardHandler -= OnGetSharedReward;

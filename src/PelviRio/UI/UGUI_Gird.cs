@@ -33,12 +33,23 @@ namespace PelviRio.UI
             }
         }
 
-        private DragItem CreateItem()
+        private DragItem CreateItem(IDragItemData data)
         {
-            DragItem item = AssetManager.Instance.LoadUIScript<DragItem>(m_ItemName, m_Scroll.content);
+            string name = m_ItemName;
+            // A grid given no item name shows each data as the item named after its class
+            // (PackageItemData: PackageItem), or after a base class's.
+            for (System.Type t = data.GetType(); string.IsNullOrEmpty(name) && t != null; t = t.BaseType)
+            {
+                string n = t.Name.EndsWith("Data") ? t.Name.Substring(0, t.Name.Length - 4) : null;
+                if (n != null && t.Assembly.GetType(t.Namespace + "." + n) != null)
+                {
+                    name = n;
+                }
+            }
+            DragItem item = AssetManager.Instance.LoadUIScript<DragItem>(name, m_Scroll.content);
             if (item == null)
             {
-                GameDebug.LogError("UGUI_Gird item has no DragItem: " + m_ItemName);
+                GameDebug.LogError("UGUI_Gird item has no DragItem: " + name);
             }
             return item;
         }
@@ -150,7 +161,7 @@ namespace PelviRio.UI
         {
             for (int i = m_Items.Count; i < m_Datas.Count; i++)
             {
-                DragItem item = CreateItem();
+                DragItem item = CreateItem(m_Datas[i]);
                 if (item == null)
                 {
                     return;

@@ -276,8 +276,20 @@ namespace UnityEngine.Host
                 return Blank(type, n);
             }
             Type script = type == typeof(GameObject) ? Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n) : type;
-            if (type.IsAbstract || (script != null && chain.Contains(script)))
+            if (type.IsAbstract)
             {
+                return null;
+            }
+            if (script != null && chain.Contains(script))
+            {
+                // A field of a script an ancestor carries refers back to that ancestor (a page's owner panel).
+                for (Transform p = parent.transform; p != null; p = p.parent)
+                {
+                    if (p.GetComponent(script) != null)
+                    {
+                        return p.GetComponent(script);
+                    }
+                }
                 return null;
             }
             GameObject child = new GameObject(n, parent.IsAsset);
