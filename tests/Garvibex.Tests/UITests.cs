@@ -105,7 +105,11 @@ namespace Garvibex.Tests
                 Case(UIPanelType.SlotPanel, typeof(SlotPanel), () => ui.OpenSlotPanel(), "ActiveName", () => ActiveDataManager.Instance.GetActiveDataByType(ActiveType.Slot).ActiveName),
                 Case(UIPanelType.HighLevelPanel, typeof(HighLevelPanel), () => ui.StartLevel(LevelDataManager.Instance.GetAllHighLevelByPool(1)), null, null),
                 Case(UIPanelType.WantedPanel, typeof(WantedPanel), () => { user.UserLevelData.PassAllLevel(); ui.OpenWantedPanel(); }, null, null),
+                Case(UIPanelType.WantedEndPanel, typeof(WantedEndPanel), () => ui.OpenWantedEndPanel(-1, 0, 1234, null), "Score", () => "1234"),
                 Case(UIPanelType.WeekBattlePanel, typeof(WeekBattlePanel), () => ui.OpenWeekBattlePanel(), null, null),
+                Case(UIPanelType.WeekBattleEndPanel, typeof(WeekBattleEndPanel), () => ui.OpenWeekBattleEndPanel(new List<BlockLimitData> { new BlockLimitData(CollectType.Bear_TwoFour, 3) }, 50, null), "Score", () => "X3"),
+                Case(UIPanelType.SignDesPanel, typeof(SignDesPanel), () => { ui.OpenActivePanel(); Object.FindObjectOfType<ActivePanel>().OnSignDesButtonClick(); }, null, null),
+                Case(UIPanelType.PackageInfoPanel, typeof(PackageInfo), () => { ui.OpenPackagePanel(); Object.FindObjectOfType<PackageInfo>().InitInfo(new EquipItemData(coat, EquipState.None, -1), null); }, "ItemName", () => coat.Data.ItemName),
             };
             List<string> failed = new List<string>();
             foreach (PanelCase c in cases)
@@ -130,6 +134,114 @@ namespace Garvibex.Tests
                 }
             }
             Assert.True(failed.Count == 0, string.Join("\n", failed));
+        }
+        [Fact]
+        public void ExitButtonClosesThePanelAndTheFullScreenPanelBelowComesBack()
+        {
+            GameUIManager ui = StartUI();
+            ui.OpenPackagePanel();
+            ui.OpenStarQuestPanel();
+            Engine.RunFrames(30);
+            StarQuestPanel below = Object.FindObjectOfType<StarQuestPanel>();
+            ui.OpenWorldTreePanel();
+            Engine.RunFrames(30);
+            WorldTreePanel top = Object.FindObjectOfType<WorldTreePanel>();
+            Assert.NotEqual(Vector3.zero, below.transform.localPosition);
+
+            top.OnExitButtonClick();
+            Engine.RunFrames(30);
+
+            Assert.False(top.gameObject.activeSelf);
+            Assert.True(below.gameObject.activeInHierarchy);
+            Assert.Equal(Vector3.zero, below.transform.localPosition);
+        }
+
+        [Fact]
+        public void FreeCallBadgeShowsWhileTheFreeDrawIsReady()
+        {
+            GameUIManager ui = StartUI();
+            GameObject button = new GameObject("CallButton");
+            NewMaskItem item = button.AddComponent<NewMaskItem>();
+            item.m_Type = NewMaskItemType.Single;
+            item.m_SignType = NewMaskType.FreeCall;
+            Engine.RunFrames(1);
+            Assert.True(button.transform.Find("NewMask").gameObject.activeSelf);
+
+            UserDataManager.Instance.UserCurrencyData.SetFreeCallTime();
+            ui.RefreshNewMask(NewMaskType.FreeCall);
+
+            Assert.False(ui.GetIsNewMask(NewMaskType.FreeCall));
+            Assert.False(button.transform.Find("NewMask").gameObject.activeSelf);
+        }
+
+        // The slot badge shows in the 14-17 h and 19-22 h windows only, while that window's play
+        // is still open.
+        [Theory]
+        [InlineData(15, true)]
+        [InlineData(12, false)]
+        [InlineData(20, true)]
+        [InlineData(22, false)]
+        public void SlotBadgeShowsOnlyInItsTimeWindows(int hour, bool badge)
+        {
+            GameUIManager ui = StartUI();
+            DateTime local = new DateTime(2026, 12, 14, hour, 30, 0, DateTimeKind.Local);
+            TimeManager.Instance.SetServerTime((long)(local.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+
+            ui.RefreshNewMask(NewMaskType.Slot);
+
+            Assert.Equal(badge, ui.GetIsNewMask(NewMaskType.Slot));
+        }
+
+        [Fact]
+        public void CharStoreBadgeShowsOnceItIsUnlockedAndThePiecesMakeACharacter()
+        {
+            GameUIManager ui = StartUI();
+            UserDataManager.Instance.AddItem(99103, 30);
+            ui.RefreshNewMask(NewMaskType.CharStore);
+            Assert.False(ui.GetIsNewMask(NewMaskType.CharStore));
+
+            UserDataManager.Instance.UserLevelData.PassAllLevel();
+            UserDataManager.Instance.UserPackageData.UseItem(99103, 1);
+            ui.RefreshNewMask(NewMaskType.CharStore);
+            Assert.False(ui.GetIsNewMask(NewMaskType.CharStore));
+
+            UserDataManager.Instance.AddItem(99103, 1);
+            ui.RefreshNewMask(NewMaskType.CharStore);
+            Assert.True(ui.GetIsNewMask(NewMaskType.CharStore));
+        }
+        [Fact]
+        public void RewardsShowOneAtATimeInTheOrderTheyCame()
+        {
+            GameUIManager ui = StartUI();
+            ui.OpenGetRewardPanel(new List<UserItemData> { new UserItemData(90016, 2), new UserItemData(90015, 1) });
+            Engine.RunFrames(30);
+            GetRewardPanel panel = Object.FindObjectOfType<GetRewardPanel>();
+            Assert.Equal(ItemDataManager.Instance.GetData(90016).ItemName, TextOf(panel, "ItemName"));
+
+            panel.OnExitButtonClick();
+            Engine.RunFrames(30);
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal(ItemDataManager.Instance.GetData(90015).ItemName, TextOf(panel, "ItemName"));
+
+            panel.OnExitButtonClick();
+            Engine.RunFrames(30);
+            Assert.False(panel.gameObject.activeSelf);
+        }
+
+        // A lock released by nobody clears itself after 10 s, unless it was taken as unsafe.
+        [Fact]
+        public void ScreenLockClearsItselfAfterTenSecondsUnlessTakenUnsafe()
+        {
+            GameUIManager ui = StartUI();
+            ui.LockScreen(true);
+            Engine.RunFrames(290);
+            Assert.True(ui.m_ScreenLock.activeSelf);
+            Engine.RunFrames(20);
+            Assert.False(ui.m_ScreenLock.activeSelf);
+
+            ui.LockScreen(true, false);
+            Engine.RunFrames(400);
+            Assert.True(ui.m_ScreenLock.activeSelf);
         }
     }
 }

@@ -15,6 +15,7 @@ namespace Garvibex.Tests
         {
             Engine.Reset();
             Engine.PersistentDataPath = m_Dir;
+            UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("GameUIManager"));
             Singleton<GameDataManager>.Instance.Init();
         }
 
@@ -68,12 +69,18 @@ namespace Garvibex.Tests
         public void DamagedSaveIsReadFromItsBackup()
         {
             UserDataManager data = Reload();
+            data.UserInfoData.Name = "Mira";
             data.AddCoin(70);
             data.SaveBackUp();
+            data.UserInfoData.Name = "Noor";
+            data.WriterToFile(UserDataType.InfoData);
             data.AddCoin(5);
+            Damage("InfoData");
             Damage("CurrencyData");
 
-            Assert.Equal(70, Reload().UserCurrencyData.Coin);
+            data = Reload();
+            Assert.Equal("Mira", data.UserInfoData.Name);
+            Assert.Equal(70, data.UserCurrencyData.Coin);
         }
 
         [Fact]
@@ -119,6 +126,24 @@ namespace Garvibex.Tests
             Assert.False(data.UserPackageData.UseItem(90016, 4));
             Assert.True(data.UserPackageData.UseItem(90016, 2));
             Assert.Equal(1, Reload().UserPackageData.GetItemCount(90016));
+        }
+    
+        [Fact]
+        public void DrawWithTooFewCoinsSpendsNothing()
+        {
+            UserDataManager data = Reload();
+            data.UserCurrencyData.SetFreeCallTime();
+            data.AddCoin(GameConfigDataManager.Instance.CallOneStoreCost - 1);
+            GameUIManager.Instance.Init();
+            GameUIManager.Instance.OpenCallStorePanel();
+            CallStorePanel panel = (CallStorePanel)UnityEngine.Object.FindObjectOfType(typeof(CallStorePanel));
+
+            panel.OnCallOneButtonClick();
+
+            data = Reload();
+            Assert.Equal(GameConfigDataManager.Instance.CallOneStoreCost - 1, data.UserCurrencyData.Coin);
+            Assert.Empty(data.UserPackageData.GetAllItem());
+            Assert.Null(data.UserCharacterData.GetCharacterHad(60003));
         }
     }
 }
