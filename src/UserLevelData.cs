@@ -137,6 +137,13 @@ namespace Garvibex
 			{
 				m_CurrentLevel = levelId;
 				m_CurrentLevelIndex = GameUtility.GetLevelByLevelId(levelId);
+				foreach (int next in LevelDataManager.Instance.GetLevelIdsByIndex(m_CurrentLevelIndex + 1))
+				{
+					if (UnLockLevelDataManager.Instance.GetData(next) != null && !m_UnLockedLevels.Contains(next))
+					{
+						m_TryUnLockLevel = next;
+					}
+				}
 			}
 			m_FailCount = 0;
 			UserDataManager.Instance.WriterToFile(UserDataType.LevelData);

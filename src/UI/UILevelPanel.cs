@@ -29,7 +29,14 @@ namespace Garvibex.UI
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
             UserCurrencyData currency = Singleton<UserDataManager>.Instance.UserCurrencyData;
-            if (currency.IsInUnLimitEnergyTime())
+            if (m_LevelData.LevelType == LevelType.High)
+            {
+                // HighLevelPanel took the energy; the play uses one of the day's tries.
+                Singleton<UserDataManager>.Instance.UserInfoData.StartHighLevel(m_LevelData.LevelPool);
+                Singleton<UserDataManager>.Instance.UserInfoData.AddDailyTaskCount(DailyTaskType.HighLevel);
+                LevelManager.Instance.LoadLevel(Level.Battle, null);
+            }
+            else if (currency.IsInUnLimitEnergyTime())
             {
                 StartBattle();
             }

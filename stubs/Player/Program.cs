@@ -170,6 +170,10 @@ public static class Program
         {
             return Enum.Parse(type, text);
         }
+        if (type == typeof(System.Collections.Generic.List<int>))
+        {
+            return text.Split(',').Select(int.Parse).ToList();
+        }
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 }

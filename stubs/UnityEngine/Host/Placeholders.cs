@@ -36,6 +36,9 @@ namespace UnityEngine.Host
             { "_BattlePlotDialogue", "UIDialogueUnit" },
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
+            { "SevenDayReward", "SevenDayRewardPanel" },
+            { "OneRMBBuy", "OneRMBBuyPanel" },
+            { "SixRMBBuy", "OneRMBBuyPanel" },
         };
 
         // Child name -> the engine components it carries besides its script (a button's image).
@@ -211,6 +214,11 @@ namespace UnityEngine.Host
         {
             { "BattleTargetPanel.m_TargetObjList", 4 },
             { "BattleTargetPanel.m_TargetTop", 4 },
+            { "SevenDayRewardPanel.m_RewardItem", 7 },
+            { "SevenDayRewardItem.m_RewardItems", 2 },
+            { "UnLockPanel.m_FriendIcon", 3 },
+            { "WorldMainPanel.m_CharButtons", 3 },
+            { "WorldMainPanel.m_InfoButtons", 3 },
         };
 
         // Every null serialized field gets a blank value: "" for strings, empty lists and arrays, a new
