@@ -1,12 +1,155 @@
+using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Garvibex.Proto.Common;
+using PelviRio;
 using SimpleJson;
 using UnityEngine;
+using UnityEngine.Host;
 using Xunit;
 
 namespace Garvibex.Tests
 {
     public class NetworkTests
     {
+        private static GameServer.Server s_Server;
+        private static string s_Url;
+
+        /// <summary>
+        /// The stand-in server on a free loopback port, and the network layer pointed at it.
+        /// </summary>
+        private static void StartNetwork()
+        {
+            if (s_Server == null)
+            {
+                int port = FreePort(out TcpListener probe);
+                probe.Stop();
+                s_Server = new GameServer.Server();
+                s_Server.Start(port);
+                s_Url = "http://127.0.0.1:" + port + "/";
+            }
+            MonoBehaviour host = new GameObject("GameManager").AddComponent<MonoBehaviour>();
+            // The game's handlers that build so far, as HandlerFactory registers them.
+            HandlerFactoryBase handlers = new HandlerFactoryBase(new ProtocolFactoryBase());
+            handlers.RegisterHandler(new HttpCallBackHandler<UploadAllUserDataCmd>());
+            handlers.RegisterHandler(new HttpCallBackHandler<FetchUserDataCmd>());
+            handlers.RegisterHandler(new CheckOrderIdHandler());
+            handlers.RegisterHandler(new RespondLogHandler<UpLoadIAPCmd>());
+            NetworkManager.Instance.Init(s_Url, handlers, host);
+            NetworkManager.Instance.SetServerURL(ServerType.Game, s_Url);
+            NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
+            NetworkManager.Instance.SetServerURL(ServerType.BI, s_Url);
+        }
+
+        private static int FreePort(out TcpListener listener)
+        {
+            listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        /// <summary>
+        /// Frames as GameManager.Update runs them, until done or 3000 frames (100 s of game time).
+        /// </summary>
+        private static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 3000 && !done(); i++)
+            {
+                NetworkManager.Instance.Update();
+                Engine.RunFrames(1);
+                Thread.Sleep(1);
+            }
+        }
+
+        [Fact]
+        public void UploadedSaveComesBackOnFetch()
+        {
+            StartNetwork();
+            List<ProtocolMessage> replies = new List<ProtocolMessage>();
+            EventHandler<HttpCallBackArg> collect = (sender, arg) => replies.Add(arg.message);
+            EventSystem.Instance.HttpCBHandler += collect;
+
+            UploadAllUserDataCmd upload = new UploadAllUserDataCmd();
+            upload.SocialUserID = "wx-upload";
+            upload.DeviceID = "device-1";
+            upload.Progress = 12;
+            upload.LevelContent = "{\"CurrentLevel\":150012}";
+            upload.CurrencyContent = "{\"Coin\":340,\"Cash\":25}";
+            upload.InfoContent = upload.CharacterContent = upload.NoticeContent = upload.PackageContent = "{}";
+            upload.ShowResult = 1;
+            Assert.True(NetworkManager.Instance.Send(upload));
+            RunUntil(() => replies.Count == 1);
+
+            FetchUserDataCmd fetch = new FetchUserDataCmd();
+            fetch.SocialUserID = "wx-upload";
+            fetch.DeviceID = "device-2";
+            fetch.Force = 1;
+            Assert.True(NetworkManager.Instance.Send(fetch));
+            RunUntil(() => replies.Count == 2);
+            EventSystem.Instance.HttpCBHandler -= collect;
+
+            UploadAllUserDataCmd uploaded = Assert.IsType<UploadAllUserDataCmd>(replies[0]);
+            Assert.Equal(CmdCode.RespondSuccess, uploaded.code);
+            Assert.Equal(1, uploaded.ShowResult);
+            FetchUserDataCmd fetched = Assert.IsType<FetchUserDataCmd>(replies[1]);
+            Assert.Equal(CmdCode.RespondSuccess, fetched.code);
+            Assert.Equal(1, fetched.RespondCode);
+            Assert.Equal(upload.LevelContent, fetched.LevelContent);
+            Assert.Equal(12, fetched.ServerProgress);
+            Assert.Equal(340, fetched.ServerCoin);
+            Assert.Equal(25, fetched.ServerCash);
+        }
+
+        [Fact]
+        public void OrderCheckComesBackUnpaid()
+        {
+            StartNetwork();
+            CheckOrderIdCmd reply = null;
+            EventHandler<CheckOrderBackArg> collect = (sender, arg) => reply = arg.cmd.OrderId == "1797200000-10001-6-0" ? arg.cmd : reply;
+            EventSystem.Instance.CheckOrderBackHandler += collect;
+
+            UpLoadIAPCmd iap = new UpLoadIAPCmd();
+            iap.OrderId = "1797200000-10001-6-0";
+            iap.UDID = "10001";
+            iap.ProductId = "coin_6";
+            iap.Price = 6;
+            NetworkManager.Instance.Send(iap);
+            CheckOrderIdCmd check = new CheckOrderIdCmd();
+            check.OrderId = iap.OrderId;
+            NetworkManager.Instance.Send(check);
+            RunUntil(() => reply != null);
+            EventSystem.Instance.CheckOrderBackHandler -= collect;
+
+            Assert.Equal(CmdCode.RespondSuccess, reply.code);
+            Assert.Equal("coin_6", reply.ProductName);
+            Assert.NotEqual(1, reply.RespondCode);
+        }
+
+        [Fact]
+        public void CommandWhoseServerDoesNotAnswerReachesItsHandlerAsTimeOut()
+        {
+            StartNetwork();
+            int port = FreePort(out TcpListener silent);
+            NetworkManager.Instance.SetServerURL(ServerType.Pay, "http://127.0.0.1:" + port + "/");
+            CheckOrderIdCmd reply = null;
+            EventHandler<CheckOrderBackArg> collect = (sender, arg) => reply = arg.cmd;
+            EventSystem.Instance.CheckOrderBackHandler += collect;
+
+            CheckOrderIdCmd check = new CheckOrderIdCmd();
+            check.OrderId = "never-answered";
+            Assert.True(NetworkManager.Instance.Send(check));
+            // A second check of an order waits for the first to end.
+            Assert.False(NetworkManager.Instance.Send(new CheckOrderIdCmd()));
+            RunUntil(() => reply != null);
+            EventSystem.Instance.CheckOrderBackHandler -= collect;
+            NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
+            silent.Stop();
+
+            Assert.Equal(CmdCode.TimeOut, reply.code);
+        }
+
         [Fact]
         public void ProtobufMessageEncodesAndDecodesBackToTheSameFields()
         {
