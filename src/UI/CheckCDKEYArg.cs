@@ -1,0 +1,9 @@
+using System;
+
+namespace Garvibex.UI
+{
+    public class CheckCDKEYArg : EventArgs
+    {
+        public int code;
+    }
+}
