@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SimpleJson;
 using Garvibex.UI;
 using PelviRio;
+using Garvibex.Proto.Common;
 
 namespace Garvibex
 {
@@ -175,6 +176,11 @@ namespace Garvibex
 			{
 				m_CharRewards.Add(id);
 			}
+		}
+
+		public bool IsCharRewardGet(int id)
+		{
+			return m_CharRewards.Contains(id);
 		}
 
 		internal bool IsSignToday()

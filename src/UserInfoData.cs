@@ -5,6 +5,9 @@ using SimpleJson;
 using PelviRio;
 using PelviRio.UI;
 using Garvibex.UI;
+using Datas;
+using Common;
+using Datas;
 
 namespace Garvibex
 {
@@ -507,6 +510,11 @@ namespace Garvibex
 			return m_HighLevelBuyTime.TryGetValue(pool, out count) ? count : 0;
 		}
 
+		public void AddHighLevelBuyTime(int pool)
+		{
+			m_HighLevelBuyTime[pool] = GetHighLevelBuyTime(pool) + 1;
+		}
+
 		public void StartHighLevel(int pool)
 		{
 			m_HighLevelStartTime[pool] = GetHighLevelStartTime(pool) + 1;
@@ -530,6 +538,7 @@ namespace Garvibex
 		public int WantedBuyTime
 		{
 			get { CheckTime(); return m_WantedBuyTime; }
+			set { m_WantedBuyTime = value; }
 		}
 
 		/// <summary>
@@ -545,6 +554,7 @@ namespace Garvibex
 		public int WeekBattleId
 		{
 			get { return m_WeekBattleId; }
+			set { m_WeekBattleId = value; }
 		}
 
 		public int WeekBattleRankId
@@ -640,6 +650,16 @@ namespace Garvibex
 		#endregion
 
 		#region world tree
+		public List<WorldTreePlantData> GetWorldTreePlants()
+		{
+			List<WorldTreePlantData> plants = new List<WorldTreePlantData>();
+			foreach (var pair in m_PlantItems)
+			{
+				plants.Add(new WorldTreePlantData(pair.Key, pair.Value, new DateTime(m_PlantTimes[pair.Key]), m_PlantGrown.Contains(pair.Key)));
+			}
+			return plants;
+		}
+
 		public void RemoveWorldTreePlant(int index)
 		{
 			m_PlantItems.Remove(index);
@@ -681,7 +701,7 @@ namespace Garvibex
 				}
 				ItemData item = ItemDataManager.Instance.GetData(pair.Value);
 				SeedData seed = item != null ? item.GetSeedData() : null;
-				if (seed != null && new DateTime(m_PlantTimes[pair.Key]).AddSeconds(seed.GrowTime) <= now)
+				if (seed != null && new DateTime(m_PlantTimes[pair.Key]).AddMinutes(seed.GrowTime) <= now)
 				{
 					return true;
 				}

@@ -27,6 +27,9 @@ namespace UnityEngine.Host
             { "LevelPanel", "UILevelPanel" },
             { "GameEndPanel", "UIGameEndPanel" },
             { "CharacterSystemPanel", "CharacterSystemManager" },
+            { "_BattlePlotDialogue", "UIDialogueUnit" },
+            { "StartGamePlot", "PlotManager" },
+            { "HummerPlot", "PlotManager" },
         };
 
         private const int MaxDepth = 6;
@@ -121,6 +124,11 @@ namespace UnityEngine.Host
                 if (script != null)
                 {
                     Fill(prefab.AddComponent(script), new List<Type> { script });
+                }
+                else if (n.StartsWith("Sprite_"))
+                {
+                    // The game's sprites are prefabs "Sprite_<name>" holding a SpriteRenderer.
+                    prefab.AddComponent<SpriteRenderer>().sprite = (Sprite)Blank(typeof(Sprite), n.Substring(7));
                 }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
