@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -30,14 +31,8 @@ namespace Garvibex.Tests
                 s_Server.Start(port);
                 s_Url = "http://127.0.0.1:" + port + "/";
             }
-            MonoBehaviour host = new GameObject("GameManager").AddComponent<MonoBehaviour>();
-            // The game's handlers that build so far, as HandlerFactory registers them.
-            HandlerFactoryBase handlers = new HandlerFactoryBase(new ProtocolFactoryBase());
-            handlers.RegisterHandler(new HttpCallBackHandler<UploadAllUserDataCmd>());
-            handlers.RegisterHandler(new HttpCallBackHandler<FetchUserDataCmd>());
-            handlers.RegisterHandler(new CheckOrderIdHandler());
-            handlers.RegisterHandler(new RespondLogHandler<UpLoadIAPCmd>());
-            NetworkManager.Instance.Init(s_Url, handlers, host);
+            // GameManager hosts the network and pumps it each frame, as in the game.
+            NetworkManager.Instance.Init(s_Url, new HandlerFactory(new ProtocolFactoryBase()), GameManager.Instance);
             NetworkManager.Instance.SetServerURL(ServerType.Game, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.BI, s_Url);
@@ -51,16 +46,41 @@ namespace Garvibex.Tests
         }
 
         /// <summary>
-        /// Frames as GameManager.Update runs them, until done or 3000 frames (100 s of game time).
+        /// Frames until done, or 3000 frames (100 s of game time).
         /// </summary>
         private static void RunUntil(Func<bool> done)
         {
             for (int i = 0; i < 3000 && !done(); i++)
             {
-                NetworkManager.Instance.Update();
                 Engine.RunFrames(1);
                 Thread.Sleep(1);
             }
+        }
+
+        [Fact]
+        public void FetchUserInfoReplyHandsOutUDIDAndFriendsIntoUserInfoData()
+        {
+            Engine.Reset();
+            Engine.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+            GameDataManager.Instance.Init();
+            UserDataManager.Instance.Init();
+            StartNetwork();
+            UserInfoData info = UserDataManager.Instance.UserInfoData;
+            Assert.False(info.HadUDID());
+
+            GameManager.Instance.FetchUserInfo();
+            RunUntil(() => info.HadUDID());
+            AddFriendCmd add = new AddFriendCmd();
+            add.UDID = "friend-of-" + info.UDID;
+            add.FriendUDID = info.UDID;
+            NetworkManager.Instance.Send(add);
+            RunUntil(() => Engine.Log.Exists(line => line.Contains("Respond addfriend")));
+            GameManager.Instance.FetchUserInfo();
+            RunUntil(() => info.IsFriend(add.UDID));
+
+            Assert.True(info.HadUDID());
+            Assert.Equal(new List<string> { add.UDID }, info.GetFriendsUDID());
+            Assert.True(TimeManager.Instance.HadServerTime());
         }
 
         [Fact]

@@ -1,9 +1,0 @@
-using System;
-
-namespace Garvibex.UI
-{
-    public class CheckCDKEYArg : EventArgs
-    {
-        public int code;
-    }
-}
