@@ -19,10 +19,12 @@ namespace Garvibex.Tests
         private static string s_Url;
 
         /// <summary>
-        /// The stand-in server on a free loopback port, and the network layer pointed at it.
+        /// A fresh engine, the stand-in server on a free loopback port, and the network layer
+        /// pointed at it.
         /// </summary>
         private static void StartNetwork()
         {
+            Engine.Reset();
             if (s_Server == null)
             {
                 int port = FreePort(out TcpListener probe);
@@ -60,11 +62,10 @@ namespace Garvibex.Tests
         [Fact]
         public void FetchUserInfoReplyHandsOutUDIDAndFriendsIntoUserInfoData()
         {
-            Engine.Reset();
+            StartNetwork();
             Engine.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
             GameDataManager.Instance.Init();
             UserDataManager.Instance.Init();
-            StartNetwork();
             UserInfoData info = UserDataManager.Instance.UserInfoData;
             Assert.False(info.HadUDID());
 
