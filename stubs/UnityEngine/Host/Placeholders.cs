@@ -199,6 +199,13 @@ namespace UnityEngine.Host
                 || (!t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")));
         }
 
+        // Prefab lists the game's code indexes up to a fixed count: "Script.field" -> blank elements.
+        private static readonly Dictionary<string, int> s_ListSizes = new Dictionary<string, int>
+        {
+            { "BattleTargetPanel.m_TargetObjList", 4 },
+            { "BattleTargetPanel.m_TargetTop", 4 },
+        };
+
         // Every null serialized field gets a blank value: "" for strings, empty lists and arrays, a new
         // [Serializable] object, and for UnityEngine.Object types a blank child (or blank asset).
         private static void Fill(Component c, List<Type> chain)
@@ -225,6 +232,24 @@ namespace UnityEngine.Host
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     string n = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+                    if (value is IList list && list.Count == 0 && ft.IsGenericType && s_ListSizes.TryGetValue(t.Name + "." + f.Name, out int size))
+                    {
+                        Type et = ft.GetGenericArguments()[0];
+                        for (int i = 0; i < size; i++)
+                        {
+                            if (typeof(Object).IsAssignableFrom(et))
+                            {
+                                list.Add(Child(owner, n + i, et, chain));
+                                continue;
+                            }
+                            object element = Activator.CreateInstance(et);
+                            GameObject holder = new GameObject(n + i, owner.IsAsset);
+                            holder.transform.SetParent(owner.transform, false);
+                            FillFields(element, holder, new List<Type>(chain) { et });
+                            list.Add(element);
+                        }
+                        continue;
+                    }
                     if (value != null && !(value is Object) && HoldsObjects(ft) && chain.Count <= MaxDepth)
                     {
                         GameObject holder = new GameObject(n, owner.IsAsset);
