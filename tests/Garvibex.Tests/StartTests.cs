@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Threading;
+using Garvibex.UI;
+using Garvibex.World;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Garvibex.Tests
+{
+    public class StartTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-start-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Directory.Delete(m_Dir, true);
+        }
+
+        // Frames at 1 ms of wall time each, so the update check's reply can come in.
+        private static bool RunUntil(Func<bool> done, int frames = 3000)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                Engine.RunFrames(1);
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        // The start scene as the player opens it; no update or game server answers (port 9).
+        private Scene0Manager Boot()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
+            Engine.PersistentDataPath = m_Dir;
+            Engine.LoadScene(Engine.StartScene);
+            Assert.True(RunUntil(() => GameManager.Instance.InitOk));
+            Engine.RunFrames(60);
+            return Engine.Find("Scene0Manager").GetComponent<Scene0Manager>();
+        }
+
+        private static void ReturningPlayer()
+        {
+            UserDataManager.Instance.UserInfoData.CompleteTutorial((int)TutorialType.StartGame);
+            UserDataManager.Instance.UserLevelData.PassAllLevel();
+        }
+
+        [Fact]
+        public void BootEndsOnTheStartScreenWithTheLoginButtons()
+        {
+            Scene0Manager scene0 = Boot();
+
+            Assert.False(scene0.m_Slider.gameObject.activeSelf);
+            Assert.Equal(Vector3.one, scene0.m_SocialLoginButton.transform.localScale);
+            Assert.Equal(Vector3.one, scene0.m_GuestLoginButton.localScale);
+            Assert.Equal(Vector3.zero, scene0.m_StartGameButton.transform.localScale);
+        }
+
+        [Fact]
+        public void GuestStartGoesThroughLoadingIntoTheWorldWithItsStars()
+        {
+            Scene0Manager scene0 = Boot();
+            ReturningPlayer();
+
+            scene0.GuestLoginButtonClick();
+            Assert.True(RunUntil(() => Engine.Scene == "Loading", 30));
+            Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
+            Engine.RunFrames(5);
+
+            LevelScene scene = Engine.Find("WorldMain").GetComponent<WorldMain>().GetCurrentLevelScene();
+            WorldMainPanel panel = Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>();
+            Assert.Equal(Level.World, LevelManager.Instance.CurrentLevel);
+            Assert.Equal(UserDataManager.Instance.UserLevelData.GetLevelSceneStarCount(scene).ToString(), panel.m_StarCount.text);
+            Assert.Equal(LevelSceneDataManager.Instance.GetSceneName(scene), panel.m_SceneName.text);
+        }
+
+        [Fact]
+        public void FirstTimeGuestGoesToTheDemoLevel()
+        {
+            Scene0Manager scene0 = Boot();
+
+            scene0.GuestLoginButtonClick();
+            Engine.RunFrames(5);
+
+            Assert.Equal("Movie", Engine.Scene);
+            Assert.Equal(GameUtility.DemoLevelID, GameManager.Instance.CurrentLevel);
+        }
+
+        [Fact]
+        public void BackKeyInTheWorldAsksAndThenReturnsToTheStartScreen()
+        {
+            Scene0Manager scene0 = Boot();
+            ReturningPlayer();
+            scene0.GuestLoginButtonClick();
+            Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
+
+            Engine.Key(KeyCode.Escape);
+            Engine.RunFrames(2);
+            GameObject confirm = Engine.Find("GameManager/GameUIManager/HigherCanvas/ConfBoxPanel");
+            Assert.True(confirm.activeSelf);
+            Assert.Equal(GameUtility.GetString(StringType.AndroidReturn_ExitWorld), confirm.transform.Find("Message").GetComponent<Text>().text);
+
+            confirm.GetComponent<ConfBoxPanel>().OnOkButtonClick();
+            Engine.RunFrames(5);
+            Assert.Equal("Main", Engine.Scene);
+            Assert.Equal(Level.Main, LevelManager.Instance.CurrentLevel);
+        }
+    }
+}
