@@ -99,6 +99,11 @@ namespace UnityEngine.Host
             {
                 return map.TryGetValue(o, out Object mapped) ? mapped : o;
             }
+            if (value != null && value.GetType().Namespace == "UnityEngine.Events")
+            {
+                // Listeners added at run time stay with their object: the copy starts with none.
+                return Activator.CreateInstance(value.GetType());
+            }
             if (deep && value is Array array)
             {
                 Array copy = (Array)array.Clone();
