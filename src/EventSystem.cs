@@ -1,4 +1,6 @@
 using System;
+using Garvibex.Battle;
+using Garvibex.Core;
 using Garvibex.UI;
 
 namespace Garvibex
@@ -88,6 +90,13 @@ namespace Garvibex
         public event EventHandler<EliminateEndArg> EliminateEndHandler;
         public event EventHandler<BattleInitArg> BattleInitEnd;
         public event EventHandler<RefreshNewMaskArg> RefreshNewMaskHandler;
+        public event EventHandler<BattlePassLevelLimitArg> BattlePassLevelLimitHandler;
+        public event EventHandler<BattlePlayerStateChangeArg> BattlePlayerStateChangeEventHandler;
+        public event EventHandler<ShowAddMoveArg> ShowAddMoveHandler;
+        public event EventHandler<BlockProperArg> BlockProperHandler;
+        public event EventHandler<SkillReadyToPanArg> SkillReadyToPanHandler;
+        public event EventHandler<SkillToPanEventArg> SkillToPanEventHandler;
+        public event EventHandler<LevelFailArg> LevelFailHandler;
         #endregion
 
         #region fire
@@ -334,6 +343,51 @@ namespace Garvibex
         public void FireEliminateEndEvent(object sender, EliminateEndArg arg)
         {
             Fire(EliminateEndHandler, sender, arg);
+        }
+
+        public void FireBattleFailEvent(object sender, EventArgs arg)
+        {
+            Fire(BattleFailHandler, sender, arg);
+        }
+
+        public void FireBattleTurnEndEvent(object sender, BattleTurnEndArg arg)
+        {
+            Fire(BattleTurnEndHandler, sender, arg);
+        }
+
+        public void FireLastBonusEvent(object sender, EnterLastBonusArg arg)
+        {
+            Fire(LastBonusHandler, sender, arg);
+        }
+
+        public void FirePlayerSkillStateEvent(object sender, PlayerSkillStateArg arg)
+        {
+            Fire(PlayerSkillStateHandler, sender, arg);
+        }
+
+        public void FireBattleInitEndEvent(object sender, BattleInitArg arg)
+        {
+            Fire(BattleInitEnd, sender, arg);
+        }
+
+        public void FireBattlePassLevelLimitEvent(object sender, BattlePassLevelLimitArg arg)
+        {
+            Fire(BattlePassLevelLimitHandler, sender, arg);
+        }
+
+        public void FireShowAddMoveEvent(object sender, ShowAddMoveArg arg)
+        {
+            Fire(ShowAddMoveHandler, sender, arg);
+        }
+
+        public void FireBlockProperEvent(object sender, BlockProperArg arg)
+        {
+            Fire(BlockProperHandler, sender, arg);
+        }
+
+        public void FireLevelFailEvent(object sender, LevelFailArg arg)
+        {
+            Fire(LevelFailHandler, sender, arg);
         }
         #endregion
     }
