@@ -4,12 +4,14 @@ namespace Garvibex.UI
 {
     /// <summary>
     /// The cloud over the first locked level of the world map; it follows that level's lock
-    /// point and plays its clearing animation when the level unlocks.
+    /// point, opens the unlock panel when tapped and plays its clearing animation when the level
+    /// unlocks.
     /// </summary>
     public class UnLockCloud : MonoBehaviour
     {
         [SerializeField] private GameObject m_Cloud;
         [SerializeField] private Animator m_Animator;
+        [SerializeField] private UnLockPanel m_UnLockPanel;
         private Transform m_LockPos;
 
         public void Init()
@@ -29,6 +31,12 @@ namespace Garvibex.UI
             {
                 m_Cloud.transform.position = lockpos.position;
             }
+        }
+
+        public void OnCloudClick()
+        {
+            PelviRio.Singleton<AudioManager>.Instance.PlayButtonClick();
+            m_UnLockPanel.InitPanel();
         }
 
         public void UnLockAnim()

@@ -62,6 +62,7 @@ namespace Garvibex.Tests
             UserItemData coat = new UserItemData(95101, 1);
             List<PanelCase> cases = new List<PanelCase>
             {
+                Case(UIPanelType.UnLockPanel, typeof(UnLockPanel), () => AssetManager.Instance.LoadInstance("UnLockCloud").GetComponent<UnLockCloud>().OnCloudClick(), null, null),
                 Case(UIPanelType.TipMessagePanel, typeof(TipMessagePanel), () => ui.OpenTipMessagePanel("title", "content"), "Content", () => "content"),
                 Case(UIPanelType.MessagePanel, typeof(MessagePanel), () => ui.ShowMessage(StringType.NeedNetWork), "Text", () => GameUtility.GetString(StringType.NeedNetWork)),
                 Case(UIPanelType.ConfBoxPanel, typeof(ConfBoxPanel), () => ui.OpenConBox(StringType.CoinNotEnough, null), "Message", () => GameUtility.GetString(StringType.CoinNotEnough)),
