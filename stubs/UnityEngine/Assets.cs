@@ -27,7 +27,12 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            m_Pixels = new Color[width * height];
+        }
+
+        // Pixels are made when first read or written, so blank art costs nothing until used.
+        private Color[] Pixels
+        {
+            get { return m_Pixels ?? (m_Pixels = new Color[width * height]); }
         }
 
         // Takes the size from a PNG header (pixels stay blank); a JPEG keeps the size; other data is not an image.
@@ -43,13 +48,13 @@ namespace UnityEngine
             }
             width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            m_Pixels = new Color[width * height];
+            m_Pixels = null;
             return true;
         }
 
         public Color[] GetPixels()
         {
-            return (Color[])m_Pixels.Clone();
+            return (Color[])Pixels.Clone();
         }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -57,7 +62,7 @@ namespace UnityEngine
             Color[] block = new Color[blockWidth * blockHeight];
             for (int j = 0; j < blockHeight; j++)
             {
-                System.Array.Copy(m_Pixels, (y + j) * width + x, block, j * blockWidth, blockWidth);
+                System.Array.Copy(Pixels, (y + j) * width + x, block, j * blockWidth, blockWidth);
             }
             return block;
         }
@@ -66,7 +71,7 @@ namespace UnityEngine
         {
             for (int j = 0; j < blockHeight; j++)
             {
-                System.Array.Copy(colors, j * blockWidth, m_Pixels, (y + j) * width + x, blockWidth);
+                System.Array.Copy(colors, j * blockWidth, Pixels, (y + j) * width + x, blockWidth);
             }
         }
 

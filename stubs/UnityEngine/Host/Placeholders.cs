@@ -147,6 +147,23 @@ namespace UnityEngine.Host
                     child.transform.SetParent(prefab.transform, false);
                     Fill(child.AddComponent(Script(c)), new List<Type> { Script(c) });
                 }
+                if (n.StartsWith("Image_") || n == "BlockBG")
+                {
+                    prefab.AddComponent<UnityEngine.UI.Image>();
+                }
+                else if (n.StartsWith("Ani_"))
+                {
+                    // A block's emotion animation.
+                    prefab.AddComponent<Animator>();
+                }
+                if (n.StartsWith("Image_"))
+                {
+                    // A board envelope picture holds its flash, shield, boss-flash and item-flash overlays.
+                    foreach (string c in new[] { "Flash", "Shield", "BossFlash", "ItemFlash" })
+                    {
+                        new GameObject(c, true).transform.SetParent(prefab.transform, false);
+                    }
+                }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }
             else
@@ -162,7 +179,7 @@ namespace UnityEngine.Host
             Object blank = null;
             if (type == typeof(Sprite))
             {
-                blank = Sprite.Create(new Texture2D(4, 4, TextureFormat.RGBA32, false), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f), 100f);
+                blank = Sprite.Create(new Texture2D(128, 128, TextureFormat.RGBA32, false), new Rect(0f, 0f, 128f, 128f), new Vector2(0.5f, 0.5f), 100f);
             }
             else if (type == typeof(Texture2D) || type == typeof(Texture))
             {
