@@ -28,6 +28,7 @@ namespace UnityEngine.Host
             { "LevelPanel", "UILevelPanel" },
             { "CharPrefab", "CharSystemShowItem" },
             { "LvUpButton", "ButtonAutoSize" },
+            { "WeekBattleButton", "LocalizeText" },
             { "DailyGird", "UGUI_ScrollRectEx" },
             { "WeeklyGird", "UGUI_ScrollRectEx" },
             { "GameEndPanel", "UIGameEndPanel" },
@@ -35,6 +36,12 @@ namespace UnityEngine.Host
             { "_BattlePlotDialogue", "UIDialogueUnit" },
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
+        };
+
+        // Child name -> the engine components it carries besides its script (a button's image).
+        private static readonly Dictionary<string, Type[]> s_ChildComponents = new Dictionary<string, Type[]>
+        {
+            { "WeekBattleButton", new[] { typeof(UI.Image) } },
         };
 
         // Prefab name -> the prefabs it holds as children (the GameManager prefab holds the UI root).
@@ -318,12 +325,28 @@ namespace UnityEngine.Host
                 return Blank(type, n);
             }
             Type script = type == typeof(GameObject) ? Script(s_PrefabScripts.TryGetValue(n, out string scriptName) ? scriptName : n) : type;
-            if (type.IsAbstract || (script != null && chain.Contains(script)))
+            if (type.IsAbstract)
             {
+                return null;
+            }
+            if (script != null && chain.Contains(script))
+            {
+                // A field of a script an ancestor carries refers back to that ancestor (a page's owner panel).
+                for (Transform p = parent.transform; p != null; p = p.parent)
+                {
+                    if (p.GetComponent(script) != null)
+                    {
+                        return p.GetComponent(script);
+                    }
+                }
                 return null;
             }
             GameObject child = new GameObject(n, parent.IsAsset);
             child.transform.SetParent(parent.transform, false);
+            foreach (Type t in s_ChildComponents.TryGetValue(n, out Type[] types) ? types : Type.EmptyTypes)
+            {
+                child.AddComponent(t);
+            }
             Component c = script == null ? null : child.GetComponent(script) ?? child.AddComponent(script);
             if (c is MonoBehaviour && script.Assembly != typeof(Object).Assembly)
             {
