@@ -29,9 +29,13 @@ namespace Garvibex.Tests
             }
             Directory.CreateDirectory(dir);
             Engine.PersistentDataPath = dir;
-            Object.Instantiate(Resources.Load<GameObject>("GameUIManager"));
-            GameDataManager.Instance.Init();
-            Engine.RunFrames(10);
+            Engine.LoadScene(Engine.StartScene);
+            for (int i = 0; i < 3000 && !GameManager.Instance.InitOk; i++)
+            {
+                Engine.RunFrames(1);
+                System.Threading.Thread.Sleep(1);
+            }
+            Engine.RunFrames(60);
             GameManager.Instance.CurrentLevel = levelId;
             LevelManager.Instance.LoadLevel(Level.Battle, null);
             Engine.RunFrames(300);
@@ -120,7 +124,6 @@ namespace Garvibex.Tests
                 Coordinate[] swap = FindSwap(main.PanScene.Pan, true, true) ?? FindSwap(main.PanScene.Pan, false, true);
                 Swipe(main, swap[0], swap[1]);
                 Engine.RunFrames(240);
-                System.Console.WriteLine("turn " + main.BattleTurn + " score " + main.Score + " stage " + main.PanScene.CurrentStage + " state " + main.PanScene.Fsm.CurrentStateID + " top " + Object.FindObjectOfType<UIPassLevelLimitItem>().m_Count.text);
             }
 
             Assert.Equal(GameEndType.Win.ToString(), EndType());
