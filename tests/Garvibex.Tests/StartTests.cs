@@ -109,5 +109,29 @@ namespace Garvibex.Tests
             Assert.Equal("Main", Engine.Scene);
             Assert.Equal(Level.Main, LevelManager.Instance.CurrentLevel);
         }
+
+        [Fact]
+        public void StorePurchaseAfterSocialLoginStaysUnpaidAndGrantsNothing()
+        {
+            Scene0Manager scene0 = Boot();
+            ReturningPlayer();
+            scene0.SocialLoginButtonClick();
+            Assert.True(RunUntil(() => PlatFormManager.Instance.IsLogin, 30));
+            scene0.StartGameButtonClick();
+            Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp());
+            int coin = UserDataManager.Instance.UserCurrencyData.Coin;
+
+            Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>().OnStoreButtonClick();
+            StorePanel store = Engine.Find("GameManager/GameUIManager/FrontCanvas/StorePanel").GetComponent<StorePanel>();
+            store.ToggleClick((int)StoreType.Coin);
+            store.OnProductClick(0);
+            Engine.RunFrames(30);
+
+            string pay = Android.Calls.Find(call => call.StartsWith("Pay "));
+            Assert.StartsWith(StoreCoinDataManager.Instance.GetAllData()[0].ProductName + "|", pay.Substring(4));
+            Assert.False(UserDataManager.Instance.UserCurrencyData.RemoveUnCheckOrderId(pay.Split('|')[1]));
+            Assert.Equal(coin, UserDataManager.Instance.UserCurrencyData.Coin);
+        }
     }
 }
