@@ -513,6 +513,7 @@ namespace Garvibex
 		public void AddHighLevelBuyTime(int pool)
 		{
 			m_HighLevelBuyTime[pool] = GetHighLevelBuyTime(pool) + 1;
+			m_HighLevelStartTime[pool] = GetHighLevelStartTime(pool) - 1;
 		}
 
 		public void StartHighLevel(int pool)

@@ -1900,14 +1900,6 @@ namespace Garvibex.UI
         }
         #endregion
 
-        public void OpenUnLockPanel()
-        {
-            if (CheckScript(UIPanelType.UnLockPanel))
-            {
-                GetPanelScript<UnLockPanel>(UIPanelType.UnLockPanel).InitPanel();
-            }
-        }
-
         #region 开启设置界面
         public void OpenSettingPanel()
         {

@@ -304,7 +304,7 @@ namespace Garvibex.UI
 
         public void OnUnLockButtonClick()
         {
-            Singleton<GameUIManager>.Instance.OpenUnLockPanel();
+            
         }
 
         public void OnWantedButtonClick()

@@ -233,7 +233,6 @@ namespace UnityEngine.Host
             { "BattleTargetPanel.m_TargetTop", 4 },
             { "SevenDayRewardPanel.m_RewardItem", 7 },
             { "SevenDayRewardItem.m_RewardItems", 2 },
-            { "UnLockPanel.m_FriendIcon", 3 },
             { "WorldMainPanel.m_CharButtons", 3 },
             { "WorldMainPanel.m_InfoButtons", 3 },
         };

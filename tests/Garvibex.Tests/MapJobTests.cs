@@ -1,0 +1,391 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Garvibex.Battle;
+using Garvibex.UI;
+using Garvibex.World;
+using PelviRio;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Garvibex.Tests
+{
+    public class MapJobTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-map-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Directory.Delete(m_Dir, true);
+        }
+
+        private static UserDataManager User
+        {
+            get { return UserDataManager.Instance; }
+        }
+
+        private static GameUIManager UI
+        {
+            get { return GameUIManager.Instance; }
+        }
+
+        // Guest start from the start scene (no server answers: port 9), then the World as the start
+        // button loads it; the server's clock as a reply would set it.
+        private WorldMainPanel World()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
+            Engine.PersistentDataPath = m_Dir;
+            Engine.LoadScene(Engine.StartScene);
+            for (int i = 0; i < 3000 && !GameManager.Instance.InitOk; i++)
+            {
+                Engine.RunFrames(1);
+                Thread.Sleep(1);
+            }
+            Engine.RunFrames(60);
+            Engine.Find("Scene0Manager").GetComponent<Scene0Manager>().GuestLoginButtonClick();
+            Engine.RunFrames(5);
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp());
+            LevelManager.Instance.LoadLevel(Level.World);
+            Engine.RunFrames(150);
+            return Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>();
+        }
+
+        // What is on screen once open and close animations are over.
+        private static T Shown<T>() where T : Object
+        {
+            Engine.RunFrames(20);
+            return Object.FindObjectOfType<T>();
+        }
+
+        private static string Text(Component panel, string child)
+        {
+            return panel.transform.Find(child).GetComponent<Text>().text;
+        }
+
+        private static void Pass(params int[] levels)
+        {
+            foreach (int id in levels)
+            {
+                User.UserLevelData.PassLevel(id, 1, 100);
+            }
+        }
+
+        [Fact]
+        public void WorldMapShowsTheSceneAndItsStarsAndTheMenusFoldOutAndBack()
+        {
+            WorldMainPanel map = World();
+
+            Assert.Equal("Scene 1", map.m_SceneName.text);
+            Assert.Equal("0", map.m_StarCount.text);
+            Assert.Equal("12", map.m_MaxStarCount.text);
+            map.CharMenuButtonOnClick();
+            map.InfoMenuButtonOnClick();
+            Engine.RunFrames(20);
+            Assert.Equal(Vector3.one, map.m_RightMenuBg.localScale);
+            Assert.Equal(Vector3.one, map.m_LeftMenuBg.localScale);
+            map.CharMenuButtonOnClick();
+            map.InfoMenuButtonOnClick();
+            Engine.RunFrames(20);
+            Assert.Equal(Vector3.zero, map.m_RightMenuBg.localScale);
+            Assert.Equal(Vector3.zero, map.m_LeftMenuBg.localScale);
+        }
+
+        [Fact]
+        public void LevelStartCostsEnergyAndLoadsTheBattleButNotWithoutEnergy()
+        {
+            World();
+            int energy = User.UserCurrencyData.Energy;
+            User.AddEnergy(-energy);
+
+            UI.StartLevel(150001);
+            UILevelPanel level = Shown<UILevelPanel>();
+            Assert.Equal("Level 1", Text(level, "LevelTitle"));
+            Assert.Equal("5", Text(level, "LevelCost"));
+            level.OnStartButtonClick();
+            Assert.NotNull(Shown<EnergyPanel>());
+            Assert.Equal(0, User.UserCurrencyData.Energy);
+            Assert.Equal("World", Engine.Scene);
+
+            User.AddEnergy(energy);
+            level.OnStartButtonClick();
+            Engine.RunFrames(2);
+            Assert.Equal(energy - 5, User.UserCurrencyData.Energy);
+            Assert.Equal("Loading", Engine.Scene);
+            Assert.Equal(Level.Battle, LevelManager.Instance.LoadingLevel);
+        }
+
+        // The battle's win (BattleMain.LevelWin: PassLevel, then the end panel); its exit button
+        // goes back to the map, which counts the stars and offers the next level.
+        [Fact]
+        public void WonLevelComesBackToTheMapWithItsStarsAndTheNextLevel()
+        {
+            World();
+            GameManager.Instance.CurrentLevel = 150001;
+            User.UserLevelData.PassLevel(150001, 3, 900);
+            UI.OpenGameEndPanel(new ShowGameEndArg { data = LevelDataManager.Instance.GetData(150001), type = GameEndType.Win });
+            Shown<UIGameEndPanel>().OnExitButtonClick();
+            Engine.RunFrames(150);
+
+            WorldMainPanel map = Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>();
+            Assert.Equal("World", Engine.Scene);
+            Assert.Equal("3", map.m_StarCount.text);
+            Assert.Equal(1, User.UserLevelData.CurrentLevelIndex);
+            Assert.Equal(LevelScene.Scene1, Engine.Find("WorldMain").GetComponent<WorldMain>().GetCurrentLevelScene());
+        }
+
+        [Fact]
+        public void PassingASceneStopsAtItsGateWhichCoinsOpenAndTooFewCoinsOrStarsDoNot()
+        {
+            WorldMainPanel map = World();
+            Pass(150001, 150002, 150003);
+            Assert.Equal(150004, User.UserLevelData.TryUnLockLevel);
+            int coin = User.UserCurrencyData.Coin;
+            User.AddCoin(-coin);
+
+            map.m_UnLockCloud.OnCloudClick();
+            UnLockPanel gate = Shown<UnLockPanel>();
+            Assert.Equal("30", gate.m_NeedCoin.text);
+            Assert.Equal("3/6", gate.m_SilderText.text);
+            gate.OnCoinUnLockClick();
+            Assert.Equal(GameUtility.GetString(StringType.CoinNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            Assert.Equal(0, User.UserCurrencyData.Coin);
+
+            int moveTo = 0;
+            EventSystem.Instance.RefreshCurrentLevelHandler += (sender, arg) => moveTo = arg.Levelid;
+            map.m_UnLockCloud.OnCloudClick();
+            Shown<UnLockPanel>().OnStarUnLockClick();
+            Assert.Equal(150000, moveTo);
+            map.m_UnLockCloud.OnCloudClick();
+            Shown<UnLockPanel>().OnFriendUnLockClick();
+            Assert.NotNull(Shown<FriendRequestPanel>());
+
+            User.AddCoin(50);
+            map.m_UnLockCloud.OnCloudClick();
+            Shown<UnLockPanel>().OnCoinUnLockClick();
+            Assert.Equal(20, User.UserCurrencyData.Coin);
+            SimpleJson.JsonObject saved = new SimpleJson.JsonObject();
+            User.UserLevelData.WriteToFile(saved);
+            Assert.Contains(150004, (SimpleJson.JsonArray)saved["UnLockedLevels"]);
+        }
+
+        [Fact]
+        public void GateOpensByStarsOrByThreeHelpingFriends()
+        {
+            WorldMainPanel map = World();
+            User.UserLevelData.PassLevel(150001, 3, 100);
+            User.UserLevelData.PassLevel(150002, 3, 100);
+            User.UserLevelData.PassLevel(150003, 1, 100);
+            map.m_UnLockCloud.OnCloudClick();
+            UnLockPanel gate = Shown<UnLockPanel>();
+            Assert.Equal("7/6", gate.m_SilderText.text);
+            gate.OnStarUnLockClick();
+            Assert.Null(Shown<UnLockPanel>());
+
+            for (int i = 0; i < 3; i++)
+            {
+                User.UserLevelData.AddUnLockFriend(i, 150004);
+            }
+            map.m_UnLockCloud.OnCloudClick();
+            Shown<UnLockPanel>().OnFriendUnLockClick();
+            Assert.Null(Shown<UnLockPanel>());
+        }
+
+        [Fact]
+        public void BossLevelSpendsEnergyPicksOneOfItsTwoLevelsAndUsesADailyTry()
+        {
+            World();
+            int energy = User.UserCurrencyData.Energy;
+
+            UI.StartLevel(new List<int> { 150010, 150011 });
+            HighLevelPanel boss = Shown<HighLevelPanel>();
+            Assert.Equal("6", boss.m_LevelCost.text);
+            Assert.Equal("3/3", boss.m_HighLevelStartTime.text);
+            boss.OnStartButtonClick();
+            Assert.Equal(energy - 6, User.UserCurrencyData.Energy);
+            Engine.RunFrames(150);
+            Assert.Null(Shown<HighLevelPanel>());
+            Assert.Contains(GameManager.Instance.CurrentLevel, new[] { 150010, 150011 });
+
+            Shown<UILevelPanel>().OnStartButtonClick();
+            Engine.RunFrames(2);
+            Assert.Equal(energy - 6, User.UserCurrencyData.Energy);
+            Assert.Equal(1, User.UserInfoData.GetHighLevelStartTime(1));
+            Assert.Equal(Level.Battle, LevelManager.Instance.LoadingLevel);
+        }
+
+        [Fact]
+        public void BossLevelTriesRunOutCanBeBoughtWithCashAndASweepNeedsAPassAndATicket()
+        {
+            World();
+            User.UserLevelData.PassLevel(150001, 3, 100);
+            for (int i = 0; i < 3; i++)
+            {
+                User.UserInfoData.StartHighLevel(1);
+            }
+            UI.StartLevel(new List<int> { 150010, 150011 });
+            HighLevelPanel boss = Shown<HighLevelPanel>();
+            int energy = User.UserCurrencyData.Energy;
+            boss.OnStartButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.HighLevelTimeNotEnough), Shown<MessagePanel>().m_Text.text);
+            Assert.Equal(energy, User.UserCurrencyData.Energy);
+
+            User.AddCash(100);
+            boss.OnBuyTimeButtonClick();
+            Shown<BuyTimePanel>().OnBuyButtonClick();
+            Assert.Equal(80, User.UserCurrencyData.Cash);
+            Assert.Equal("1/3", boss.m_HighLevelStartTime.text);
+
+            boss.OnQuickPassLevelClick();
+            Assert.Equal(GameUtility.GetString(StringType.NeedPassLevel), Shown<MessagePanel>().m_Text.text);
+            User.UserLevelData.PassLevel(150010, 3, 100);
+            boss.OnQuickPassLevelClick();
+            Assert.Equal(GameUtility.GetString(StringType.HighLevel_NeedSweepItem), Shown<MessagePanel>().m_Text.text);
+            User.AddItem(GameUtility.SweepItemId, 1);
+            boss.OnQuickPassLevelClick();
+            Assert.Equal(0, User.UserPackageData.GetItemCount(GameUtility.SweepItemId));
+            Assert.Equal(3, User.UserInfoData.GetHighLevelStartTime(1));
+            Assert.NotNull(Shown<RandomRewardPanel>());
+        }
+
+        // Energy comes back one per 300 s while away, up to 30, and the energy panel shows it.
+        [Fact]
+        public void EnergyRefillsWithTimeUpToItsCap()
+        {
+            World();
+            User.AddEnergy(-User.UserCurrencyData.Energy);
+            TimeManager.Instance.DebugTime += 610;
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Engine.RunFrames(1);
+            Assert.Equal(2, User.UserCurrencyData.Energy);
+
+            TimeManager.Instance.DebugTime += 3 * 3600;
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Engine.RunFrames(1);
+            Assert.Equal(30, User.UserCurrencyData.Energy);
+            UI.OnOpenEnergyPanel(null);
+            Assert.Equal("30", Text(Shown<EnergyPanel>(), "Energy"));
+        }
+
+        [Fact]
+        public void ActivitiesNeedTheServerClockAndTheirRewardsComeOnce()
+        {
+            WorldMainPanel map = World();
+            typeof(TimeManager).GetField("m_HadServerTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(TimeManager.Instance, false);
+            map.OnActiveButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.NeedNetWork), Shown<MessagePanel>().m_Text.text);
+            Assert.Null(Shown<ActivePanel>());
+
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp());
+            map.OnActiveButtonClick();
+            ActivePanel hub = Shown<ActivePanel>();
+            Assert.True(Shown<SignPanel>().transform.Find("CanSign").gameObject.activeSelf);
+            Assert.True(UI.GetIsNewMask(NewMaskType.SevenDayReward));
+
+            int cash = User.UserCurrencyData.Cash;
+            Content(hub, ActiveType.SevenDayReward).OnClick();
+            SevenDayRewardItem day1 = Shown<SevenDayRewardPanel>().m_RewardItem[0];
+            day1.OnClick();
+            day1.OnClick();
+            Assert.Equal(cash + 500, User.UserCurrencyData.Cash);
+            Assert.True(day1.m_HadGet.enabled);
+            Assert.False(UI.GetIsNewMask(NewMaskType.SevenDayReward));
+            Assert.Equal("Cash", Text(Shown<GetRewardPanel>(), "ItemName"));
+        }
+
+        private static ActiveItem Content(ActivePanel hub, ActiveType type)
+        {
+            foreach (ActiveItem item in hub.GetComponentsInChildren<ActiveItem>())
+            {
+                if (item.Data.Data.Type == type)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void DailyTaskRewardIsTakenOnceAndAnUnfinishedTaskLeadsToItsPlace()
+        {
+            WorldMainPanel map = World();
+            for (int i = 0; i < 3; i++)
+            {
+                User.UserInfoData.AddDailyTaskCount(DailyTaskType.NormalLevel);
+            }
+            map.OnActiveButtonClick();
+            ActivePanel hub = Shown<ActivePanel>();
+            Content(hub, ActiveType.DailyTask).OnClick();
+            DailyTaskItem levels = Task(hub, "Pass 3 levels");
+            int cash = User.UserCurrencyData.Cash;
+            levels.OnClick();
+            Task(hub, "Pass 3 levels").OnClick();
+            Assert.Equal(cash + 1000, User.UserCurrencyData.Cash);
+
+            Task(hub, "Get a fruit of the world tree").OnClick();
+            Assert.Null(Shown<ActivePanel>());
+            Assert.NotNull(Shown<WorldTreePanel>());
+        }
+
+        private static DailyTaskItem Task(ActivePanel hub, string des)
+        {
+            foreach (DailyTaskItem item in hub.GetComponentsInChildren<DailyTaskItem>())
+            {
+                if (Text(item, "TaskDes") == des)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void OneYuanGiftPurchaseStartsAndStaysUnpaid()
+        {
+            WorldMainPanel map = World();
+            int coin = User.UserCurrencyData.Coin;
+            map.OnActiveButtonClick();
+            ActivePanel hub = Shown<ActivePanel>();
+            Content(hub, ActiveType.OneRMBBuy).OnClick();
+            OneRMBBuyPanel gift = Shown<OneRMBBuyPanel>();
+            gift.OnBuyClick();
+            Engine.RunFrames(30);
+            Assert.False(User.UserCurrencyData.IsOneRMBHadBuy());
+            Assert.True(gift.m_Button.activeSelf);
+            Assert.Equal(coin, User.UserCurrencyData.Coin);
+        }
+
+        [Fact]
+        public void StoreSellsAnItemForCoinsButNotWithTooFewAndItsCoinPacksStayUnpaid()
+        {
+            WorldMainPanel map = World();
+            User.AddCoin(-User.UserCurrencyData.Coin);
+            map.OnStoreButtonClick();
+            StorePanel store = Shown<StorePanel>();
+            store.ToggleClick((int)StoreType.Item);
+            store.OnProductClick(2);
+            Shown<BuyItemPanel>().OnBuyButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.CoinNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            Assert.Equal(0, User.UserPackageData.GetItemCount(90006));
+
+            User.AddCoin(25);
+            store.OnProductClick(2);
+            Shown<BuyItemPanel>().OnBuyButtonClick();
+            Assert.Equal(15, User.UserCurrencyData.Coin);
+            Assert.Equal(1, User.UserPackageData.GetItemCount(90006));
+            Assert.Equal("15", Text(store, "CoinText"));
+
+            store.ToggleClick((int)StoreType.Coin);
+            store.OnProductClick(0);
+            Engine.RunFrames(60);
+            Assert.Equal(15, User.UserCurrencyData.Coin);
+        }
+    }
+}
