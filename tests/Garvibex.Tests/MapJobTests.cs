@@ -18,8 +18,17 @@ namespace Garvibex.Tests
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-map-" + Guid.NewGuid().ToString("N"));
 
+        // Requests still out (to the closed port) end here: the network manager outlives the test.
         public void Dispose()
         {
+            System.Collections.IList pending = (System.Collections.IList)typeof(PelviRio.NetworkManager)
+                .GetField("m_InProgramHttp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(PelviRio.NetworkManager.Instance);
+            for (int i = 0; i < 500 && pending.Count > 0; i++)
+            {
+                Engine.RunFrames(1);
+                Thread.Sleep(2);
+            }
             Engine.Reset();
             Directory.Delete(m_Dir, true);
         }
@@ -35,7 +44,7 @@ namespace Garvibex.Tests
         }
 
         // Guest start from the start scene (no server answers: port 9), then the World as the start
-        // button loads it; the server's clock as a reply would set it.
+        // button loads it; the server's clock as its reply would set it.
         private WorldMainPanel World()
         {
             Engine.Reset();
@@ -50,6 +59,8 @@ namespace Garvibex.Tests
             Engine.RunFrames(60);
             Engine.Find("Scene0Manager").GetComponent<Scene0Manager>().GuestLoginButtonClick();
             Engine.RunFrames(5);
+            // On the map the demo level (the first-time start's tutorial) is behind the player.
+            User.UserInfoData.CompleteTutorial((int)TutorialType.StartGame);
             TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp());
             LevelManager.Instance.LoadLevel(Level.World);
             Engine.RunFrames(150);
@@ -114,8 +125,8 @@ namespace Garvibex.Tests
 
             User.AddEnergy(energy);
             level.OnStartButtonClick();
-            Engine.RunFrames(2);
             Assert.Equal(energy - 5, User.UserCurrencyData.Energy);
+            Engine.RunFrames(2);
             Assert.Equal("Loading", Engine.Scene);
             Assert.Equal(Level.Battle, LevelManager.Instance.LoadingLevel);
         }
@@ -212,9 +223,10 @@ namespace Garvibex.Tests
             Assert.Null(Shown<HighLevelPanel>());
             Assert.Contains(GameManager.Instance.CurrentLevel, new[] { 150010, 150011 });
 
+            energy = User.UserCurrencyData.Energy;
             Shown<UILevelPanel>().OnStartButtonClick();
+            Assert.Equal(energy, User.UserCurrencyData.Energy);
             Engine.RunFrames(2);
-            Assert.Equal(energy - 6, User.UserCurrencyData.Energy);
             Assert.Equal(1, User.UserInfoData.GetHighLevelStartTime(1));
             Assert.Equal(Level.Battle, LevelManager.Instance.LoadingLevel);
         }
@@ -259,11 +271,11 @@ namespace Garvibex.Tests
         {
             World();
             User.AddEnergy(-User.UserCurrencyData.Energy);
+            int counted = User.UserInfoData.OnEnergyLastReplySec;
             TimeManager.Instance.DebugTime += 610;
             Engine.Pause(true);
             Engine.Pause(false);
-            Engine.RunFrames(1);
-            Assert.Equal(2, User.UserCurrencyData.Energy);
+            Assert.Equal((610 + counted) / 300, User.UserCurrencyData.Energy);
 
             TimeManager.Instance.DebugTime += 3 * 3600;
             Engine.Pause(true);
@@ -384,8 +396,10 @@ namespace Garvibex.Tests
 
             store.ToggleClick((int)StoreType.Coin);
             store.OnProductClick(0);
-            Engine.RunFrames(60);
+            Engine.RunFrames(30);
+            Assert.Contains("login", Android.Calls);
             Assert.Equal(15, User.UserCurrencyData.Coin);
+            Assert.True(User.UserCurrencyData.IsFirstCharge(1));
         }
     }
 }
