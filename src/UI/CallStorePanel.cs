@@ -74,9 +74,9 @@ namespace Garvibex.UI
             {
                 m_Timer = 0;
                 // The stored time left plus the configured free-call hours, counted in hours,
-                // gives the countdown.
+                // gives the countdown; plus the second RefreshTime takes off.
                 m_LeftTime = Singleton<UserDataManager>.Instance.UserCurrencyData.GetFreeCallLeftTime();
-                m_LeftTime += new TimeSpan(GameConfigDataManager.Instance.FreeCallTime, 0, 0);
+                m_LeftTime += new TimeSpan(GameConfigDataManager.Instance.FreeCallTime, 0, 1);
                 RefreshTime();
             }
 
@@ -103,9 +103,8 @@ namespace Garvibex.UI
             m_LeftTime -= new TimeSpan(0, 0, 1);
             if (m_LeftTime.TotalSeconds >= 0)
             {
-                // Hours is only the hours part (0–23), but TotalHours prints a whole 26 h
-                // correctly when days are present.
-                if (m_LeftTime.Hours>0)
+                // TotalHours prints a whole 26 h correctly when days are present.
+                if (m_LeftTime.TotalHours >= 1)
                 {
                     m_FreeCallTime.text = string.Format(GameUtility.GetString(StringType.CallStore_FreeTime_HadHour), (long)m_LeftTime.TotalHours, m_LeftTime.Minutes, m_LeftTime.Seconds);
                 }

@@ -23,7 +23,12 @@ namespace Garvibex.UI
             m_Gird.ClearData(true);
             for (int i = 0; i < items.Count; i++)
             {
-                m_Gird.AddData(new PackageItemData(items[i], OnItemClick, -1));
+                EquipState state = EquipState.None;
+                if (items[i].Data.ItemType == ItemType.Piece)
+                {
+                    state = items[i].Count >= items[i].Data.GetPieceData().NeedCount ? EquipState.CanCompound : EquipState.CanCollect;
+                }
+                m_Gird.AddData(new PackageItemData(new EquipItemData(items[i], state, -1), OnItemClick));
             }
             Singleton<GameUIManager>.Instance.AddNullItemToGird(m_Gird, m_PageCount, OnItemClick);
             m_Gird.Validate();

@@ -1,0 +1,244 @@
+using System;
+using System.IO;
+using System.Linq;
+using Garvibex.UI;
+using PelviRio;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Garvibex.Tests
+{
+    // The jobs with characters and items, each started from the button a player presses.
+    public class ItemJobTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-items-" + Guid.NewGuid().ToString("N"));
+
+        public ItemJobTests()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
+            Engine.PersistentDataPath = m_Dir;
+            Object.Instantiate(Resources.Load<GameObject>("GameUIManager"));
+            GameDataManager.Instance.Init();
+            Engine.RunFrames(10);
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp());
+            User.UserInfoData.CompleteTutorial(179004);
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Directory.Delete(m_Dir, true);
+        }
+
+        private static UserDataManager User
+        {
+            get { return UserDataManager.Instance; }
+        }
+
+        private static T Panel<T>() where T : Component
+        {
+            Engine.RunFrames(30);
+            return (T)Object.FindObjectOfType(typeof(T));
+        }
+
+        private static string TextOf(Component panel, string child)
+        {
+            return panel.transform.Find(child).GetComponent<Text>().text;
+        }
+
+        private static bool Shown(Component c)
+        {
+            return c != null && c.gameObject.activeInHierarchy;
+        }
+
+        private static CallStorePanel OpenCallStore()
+        {
+            GameUIManager.Instance.OpenCallHallPanel();
+            Panel<CallHallPanel>().OnCallStoreButtonClick();
+            return Panel<CallStorePanel>();
+        }
+
+        [Fact]
+        public void CallStoreFreeCallThenCoinsThenTenLandInThePackageAndTheSave()
+        {
+            CallStorePanel store = OpenCallStore();
+            Assert.True(store.m_FreeCall.enabled);
+
+            store.OnCallOneButtonClick();
+            CallOnePanel one = Panel<CallOnePanel>();
+            Assert.True(Shown(one));
+            Assert.True(User.UserInfoData.HadFirCallOne);
+            Assert.Equal(0, User.UserCurrencyData.Coin);
+            Assert.False(store.m_FreeCall.enabled);
+            string first = TextOf(one, "ItemName");
+
+            int cost = GameConfigDataManager.Instance.CallOneStoreCost;
+            User.AddCoin(cost + GameConfigDataManager.Instance.CallTenStoreCost - 1);
+            one.OnCallButtonClick();
+            Assert.Equal(GameConfigDataManager.Instance.CallTenStoreCost - 1, User.UserCurrencyData.Coin);
+
+            store.OnCallTenButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.CoinNotEnough), TextOf(Panel<ConfBoxPanel>(), "Message"));
+            User.AddCoin(1);
+            store.OnCallTenButtonClick();
+            Assert.True(Shown(Panel<CallTenPanel>()));
+            Assert.Equal(0, User.UserCurrencyData.Coin);
+            Engine.RunFrames(200);
+
+            int energy = User.UserPackageData.GetItemCount(GameUtility.SmEnergyItem);
+            Assert.Equal(12, energy);
+            User.Init();
+            Assert.Equal(energy, User.UserPackageData.GetItemCount(GameUtility.SmEnergyItem));
+            Assert.Contains(User.UserPackageData.GetAllItem(), i => i.Data.ItemName == first);
+        }
+
+        [Fact]
+        public void FreeCallComesBackAfterItsHoursAndPityDrawsTheSpecialTableAfterFifteen()
+        {
+            CallStorePanel store = OpenCallStore();
+            store.OnCallOneButtonClick();
+            Assert.False(User.UserCurrencyData.IsFreeCallReady());
+            Assert.Equal("Free draw in 72:00:00", store.m_FreeCallTime.text);
+
+            // Less than a second before the free call is ready the countdown stops at 00:00.
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp() + GameConfigDataManager.Instance.FreeCallTime * 3600);
+            store.OnReturnButton();
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp() + 1);
+            GameUIManager.Instance.OpenCallStorePanel();
+            Assert.True(store.m_FreeCall.enabled);
+
+            User.UserCurrencyData.CallOneCount = 16;
+            store.OnCallOneButtonClick();
+            Assert.Equal(0, User.UserCurrencyData.CallOneCount);
+
+            User.AddCoin(GameConfigDataManager.Instance.CallOneStoreCost * 2);
+            User.UserCurrencyData.CallOneCount = 13;
+            store.OnCallOneButtonClick();
+            Assert.Equal(14, User.UserCurrencyData.CallOneCount);
+            store.OnCallOneButtonClick();
+            Assert.Equal(0, User.UserCurrencyData.CallOneCount);
+        }
+
+        [Fact]
+        public void PreviewListsTheDrawsByStarForTheCallStoreAndDivination()
+        {
+            OpenCallStore().OnCallPreViewButtonClick();
+            CallPreViewPanel preview = Panel<CallPreViewPanel>();
+            Engine.RunFrames(30);
+            CallPreViewItem[] rows = preview.GetComponentsInChildren<CallPreViewItem>();
+            Assert.Equal(LotteryDrawDataManager.Instance.GetCanDrowItemList().Count, rows.Length);
+            Assert.Contains(rows, r => TextOf(r, "ItemNames").Contains(ItemDataManager.Instance.GetData(99001).ItemName));
+
+            preview.OnExitButtonClick();
+            Panel<CallHallPanel>().OnDivinationButtonClick();
+            Panel<DivinationPanel>().OnPreViewButtonClick();
+            Engine.RunFrames(30);
+            Assert.Equal(GameUtility.GetString(StringType.CallPreView_PanelTitle_Divination), preview.m_Title.text);
+        }
+
+        [Fact]
+        public void PackageItemInfoLeadsToQuickGainAndItsRowsGoWhereTheyName()
+        {
+            User.AddItem(99103, 3);
+            GameUIManager.Instance.OpenPackagePanel();
+            PackagePanel package = Panel<PackagePanel>();
+            Assert.Equal("1", TextOf(package, "ItemCount"));
+            package.GetComponentInChildren<PackageItem>().OnClick();
+            PackageInfo info = Panel<PackageInfo>();
+            Assert.Equal(ItemDataManager.Instance.GetData(99103).ItemName, TextOf(info, "ItemName"));
+            Assert.Equal(GameUtility.GetString(StringType.ItemInfo_Collect), TextOf(info, "ButtonText"));
+
+            info.OnClick();
+            QuickGainPanel gain = Panel<QuickGainPanel>();
+            QuickGainItem[] rows = gain.GetComponentsInChildren<QuickGainItem>();
+            Assert.Equal(new[] { "Level 1", "Level 2", GameUtility.GetString(StringType.Common_CallStore), GameUtility.GetString(StringType.Common_Divination) }, rows.Select(r => TextOf(r, "LevelDefaultText")));
+            rows[2].OnClick();
+            Assert.True(Shown(Panel<CallStorePanel>()));
+            Assert.False(Shown(package));
+        }
+
+        [Fact]
+        public void SeedLevelsUpFromThePackageWhenThereAreEnough()
+        {
+            User.AddItem(96001, 3);
+            GameUIManager.Instance.OpenPackagePanel();
+            Panel<PackagePanel>().GetComponentInChildren<PackageItem>().OnClick();
+            Panel<PackageInfo>().OnClick();
+            SeedLvUpPanel seed = Panel<SeedLvUpPanel>();
+            Assert.True(seed.m_LvUpButton.interactable);
+
+            seed.LvUpButtonClick();
+            Assert.Equal(0, User.UserPackageData.GetItemCount(96001));
+            Assert.Equal(1, User.UserPackageData.GetItemCount(96002));
+        }
+
+        [Fact]
+        public void CharacterIsBuiltFromPiecesAndCashOnceThereIsCash()
+        {
+            User.AddItem(99103, 30);
+            GameUIManager.Instance.OpenCharStorePanel();
+            CharStorePanel store = Panel<CharStorePanel>();
+            Assert.Equal(CharacterDataManager.Instance.GetData(60003).Name, store.m_CharName.text);
+            Assert.Equal("30/30", store.m_PieceSliderText.text);
+
+            store.OnButtonClick();
+            Panel<ConfBoxPanel>().OnOkButtonClick();
+            Assert.True(Shown(Panel<BuyItemPanel>()) || Shown(Panel<ConfBoxPanel>()));
+            Assert.Null(User.UserCharacterData.GetCharacterHad(60003));
+
+            User.AddCash(1000);
+            store.OnButtonClick();
+            Panel<ConfBoxPanel>().OnOkButtonClick();
+            Assert.NotNull(User.UserCharacterData.GetCharacterHad(60003));
+            Assert.Equal(0, User.UserCurrencyData.Cash);
+            Assert.Equal(0, User.UserPackageData.GetItemCount(99103));
+            Assert.True(Shown(Panel<NewCharPanel>()));
+            Assert.True(store.m_HadGetObj.activeSelf);
+        }
+
+        [Fact]
+        public void HonourRewardIsTakenOnceWhenReached()
+        {
+            User.AddItem(99003, 1);
+            User.AddItem(99004, 1);
+            GameUIManager.Instance.OpenCharStorePanel();
+            Panel<CharStorePanel>().OnHonoreButtonClick();
+            CharRewardItem first = Panel<CharRewardPanel>().GetComponentInChildren<CharRewardItem>();
+            Assert.Equal("CanReward", TextOf(first, "State"));
+
+            first.OnClick();
+            Assert.Equal(20, User.UserCurrencyData.Coin);
+            first = Panel<CharRewardPanel>().GetComponentsInChildren<CharRewardItem>().Last();
+            Assert.Equal("Complete", TextOf(first, "State"));
+            first.OnClick();
+            Assert.Equal(20, User.UserCurrencyData.Coin);
+            User.Init();
+            Assert.Equal(20, User.UserCurrencyData.Coin);
+        }
+
+        [Fact]
+        public void NewItemShareGoesToTheShareSdkAndPaysItsRewardOncePerDay()
+        {
+            User.UserInfoData.UDID = "guest-1";
+            PlatFormManager.Instance.InitSharedSDK();
+            User.AddItem(99103, 30);
+            User.AddCash(1000);
+            GameUIManager.Instance.OpenCharStorePanel();
+            Panel<CharStorePanel>().OnButtonClick();
+            Panel<ConfBoxPanel>().OnOkButtonClick();
+            NewCharPanel reveal = Panel<NewCharPanel>();
+
+            reveal.ShareButtonClick();
+            Engine.RunFrames(30);
+            Assert.Equal(10, User.UserCurrencyData.Coin);
+            reveal.ShareButtonClick();
+            Engine.RunFrames(30);
+            Assert.Equal(10, User.UserCurrencyData.Coin);
+            Assert.Equal(1, User.UserInfoData.SharedRewardGetCount);
+        }
+    }
+}
