@@ -69,6 +69,7 @@ namespace UnityEngine.Host
             Random.s_Random = new System.Random(seed);
             Application.s_QuitRequested = false;
             Application.s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Input.s_KeyFrame = -1;
             s_Pressed = null;
         }
 
