@@ -17,7 +17,10 @@ namespace Garvibex.Tests
         public void Dispose()
         {
             Engine.Reset();
-            Directory.Delete(m_Dir, true);
+            if (Directory.Exists(m_Dir))
+            {
+                Directory.Delete(m_Dir, true);
+            }
         }
 
         // Frames at 1 ms of wall time each, so the update check's reply can come in.
