@@ -146,7 +146,9 @@ public static class Program
         foreach (Component c in go.GetComponents<Component>())
         {
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                .Where(x => x.Name == method && x.GetParameters().Length == args.Length)
+                .OrderBy(x => x.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum) ? 0 : 1)
+                .FirstOrDefault();
             if (m != null)
             {
                 object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
