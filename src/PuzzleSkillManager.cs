@@ -12,14 +12,12 @@ namespace Garvibex
     /// </summary>
     public class PuzzleSkillManager : MonoBehaviour
     {
-        private PuzzlePanScene m_panScene;
         private List<SkillData> m_skills = new List<SkillData>();
         private SkillData m_spawning;
         private CheckNode m_node;
 
         public void AtStart(PuzzlePanScene panScene)
         {
-            m_panScene = panScene;
             Reset();
         }
 

@@ -15,7 +15,6 @@ namespace Garvibex.Battle
         public Transform MoveBlock;
         public Transform MovePan;
 
-        private PuzzlePanScene m_panScene;
         private bool m_isWeekBattle;
         private bool m_isMoving;
 
@@ -26,7 +25,6 @@ namespace Garvibex.Battle
 
         public void Init(LevelPanData panData, PuzzlePanScene panScene)
         {
-            m_panScene = panScene;
             m_isWeekBattle = CoreDefine.IsWeekBattle(panData.Id);
         }
 

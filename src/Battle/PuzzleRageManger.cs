@@ -11,14 +11,8 @@ namespace Garvibex.Battle
     {
         public const int MAXRAGE = 100;
 
-        private PuzzlePanScene m_panScene;
         private int m_rage;
         private bool m_used;
-
-        public int Rage
-        {
-            get { return m_rage; }
-        }
 
         public bool Used
         {
@@ -27,7 +21,6 @@ namespace Garvibex.Battle
 
         public void AtStart(PuzzlePanScene panScene)
         {
-            m_panScene = panScene;
             Reset();
         }
 
