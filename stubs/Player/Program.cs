@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.UI;
@@ -18,7 +19,8 @@ public static class Program
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
         {
-            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            // Words are split at spaces; "double quotes" keep a path or text with spaces whole.
+            string[] words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
             if (words.Length == 0 || words[0].StartsWith("#"))
             {
                 continue;
