@@ -22,7 +22,7 @@ namespace Garvibex.Tests
         {
             Engine.Reset(1);
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            string dir = Path.Combine(Path.GetTempPath(), "GarvibexBattleTests");
+            string dir = Path.Combine(Path.GetTempPath(), "GarvibexBattleTests" + Environment.ProcessId);
             if (Directory.Exists(dir))
             {
                 Directory.Delete(dir, true);

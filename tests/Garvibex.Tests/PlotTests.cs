@@ -15,7 +15,7 @@ namespace Garvibex.Tests
         {
             Engine.Reset();
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            string dir = Path.Combine(Path.GetTempPath(), "GarvibexPlotTests");
+            string dir = Path.Combine(Path.GetTempPath(), "GarvibexPlotTests" + Environment.ProcessId);
             if (Directory.Exists(dir))
             {
                 Directory.Delete(dir, true);

@@ -21,7 +21,7 @@ namespace Garvibex.Tests
         {
             Engine.Reset();
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            string dir = Path.Combine(Path.GetTempPath(), "GarvibexUITests");
+            string dir = Path.Combine(Path.GetTempPath(), "GarvibexUITests" + Environment.ProcessId);
             if (Directory.Exists(dir))
             {
                 Directory.Delete(dir, true);
