@@ -15,7 +15,7 @@ namespace Garvibex.Tests
             Engine.Reset();
             GameDataManager.Instance.Init();
             UserDataManager.Instance.Init();
-            Engine.LoadScene("Movie");
+            Engine.LoadScene("FBMain");
             LevelManager.Instance.Init();
             Level left = Level.None;
             EventSystem.Instance.ChangeSceneHandler += (sender, arg) => left = arg.From;
@@ -24,7 +24,7 @@ namespace Garvibex.Tests
             LevelManager.Instance.LoadLevel(Level.World, () => called++);
             Engine.RunFrames(2);
             Assert.Equal("Loading", Engine.Scene);
-            Assert.Equal(Level.Movie, left);
+            Assert.Equal(Level.FBMain, left);
             Assert.Equal(Level.World, LevelManager.Instance.LoadingLevel);
             Assert.NotNull(Object.FindObjectOfType(typeof(LoadingMain)));
             Assert.Equal(0, called);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using Garvibex.Battle;
 using Garvibex.UI;
 using Garvibex.World;
 using UnityEngine;
@@ -87,9 +88,9 @@ namespace Garvibex.Tests
             Scene0Manager scene0 = Boot();
 
             scene0.GuestLoginButtonClick();
-            Engine.RunFrames(5);
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BattleMain>() != null));
 
-            Assert.Equal("Movie", Engine.Scene);
+            Assert.Equal("Battle", Engine.Scene);
             Assert.Equal(GameUtility.DemoLevelID, GameManager.Instance.CurrentLevel);
         }
 
