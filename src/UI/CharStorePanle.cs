@@ -110,7 +110,7 @@ namespace Garvibex.UI
         public RectTransform                m_CharRollRoot;
         public GameObject                   m_CharRoot;         //角色展示父节点
         public GameObject                   m_CharPrefab;       //角色展示预设
-        public float                        m_ItemWidth;        //角色展示Item宽度
+        public float                        m_ItemWidth = 200;  //角色展示Item宽度
         public int                          m_RollSpeed = 1;    //滚动速度
         public float                        m_NormalRollRATIO = 5;
         public float                        m_LimitRollRATIO = 15;

@@ -187,7 +187,7 @@ namespace Garvibex.Tests
 
             store.OnButtonClick();
             Panel<ConfBoxPanel>().OnOkButtonClick();
-            Assert.True(Shown(Panel<BuyItemPanel>()) || Shown(Panel<ConfBoxPanel>()));
+            Assert.Equal(GameUtility.GetString(StringType.CashNotEnough), TextOf(Panel<ConfBoxPanel>(), "Message"));
             Assert.Null(User.UserCharacterData.GetCharacterHad(60003));
 
             User.AddCash(1000);
@@ -198,6 +198,25 @@ namespace Garvibex.Tests
             Assert.Equal(0, User.UserPackageData.GetItemCount(99103));
             Assert.True(Shown(Panel<NewCharPanel>()));
             Assert.True(store.m_HadGetObj.activeSelf);
+        }
+
+        [Fact]
+        public void CharacterStoreCarouselTurnsByDragAndGoesToQuickGainWhenPiecesAreShort()
+        {
+            GameUIManager.Instance.OpenCharStorePanel();
+            CharStorePanel store = Panel<CharStorePanel>();
+            string first = store.m_CharName.text;
+            GameObject drag = store.m_DragPanel.gameObject;
+            Engine.Pointer("down", drag, Vector2.zero);
+            Engine.Pointer("drag", drag, new Vector2(-60, 0));
+            Engine.Pointer("drag", drag, new Vector2(-60, 0));
+            Engine.Pointer("up", drag, Vector2.zero);
+            Engine.RunFrames(90);
+            Assert.NotEqual(first, store.m_CharName.text);
+            Assert.Equal("0/30", store.m_PieceSliderText.text);
+
+            store.OnButtonClick();
+            Assert.Equal("30 make a character", TextOf(Panel<QuickGainPanel>(), "ItemInfo/ItemDes"));
         }
 
         [Fact]
