@@ -9,14 +9,12 @@ namespace PelviRio
     {
         private string m_Id;
         private string m_UUID;
-        private HttpWebRequest m_Request;
         private float m_Timer;
         private bool m_IsDispose;
 
         public HttpObject(string id, HttpWebRequest request, float timeout)
         {
             m_Id = id;
-            m_Request = request;
             m_Timer = timeout;
         }
 
@@ -51,7 +49,6 @@ namespace PelviRio
         public void Dispose()
         {
             m_IsDispose = true;
-            m_Request = null;
         }
     }
 }

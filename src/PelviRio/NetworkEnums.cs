@@ -19,7 +19,6 @@ namespace PelviRio
     public enum CmdCode
     {
         RespondSuccess = 0,
-        RespondFail = 1,
         TimeOut = 3,
         LinkFail = 4,
     }
@@ -27,7 +26,6 @@ namespace PelviRio
     public enum ErrorCode : uint
     {
         None = 0,
-        RespondFail = 1,
         TimeOut = 3,
         LinkFail = 4,
     }

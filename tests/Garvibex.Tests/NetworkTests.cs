@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Garvibex.Proto.Common;
 using PelviRio;
+using PelviRio.UI;
 using SimpleJson;
 using UnityEngine;
 using UnityEngine.Host;
@@ -82,6 +83,27 @@ namespace Garvibex.Tests
             Assert.True(info.HadUDID());
             Assert.Equal(new List<string> { add.UDID }, info.GetFriendsUDID());
             Assert.True(TimeManager.Instance.HadServerTime());
+        }
+
+        [Fact]
+        public void WantedScoreReplyFillsTheWorldRankAndRefreshesIt()
+        {
+            StartNetwork();
+            Engine.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+            GameDataManager.Instance.Init();
+            UserDataManager.Instance.Init();
+            RefreshRankArg refreshed = null;
+            EventSystem.Instance.RefreshRankHandler += (sender, arg) => refreshed = arg;
+
+            UpdateWantedScoreCmd score = new UpdateWantedScoreCmd();
+            score.UDID = "wanted-1";
+            score.Score = "420";
+            NetworkManager.Instance.Send(score);
+            RunUntil(() => refreshed != null);
+
+            Assert.Equal(RankType.World, refreshed.type);
+            Assert.Equal(GameManager.Instance.CurrentLevel, refreshed.Levelid);
+            Assert.Contains(UserDataManager.Instance.UserInfoData.GetWantedRank(), s => s.UDID == "wanted-1" && s.Score == "420");
         }
 
         [Fact]
