@@ -159,6 +159,7 @@ namespace Garvibex.Tests
             iap.ProductId = "coin_6";
             iap.Price = 6;
             NetworkManager.Instance.Send(iap);
+            RunUntil(() => Engine.Log.Exists(line => line.Contains("Respond uploadiap")));
             CheckOrderIdCmd check = new CheckOrderIdCmd();
             check.OrderId = iap.OrderId;
             NetworkManager.Instance.Send(check);
