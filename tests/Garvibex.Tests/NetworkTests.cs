@@ -187,11 +187,14 @@ namespace Garvibex.Tests
             // A second check of an order waits for the first to end.
             Assert.False(NetworkManager.Instance.Send(new CheckOrderIdCmd()));
             RunUntil(() => reply != null);
+            Assert.Equal(CmdCode.TimeOut, reply.code);
+
+            // The connection dropped later reaches the handler once more, as a failed link.
+            silent.Stop();
+            RunUntil(() => reply.code != CmdCode.TimeOut);
             EventSystem.Instance.CheckOrderBackHandler -= collect;
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
-            silent.Stop();
-
-            Assert.Equal(CmdCode.TimeOut, reply.code);
+            Assert.Equal(CmdCode.LinkFail, reply.code);
         }
 
         [Fact]
