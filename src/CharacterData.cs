@@ -19,6 +19,9 @@ namespace Garvibex
 		private string m_CharDes;
 		private string m_CharAtkDes;
 		private string m_IdleSound;
+		private int m_Hp;
+		private int m_Atk;
+		private int m_AtkRound;
 		#endregion
 
 		#region property
@@ -101,6 +104,38 @@ namespace Garvibex
 				return m_CharAtkDes;
 			}
 		}
+		/// <summary>
+		/// An enemy's health.
+		/// </summary>
+		public int Hp
+		{
+			get
+			{
+				return m_Hp;
+			}
+		}
+
+		/// <summary>
+		/// A team member's damage for each block the team clears.
+		/// </summary>
+		public int Atk
+		{
+			get
+			{
+				return m_Atk;
+			}
+		}
+
+		/// <summary>
+		/// An enemy moves once every AtkRound turns of the player's.
+		/// </summary>
+		public int AtkRound
+		{
+			get
+			{
+				return m_AtkRound;
+			}
+		}
 		#endregion
 
 		public override bool ParseCSV( string[] ItemData )
@@ -118,6 +153,9 @@ namespace Garvibex
 			m_CharDes = cu.GetString;
 			m_CharAtkDes = cu.GetString;
 			m_IdleSound = cu.GetString;
+			m_Hp = cu.GetInt;
+			m_Atk = cu.GetInt;
+			m_AtkRound = cu.GetInt;
 			return true;
 		}
 

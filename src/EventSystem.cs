@@ -365,6 +365,36 @@ namespace Garvibex
             Fire(PlayerSkillStateHandler, sender, arg);
         }
 
+        public void FireEnterEnemyMoveEvent(object sender, EnterEnemyMoveArg arg)
+        {
+            Fire(EnterEnemyMoveHandler, sender, arg);
+        }
+
+        public void FireSkillReadyToPanEvent(object sender, SkillReadyToPanArg arg)
+        {
+            Fire(SkillReadyToPanHandler, sender, arg);
+        }
+
+        public void FireSkillToPanEvent(object sender, SkillToPanEventArg arg)
+        {
+            Fire(SkillToPanEventHandler, sender, arg);
+        }
+
+        public void FireBattleStopBossFlashEvent(object sender, EventArgs arg)
+        {
+            Fire(BattleStopBossFlashHandler, sender, arg);
+        }
+
+        public void FireBattlePlayerStateChangeEvent(object sender, BattlePlayerStateChangeArg arg)
+        {
+            Fire(BattlePlayerStateChangeEventHandler, sender, arg);
+        }
+
+        public void FireWantedChangeIndexEvent(object sender, WantedChangeIndexArg arg)
+        {
+            Fire(WantedChangeIndexHandler, sender, arg);
+        }
+
         public void FireBattleInitEndEvent(object sender, BattleInitArg arg)
         {
             Fire(BattleInitEnd, sender, arg);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PelviRio;
@@ -9,8 +10,10 @@ namespace Garvibex.Battle
 {
     /// <summary>
     /// The Battle scene's root. It builds the board for GameManager's current level, counts the
-    /// moves (or seconds) left, the score and the targets collected, and decides the level: all
-    /// targets collected wins (the last bonus plays, then the end panel opens and the stars are
+    /// moves (or seconds) left, the score and the targets collected, and fights the level's enemy
+    /// (a wanted level's open enemies one after another) with the team: each block cleared deals
+    /// the team's attack, and the enemy moves every few turns with its skill on the board. All
+    /// targets collected and, where the level needs it, the enemy beaten wins (the last bonus plays, then the end panel opens and the stars are
     /// saved); out of moves offers more, and giving up fails it.
     /// </summary>
     public class BattleMain : MonoBehaviour, IFSMHost
@@ -26,6 +29,10 @@ namespace Garvibex.Battle
         private List<BlockLimitData> m_limits = new List<BlockLimitData>();
         private bool m_isEnd;
         private bool m_waitAddMove;
+        private List<BattleCharController> m_team = new List<BattleCharController>();
+        private List<BattleCharController> m_enemies = new List<BattleCharController>();
+        private int m_enemyIndex;
+        private BattleCharController m_skillAtker;
 
         #region property
         public int BattleTurn
@@ -41,6 +48,14 @@ namespace Garvibex.Battle
         public int Score
         {
             get { return m_score; }
+        }
+
+        /// <summary>
+        /// The enemy fought now; null when none is left.
+        /// </summary>
+        public BattleCharController CurrentEnemy
+        {
+            get { return m_enemyIndex < m_enemies.Count ? m_enemies[m_enemyIndex] : null; }
         }
 
         /// <summary>
@@ -102,12 +117,188 @@ namespace Garvibex.Battle
             {
                 m_limits.Add(new BlockLimitData(m_levelData.CollectTarget[i].Type, m_levelData.CollectTarget[i].Count));
             }
+            InitChars();
             PanScene.IsClickDisabled = false;
             FireLimit();
 
             BattleInitArg arg = new BattleInitArg();
             arg.LevelData = m_levelData;
             EventSystem.Instance.FireBattleInitEndEvent(this, arg);
+        }
+
+        /// <summary>
+        /// The team (the hero, then the characters on battle; the demo level has its own) and the
+        /// enemies: a wanted level's that are open to the player, else the level's one.
+        /// </summary>
+        private void InitChars()
+        {
+            for (int i = 0; i < m_team.Count; i++)
+            {
+                Destroy(m_team[i].gameObject);
+            }
+            for (int i = 0; i < m_enemies.Count; i++)
+            {
+                Destroy(m_enemies[i].gameObject);
+            }
+            m_team.Clear();
+            m_enemies.Clear();
+            m_enemyIndex = 0;
+            m_skillAtker = null;
+
+            UserCharacterData chars = Singleton<UserDataManager>.Instance.UserCharacterData;
+            bool isDemo = m_levelData.Id == GameUtility.DemoLevelID;
+            List<GameCharacterData> mates = isDemo ? chars.GetDemoLevelOnBattleCharacter() : chars.GetAllOnBattleCharacter();
+            mates.Insert(0, isDemo ? chars.GetDemoHero() : chars.HeroData);
+            for (int i = 0; i < mates.Count; i++)
+            {
+                if (mates[i] != null && mates[i].Data != null)
+                {
+                    m_team.Add(CreateChar(mates[i].Data, CharacterGroup.Player));
+                }
+            }
+
+            if (m_levelData.LevelType == LevelType.Wanted)
+            {
+                for (int i = 0; i < m_levelData.WantedEnemyList.Count; i++)
+                {
+                    if (!m_levelData.WantedEnemyList[i].IsEnemyLock())
+                    {
+                        AddEnemy(CharacterDataManager.Instance.GetData(m_levelData.WantedEnemyList[i].CharacterId));
+                    }
+                }
+            }
+            else
+            {
+                AddEnemy(CharacterDataManager.Instance.GetData(m_levelData.Enemy));
+            }
+        }
+
+        private void AddEnemy(CharacterData data)
+        {
+            if (data != null)
+            {
+                m_enemies.Add(CreateChar(data, CharacterGroup.Enemy));
+            }
+        }
+
+        private BattleCharController CreateChar(CharacterData data, CharacterGroup group)
+        {
+            GameObject go = new GameObject(data.Name);
+            go.transform.SetParent(transform, false);
+            BattleCharController controller = go.AddComponent<BattleCharController>();
+            controller.Init(data, group);
+            return controller;
+        }
+
+        /// <summary>
+        /// The enemy goal: none when the level needs no kill, dead once every enemy is beaten.
+        /// </summary>
+        private EnemyKillType EnemyKill
+        {
+            get
+            {
+                if (!m_levelData.NeedKillEnemy || m_enemies.Count == 0)
+                {
+                    return EnemyKillType.None;
+                }
+                return CurrentEnemy == null ? EnemyKillType.Dead : EnemyKillType.Alive;
+            }
+        }
+
+        /// <summary>
+        /// Damage to the enemy fought now; a beaten enemy gives way to the next (a wanted level
+        /// reports which one), and the goals are shown again.
+        /// </summary>
+        private void HurtEnemy(int damage)
+        {
+            BattleCharController enemy = CurrentEnemy;
+            if (enemy == null || m_isEnd)
+            {
+                return;
+            }
+            enemy.Hurt(damage);
+            if (!enemy.IsDead)
+            {
+                return;
+            }
+            m_enemyIndex++;
+            if (m_levelData.LevelType == LevelType.Wanted)
+            {
+                WantedChangeIndexArg arg = new WantedChangeIndexArg();
+                arg.index = m_enemyIndex + 1;
+                arg.complete = CurrentEnemy == null;
+                EventSystem.Instance.FireWantedChangeIndexEvent(this, arg);
+            }
+            FireLimit();
+        }
+
+        /// <summary>
+        /// Each block of the turn's clearing deals the attack of every team member.
+        /// </summary>
+        private int CountTeamDamage(CoreEliminateInfoCommand command)
+        {
+            int atk = 0;
+            for (int i = 0; i < m_team.Count; i++)
+            {
+                atk += m_team[i].Data.Atk;
+            }
+            int count = 0;
+            for (int i = 0; command != null && i < command.info.Count; i++)
+            {
+                count += command.info[i].count;
+            }
+            return atk * count;
+        }
+
+        /// <summary>
+        /// The enemy's move: the board stops hinting, and its skill is handed to the board.
+        /// </summary>
+        private void EnemyMove(BattleCharController enemy)
+        {
+            EventSystem.Instance.FireEnterEnemyMoveEvent(this, new EnterEnemyMoveArg());
+            SkillData skill = enemy.GetAttackSkill();
+            if (skill == null)
+            {
+                return;
+            }
+            m_skillAtker = enemy;
+            SkillReadyToPanArg ready = new SkillReadyToPanArg();
+            ready.Atker = enemy;
+            ready.skill = skill;
+            EventSystem.Instance.FireSkillReadyToPanEvent(this, ready);
+            SkillToPanEventArg toPan = new SkillToPanEventArg();
+            toPan.Info = new SkillToPanEventArg.SkillInfo();
+            toPan.Info.SkillID = skill.Id;
+            EventSystem.Instance.FireSkillToPanEvent(this, toPan);
+        }
+
+        /// <summary>
+        /// A skill the board plays ends when its attacker's attack has played.
+        /// </summary>
+        private IEnumerator EndSkill(float time)
+        {
+            yield return new WaitForSeconds(time);
+            m_skillAtker = null;
+            EventSystem.Instance.FireBattleStopBossFlashEvent(this, null);
+            PlayerSkillStateArg arg = new PlayerSkillStateArg();
+            arg.IsEnd = true;
+            EventSystem.Instance.FirePlayerSkillStateEvent(this, arg);
+        }
+
+        /// <summary>
+        /// The goals reached start the last bonus.
+        /// </summary>
+        private bool CheckWin()
+        {
+            if (m_isEnd || !IsTargetReached())
+            {
+                return false;
+            }
+            m_isEnd = true;
+            m_star = CountStar();
+            PanScene.IsClickDisabled = true;
+            EventSystem.Instance.FireLastBonusEvent(this, new EnterLastBonusArg());
+            return true;
         }
 
         /// <summary>
@@ -132,7 +323,8 @@ namespace Garvibex.Battle
 
         private bool IsTargetReached()
         {
-            if (m_limits.Count == 0)
+            EnemyKillType kill = EnemyKill;
+            if (kill == EnemyKillType.Alive || (m_limits.Count == 0 && kill == EnemyKillType.None))
             {
                 return false;
             }
@@ -149,7 +341,7 @@ namespace Garvibex.Battle
         private void FireLimit()
         {
             BattlePassLevelLimitArg arg = new BattlePassLevelLimitArg();
-            arg.type = EnemyKillType.None;
+            arg.type = EnemyKill;
             arg.Data = m_limits;
             EventSystem.Instance.FireBattlePassLevelLimitEvent(this, arg);
         }
@@ -216,6 +408,8 @@ namespace Garvibex.Battle
             EventSystem.Instance.GiveUpBattleHandler += HandleGiveUp;
             EventSystem.Instance.LevelFailHandler += HandleLevelFail;
             EventSystem.Instance.ResetGameBattleHandler += HandleResetBattle;
+            EventSystem.Instance.DamageToEnemyHandler += HandleDamageToEnemy;
+            EventSystem.Instance.PlayerSkillStateHandler += HandlePlayerSkillState;
         }
 
         private void UnRegistEvent()
@@ -230,6 +424,8 @@ namespace Garvibex.Battle
                 EventSystem.Instance.GiveUpBattleHandler -= HandleGiveUp;
                 EventSystem.Instance.LevelFailHandler -= HandleLevelFail;
                 EventSystem.Instance.ResetGameBattleHandler -= HandleResetBattle;
+                EventSystem.Instance.DamageToEnemyHandler -= HandleDamageToEnemy;
+                EventSystem.Instance.PlayerSkillStateHandler -= HandlePlayerSkillState;
             }
         }
 
@@ -293,21 +489,21 @@ namespace Garvibex.Battle
         }
 
         /// <summary>
-        /// The board has settled after a move: the targets reached start the last bonus, no moves
-        /// left open the add-move panel; then the turn ends.
+        /// The board has settled after a move: the team hits the enemy with what was cleared; the
+        /// goals reached start the last bonus, else a turn of the player's may be the enemy's move,
+        /// and no moves left open the add-move panel; then the turn ends.
         /// </summary>
         private void HandleEliminateEnd(object sender, EliminateEndArg arg)
         {
-            if (!m_isEnd)
+            HurtEnemy(CountTeamDamage(arg.Command));
+            if (!m_isEnd && !CheckWin())
             {
-                if (IsTargetReached())
+                BattleCharController enemy = CurrentEnemy;
+                if (arg.IsSwtich && enemy != null && enemy.CountTurn())
                 {
-                    m_isEnd = true;
-                    m_star = CountStar();
-                    PanScene.IsClickDisabled = true;
-                    EventSystem.Instance.FireLastBonusEvent(this, new EnterLastBonusArg());
+                    EnemyMove(enemy);
                 }
-                else if (m_levelData.LimitType == LimitType.move && m_battleTurn <= 0 && !m_waitAddMove)
+                if (m_levelData.LimitType == LimitType.move && m_battleTurn <= 0 && !m_waitAddMove)
                 {
                     OutOfLimit();
                 }
@@ -315,6 +511,20 @@ namespace Garvibex.Battle
             BattleTurnEndArg turnArg = new BattleTurnEndArg();
             turnArg.IsThisTurnSwitch = arg.IsSwtich;
             EventSystem.Instance.FireBattleTurnEndEvent(this, turnArg);
+        }
+
+        private void HandleDamageToEnemy(object sender, DamageToEnemyEventArg arg)
+        {
+            HurtEnemy(arg.Damage);
+            CheckWin();
+        }
+
+        private void HandlePlayerSkillState(object sender, PlayerSkillStateArg arg)
+        {
+            if (!arg.IsEnd)
+            {
+                StartCoroutine(EndSkill(m_skillAtker != null ? m_skillAtker.AttackTime : 0f));
+            }
         }
 
         private void HandleEndLastBonus(object sender, EndLastBonusArg arg)

@@ -170,5 +170,42 @@ namespace Garvibex.Tests
             Assert.Equal(GameEndType.Fail.ToString(), EndType());
             Assert.False(UserDataManager.Instance.UserLevelData.IsLevelPass(Level1));
         }
+
+        [Fact]
+        public void MatchesHurtTheEnemyAndBeatingItWinsALevelWithNoTargets()
+        {
+            BattleMain main = StartBattle(GameUtility.DemoLevelID);
+            BattleCharController enemy = main.CurrentEnemy;
+            int hp = enemy.Hp;
+            Coordinate[] first = FindSwap(main.PanScene.Pan, false, true);
+            Swipe(main, first[0], first[1]);
+            Assert.True(enemy.Hp < hp);
+
+            for (int i = 0; i < 30 && EndType() == null; i++)
+            {
+                Coordinate[] swap = FindSwap(main.PanScene.Pan, false, true) ?? FindSwap(main.PanScene.Pan, true, true);
+                Swipe(main, swap[0], swap[1]);
+                Engine.RunFrames(240);
+            }
+
+            Assert.Equal(0, enemy.Hp);
+            Assert.Null(main.CurrentEnemy);
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
+        }
+
+        [Fact]
+        public void TheBossMovesEveryThirdTurnTurningBlocksIntoClouds()
+        {
+            BattleMain main = StartBattle(150004);
+            CoreBlockPan pan = main.PanScene.Pan;
+            for (int turn = 1; turn <= 3; turn++)
+            {
+                Assert.DoesNotContain(pan.ValidCoords, c => pan[c] != null && pan[c].ID == 140055);
+                Coordinate[] swap = FindSwap(pan, false, true);
+                Swipe(main, swap[0], swap[1]);
+            }
+            Assert.Equal(3, pan.ValidCoords.FindAll(c => pan[c] != null && pan[c].ID == 140055).Count);
+            Assert.False(main.PanScene.IsClickDisabled);
+        }
     }
 }
