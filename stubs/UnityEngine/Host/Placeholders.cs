@@ -36,6 +36,7 @@ namespace UnityEngine.Host
             { "_BattlePlotDialogue", "UIDialogueUnit" },
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
+            { "CharStorePlot", "PlotManager" },
         };
 
         // Child name -> the engine components it carries besides its script (a button's image).
