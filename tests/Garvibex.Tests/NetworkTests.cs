@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Garvibex.Proto.Common;
 using PelviRio;
+using PelviRio.UI;
 using SimpleJson;
 using UnityEngine;
 using UnityEngine.Host;
@@ -85,6 +86,27 @@ namespace Garvibex.Tests
         }
 
         [Fact]
+        public void WantedScoreReplyFillsTheWorldRankAndRefreshesIt()
+        {
+            StartNetwork();
+            Engine.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+            GameDataManager.Instance.Init();
+            UserDataManager.Instance.Init();
+            RefreshRankArg refreshed = null;
+            EventSystem.Instance.RefreshRankHandler += (sender, arg) => refreshed = arg;
+
+            UpdateWantedScoreCmd score = new UpdateWantedScoreCmd();
+            score.UDID = "wanted-1";
+            score.Score = "420";
+            NetworkManager.Instance.Send(score);
+            RunUntil(() => refreshed != null);
+
+            Assert.Equal(RankType.World, refreshed.type);
+            Assert.Equal(GameManager.Instance.CurrentLevel, refreshed.Levelid);
+            Assert.Contains(UserDataManager.Instance.UserInfoData.GetWantedRank(), s => s.UDID == "wanted-1" && s.Score == "420");
+        }
+
+        [Fact]
         public void UploadedSaveComesBackOnFetch()
         {
             StartNetwork();
@@ -137,6 +159,7 @@ namespace Garvibex.Tests
             iap.ProductId = "coin_6";
             iap.Price = 6;
             NetworkManager.Instance.Send(iap);
+            RunUntil(() => Engine.Log.Exists(line => line.Contains("Respond uploadiap")));
             CheckOrderIdCmd check = new CheckOrderIdCmd();
             check.OrderId = iap.OrderId;
             NetworkManager.Instance.Send(check);
