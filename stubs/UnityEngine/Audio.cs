@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.AudioSource and AudioClip: no sound; the source keeps its clip and playing state.
+// Stands in for UnityEngine.AudioSource and AudioClip: no sound; the source keeps its clip.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -15,16 +15,12 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = clip != null;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
 
         public void PlayOneShot(AudioClip clip)

@@ -36,9 +36,5 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-
-        public bool interactable { get; set; } = true;
-
-        public bool blocksRaycasts { get; set; } = true;
     }
 }

@@ -34,11 +34,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent(type);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return m_GameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return m_GameObject.GetComponentInChildren<T>(false);
@@ -63,7 +58,6 @@ namespace UnityEngine
         {
             return m_GameObject.GetComponentInParent<T>();
         }
-
     }
 
     public class Behaviour : Component
@@ -82,6 +76,5 @@ namespace UnityEngine
                 }
             }
         }
-
     }
 }

@@ -12,12 +12,10 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Root;
-        internal string m_Method;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal int m_WaitFrame;
         internal bool m_WaitEndOfFrame;
         internal Coroutine m_WaitFor;
-        internal AsyncOperation m_WaitOp;
         internal bool m_Done;
     }
 

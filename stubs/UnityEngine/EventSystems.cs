@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
 
         public Vector2 delta { get; set; }
-
-        public GameObject pointerPress { get; set; }
     }
 
     public interface IEventSystemHandler

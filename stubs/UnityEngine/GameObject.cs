@@ -111,11 +111,6 @@ namespace UnityEngine
             return m_Components.FirstOrDefault(type.IsInstanceOfType);
         }
 
-        public Component GetComponent(string type)
-        {
-            return m_Components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return m_Components.OfType<T>().ToArray();
@@ -168,6 +163,5 @@ namespace UnityEngine
             }
             return default(T);
         }
-
     }
 }

@@ -17,16 +17,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Loop.StartCoroutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            if (!gameObject.activeInHierarchy)
-            {
-                return StartCoroutine((IEnumerator)null);
-            }
-            return Loop.StartCoroutine(this, Messages.Send(this, methodName) as IEnumerator, methodName);
+            return Loop.StartCoroutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -37,11 +28,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             Loop.StopCoroutines(this, c => c.m_Root == routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Loop.StopCoroutines(this, c => c.m_Method == methodName);
         }
 
         public void StopAllCoroutines()
@@ -68,6 +54,5 @@ namespace UnityEngine
         {
             Loop.CancelInvoke(this, methodName);
         }
-
     }
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
         {
             get { return System.Text.Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); }
         }
-
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
-        }
     }
 
     public static class Resources

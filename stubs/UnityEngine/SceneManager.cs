@@ -1,18 +1,5 @@
-// Stands in for UnityEngine.SceneManagement (SceneManager, Scene) and UnityEngine.AsyncOperation: scenes are built from the stand-in's table at frame end.
+// Stands in for UnityEngine.SceneManagement (SceneManager, Scene): a scene is built from the stand-in's table at frame end.
 using UnityEngine.Host;
-
-namespace UnityEngine
-{
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
-    }
-}
 
 namespace UnityEngine.SceneManagement
 {
@@ -25,14 +12,7 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(string sceneName)
         {
-            Loop.LoadScene(sceneName, null);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            AsyncOperation op = new AsyncOperation();
-            Loop.LoadScene(sceneName, op);
-            return op;
+            Loop.LoadScene(sceneName);
         }
 
         public static Scene GetActiveScene()

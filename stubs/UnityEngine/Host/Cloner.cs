@@ -14,7 +14,7 @@ namespace UnityEngine.Host
             "m_GameObject", "m_Destroyed", "m_InstanceId", "m_Awoken", "m_Started", "m_OnEnableSent", "m_Parent", "m_Children", "m_Name", "m_Components",
         };
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Clone(Object original)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null)
@@ -40,14 +40,7 @@ namespace UnityEngine.Host
                 g.m_IsAsset = false;
                 g.m_Components.OfType<MonoBehaviour>().ToList().ForEach(Loop.Register);
             }
-            if (parent != null)
-            {
-                root.transform.SetParent(parent, worldPositionStays);
-            }
-            else
-            {
-                Loop.AddRoot(root);
-            }
+            Loop.AddRoot(root);
             root.m_ActiveSelf = active;
             Loop.ActivationChanged(root, false);
             return map[original];

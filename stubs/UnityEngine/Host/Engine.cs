@@ -123,7 +123,7 @@ namespace UnityEngine.Host
                     s_Pressed = null;
                     return sent;
                 case "click":
-                    PointerEventData click = new PointerEventData { position = at, pressPosition = at, pointerPress = target };
+                    PointerEventData click = new PointerEventData { position = at, pressPosition = at };
                     return Send<IPointerClickHandler>(Handler<IPointerClickHandler>(target), h => h.OnPointerClick(click));
             }
             return false;

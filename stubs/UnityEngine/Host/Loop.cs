@@ -24,7 +24,6 @@ namespace UnityEngine.Host
         private static readonly List<(Object, int)> s_Destroys = new List<(Object, int)>();
         internal static readonly List<Action> s_NextFrame = new List<Action>();
         internal static string s_PendingScene;
-        internal static AsyncOperation s_PendingOperation;
         internal static string s_Scene = string.Empty;
 
         #region scene tree
@@ -221,7 +220,7 @@ namespace UnityEngine.Host
                     mb.m_Started = true;
                     if (Messages.Send(mb, "Start") is IEnumerator routine)
                     {
-                        StartCoroutine(mb, routine, null);
+                        StartCoroutine(mb, routine);
                     }
                 }
             }
@@ -293,13 +292,13 @@ namespace UnityEngine.Host
         #endregion
 
         #region coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Root = routine, m_Method = method };
+            Coroutine co = new Coroutine { m_Owner = owner, m_Root = routine };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Advance(co);
@@ -360,10 +359,6 @@ namespace UnityEngine.Host
                 {
                     co.m_WaitFor = other;
                 }
-                else if (y is AsyncOperation op && !op.isDone)
-                {
-                    co.m_WaitOp = op;
-                }
                 else if (y is WaitForEndOfFrame)
                 {
                     co.m_WaitEndOfFrame = true;
@@ -387,12 +382,11 @@ namespace UnityEngine.Host
                     continue;
                 }
                 if (co.m_WaitEndOfFrame != endOfFrame || (!endOfFrame && Time.s_Frame < co.m_WaitFrame)
-                    || (co.m_WaitFor != null && !co.m_WaitFor.m_Done) || (co.m_WaitOp != null && !co.m_WaitOp.isDone))
+                    || (co.m_WaitFor != null && !co.m_WaitFor.m_Done))
                 {
                     continue;
                 }
                 co.m_WaitFor = null;
-                co.m_WaitOp = null;
                 co.m_WaitEndOfFrame = false;
                 Advance(co);
             }
@@ -468,9 +462,7 @@ namespace UnityEngine.Host
         private static void ApplyScene()
         {
             string name = s_PendingScene;
-            AsyncOperation op = s_PendingOperation;
             s_PendingScene = null;
-            s_PendingOperation = null;
             foreach (GameObject root in s_Roots.ToArray())
             {
                 if (!root.m_DontDestroy)
@@ -480,16 +472,11 @@ namespace UnityEngine.Host
             }
             s_Scene = name;
             Placeholders.BuildScene(name);
-            if (op != null)
-            {
-                op.isDone = true;
-            }
         }
 
-        internal static void LoadScene(string name, AsyncOperation op)
+        internal static void LoadScene(string name)
         {
             s_PendingScene = name;
-            s_PendingOperation = op;
         }
 
         internal static void LoadSceneNow(string name)
@@ -515,7 +502,6 @@ namespace UnityEngine.Host
             s_Destroys.Clear();
             s_NextFrame.Clear();
             s_PendingScene = null;
-            s_PendingOperation = null;
             s_Scene = string.Empty;
             Time.s_Frame = 0;
         }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI.Toggle and ScrollRect: keep isOn (telling onValueChanged) and the scroll position.
+// Stands in for UnityEngine.UI.Toggle and ScrollRect: keep isOn (telling onValueChanged) and the scroll content.
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -49,13 +49,5 @@ namespace UnityEngine.UI
             get { return m_Content == null ? (m_Content = BlankChild(transform, "Content")) : m_Content; }
             set { m_Content = value; }
         }
-
-        public bool horizontal { get; set; } = true;
-
-        public bool vertical { get; set; } = true;
-
-        public float horizontalNormalizedPosition { get; set; }
-
-        public float verticalNormalizedPosition { get; set; } = 1f;
     }
 }
