@@ -660,6 +660,14 @@ namespace Garvibex
 			return plants;
 		}
 
+		public void AddWorldTreePlant(int index, int itemId)
+		{
+			m_PlantItems[index] = itemId;
+			m_PlantTimes[index] = TimeManager.Instance.GetTimeNow().Ticks;
+			m_PlantGrown.Remove(index);
+			UserDataManager.Instance.WriterToFile(UserDataType.InfoData);
+		}
+
 		public void RemoveWorldTreePlant(int index)
 		{
 			m_PlantItems.Remove(index);

@@ -7,16 +7,22 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// The world tree: each planted seed shows in the fruit slot of its index. A ripe fruit gives
-    /// its reward when clicked; a growing one opens its seed level-up.
+    /// The world tree: a seed from the package is planted in a free fruit slot (the Ming fruit's
+    /// slot while today's Ming fruit is still to come) and shows in the slot of its index. A ripe
+    /// fruit gives its reward when clicked; a growing one opens its seed level-up.
     /// </summary>
     public class WorldTreePanel : UIPanelBase
     {
-        public List<WorldTreeFruit> m_Fruits = new List<WorldTreeFruit>();
+        [SerializeField] private WordlTreeMingFruit m_MingFruit;
+        [SerializeField] private WorldTreeFruit m_Fruit1;
+        [SerializeField] private WorldTreeFruit m_Fruit2;
+        [SerializeField] private WorldTreeFruit m_Fruit3;
         [SerializeField] private Text m_PlantCount;
+        private List<WorldTreeFruit> m_Fruits = new List<WorldTreeFruit>();
 
         public void InitPanel()
         {
+            m_Fruits = new List<WorldTreeFruit> { m_MingFruit, m_Fruit1, m_Fruit2, m_Fruit3 };
             List<WorldTreePlantData> plants = Singleton<UserDataManager>.Instance.UserInfoData.GetWorldTreePlants();
             for (int i = 0; i < m_Fruits.Count; i++)
             {
@@ -31,6 +37,44 @@ namespace Garvibex.UI
             }
             m_PlantCount.text = plants.Count.ToString();
             ShowPanelDirect(UIPanelType.WorldTreePanel, false);
+        }
+
+        // A fruit whose plant was picked leaves its slot.
+        void Update()
+        {
+            List<WorldTreePlantData> plants = Singleton<UserDataManager>.Instance.UserInfoData.GetWorldTreePlants();
+            for (int i = 0; i < m_Fruits.Count; i++)
+            {
+                if (m_Fruits[i].gameObject.activeSelf && !plants.Exists(p => p.Index == i))
+                {
+                    m_Fruits[i].HideFruit();
+                }
+            }
+            m_PlantCount.text = plants.Count.ToString();
+        }
+
+        public void OnPlantSeedClick(int seedId)
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            UserDataManager user = Singleton<UserDataManager>.Instance;
+            for (int i = 0; i < m_Fruits.Count; i++)
+            {
+                bool free = !m_Fruits[i].gameObject.activeSelf && (i > 0 || user.UserInfoData.IsMingFruitCanPlant());
+                if (free)
+                {
+                    if (user.UserPackageData.UseItem(seedId, 1))
+                    {
+                        user.UserInfoData.AddWorldTreePlant(i, seedId);
+                        user.WriterToFile(UserDataType.PackageData);
+                        InitPanel();
+                    }
+                    else
+                    {
+                        Singleton<GameUIManager>.Instance.OpenQuickGainPanel(seedId, UIPanelType.None);
+                    }
+                    return;
+                }
+            }
         }
 
         public void OnFruitClick(WorldTreeFruit fruit)

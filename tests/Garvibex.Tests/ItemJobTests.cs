@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Common;
 using Garvibex.UI;
 using PelviRio;
 using UnityEngine;
@@ -174,6 +175,46 @@ namespace Garvibex.Tests
             seed.LvUpButtonClick();
             Assert.Equal(0, User.UserPackageData.GetItemCount(96001));
             Assert.Equal(1, User.UserPackageData.GetItemCount(96002));
+        }
+
+        [Fact]
+        public void WorldTreeSeedIsPlantedGrowsWithTimeAndItsFruitIsPickedOnce()
+        {
+            User.AddItem(96001, 4);
+            GameUIManager.Instance.OpenWorldTreePanel();
+            WorldTreePanel tree = Panel<WorldTreePanel>();
+            tree.OnPlantSeedClick(96001);
+            tree.OnPlantSeedClick(96001);
+            Engine.RunFrames(1);
+            Assert.Equal("2", TextOf(tree, "PlantCount"));
+            WorldTreeFruit ming = tree.GetComponentInChildren<WordlTreeMingFruit>();
+            WorldTreeFruit fruit = tree.transform.Find("Fruit1").GetComponent<WorldTreeFruit>();
+            Assert.Equal(FruitType.MingFruit, ming.FruitType);
+
+            fruit.OnFruitClick();
+            SeedLvUpPanel seed = Panel<SeedLvUpPanel>();
+            Assert.Equal("2/2", seed.m_BeforeItemCount.text);
+            seed.LvUpButtonClick();
+            Assert.Equal(0, User.UserPackageData.GetItemCount(96001));
+            Assert.Equal(96002, User.UserInfoData.GetWorldTreePlants().Single(p => p.Index == 1).ItemId);
+
+            ming.OnFruitClick();
+            Assert.False(ming.CanGet);
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp() + 61 * 60);
+            GameUIManager.Instance.OpenWorldTreePanel();
+            Engine.RunFrames(30);
+            Assert.True(ming.CanGet);
+            Assert.False(fruit.CanGet);
+            ming.OnFruitClick();
+            Engine.RunFrames(1);
+            Assert.Equal(100, User.UserCurrencyData.Cash);
+            Assert.False(ming.gameObject.activeSelf);
+            Assert.Equal("1", TextOf(tree, "PlantCount"));
+
+            User.AddItem(96001, 1);
+            tree.OnPlantSeedClick(96001);
+            Assert.False(ming.gameObject.activeSelf);
+            Assert.True(tree.transform.Find("Fruit2").gameObject.activeSelf);
         }
 
         [Fact]
