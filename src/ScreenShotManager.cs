@@ -10,16 +10,6 @@ namespace Garvibex
     /// </summary>
     public class ScreenShotManager : PelviRio.Singleton<ScreenShotManager>
     {
-        private string m_PassLevelShotPath;
-
-        public string PassLevelShotPath
-        {
-            get
-            {
-                return m_PassLevelShotPath;
-            }
-        }
-
         public string GetNewItemShot(string name, Sprite icon, int charid, ItemType type)
         {
             GameObject share = LoadShare("ItemSharePanel");
@@ -31,7 +21,7 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// The passed level's picture is kept for the end panel's share.
+        /// The passed level's picture, saved under the name given.
         /// </summary>
         public void GetPassLevelCameraShot(GameObject bgroot, string name)
         {
@@ -40,7 +30,7 @@ namespace Garvibex
             {
                 share.GetComponent<PassLevelSharePanel>().InitPanel();
             }
-            m_PassLevelShotPath = Capture(name, share);
+            Capture(name, share);
         }
 
         /// <summary>

@@ -11,14 +11,6 @@ namespace Garvibex.UI
         private GameObject m_Model;
         private string m_ModelName;
 
-        public string ModelName
-        {
-            get
-            {
-                return m_ModelName;
-            }
-        }
-
         public void SetModel(string modelname)
         {
             if (m_ModelName != modelname)
