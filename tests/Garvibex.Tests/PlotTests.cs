@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Host;
 using Garvibex;
@@ -11,27 +9,10 @@ namespace Garvibex.Tests
 {
     public class PlotTests
     {
-        private static GameUIManager StartUI()
-        {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            string dir = Path.Combine(Path.GetTempPath(), "GarvibexPlotTests" + Environment.ProcessId);
-            if (Directory.Exists(dir))
-            {
-                Directory.Delete(dir, true);
-            }
-            Directory.CreateDirectory(dir);
-            Engine.PersistentDataPath = dir;
-            Object.Instantiate(Resources.Load<GameObject>("GameUIManager"));
-            GameDataManager.Instance.Init();
-            Engine.RunFrames(10);
-            return GameUIManager.Instance;
-        }
-
         [Fact]
         public void TutorialPlotRunsItsStepsThenEndsAndIsSaved()
         {
-            GameUIManager ui = StartUI();
+            GameUIManager ui = UITests.StartUI();
             int ended = 0;
             int endEvents = 0;
             EventSystem.Instance.TutorialEndHandler += (sender, arg) => endEvents += arg.ID == 171001 ? 1 : 0;
@@ -60,7 +41,7 @@ namespace Garvibex.Tests
         [Fact]
         public void ForceClosedTutorialLeavesNoPlotAndNoCallback()
         {
-            GameUIManager ui = StartUI();
+            GameUIManager ui = UITests.StartUI();
             int ended = 0;
             ui.StartTutorial(TutorialDataManager.Instance.GetData(171001), () => ended++);
             Engine.RunFrames(5);

@@ -17,7 +17,7 @@ namespace Garvibex.Tests
     {
         // The UI root (GameUIManager with its canvases) as its prefab gives it, then the game's own
         // start-up: tables, user data, audio, and GameManager's managers over the next frames.
-        private static GameUIManager StartUI()
+        internal static GameUIManager StartUI()
         {
             Engine.Reset();
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
