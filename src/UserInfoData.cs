@@ -342,11 +342,36 @@ namespace Garvibex
 		public void SetWantedRank(List<UserScore> rank)
 		{
 			m_WantedRank = rank;
+			m_FriendsWantedScore = FriendsIn(rank);
 		}
 
 		public void SetWeekBattleRank(List<UserScore> rank)
 		{
 			m_WeekBattleRank = rank;
+			m_FriendsWeekBattleScore = FriendsIn(rank);
+		}
+
+		/// <summary>
+		/// The friends' scores among a rank from the server, with the name and portrait it gives.
+		/// </summary>
+		List<FriendScore> FriendsIn(List<UserScore> rank)
+		{
+			List<FriendScore> list = new List<FriendScore>();
+			foreach (UserScore one in rank)
+			{
+				if (IsFriend(one.UDID))
+				{
+					FriendInfo info = GetFriendInfoByUDID(one.UDID) ?? new FriendInfo();
+					info.Name = one.Name;
+					info.IconIndex = one.IconIndex;
+					m_FriendInfos[one.UDID] = info;
+					FriendScore score = new FriendScore();
+					score.UDID = one.UDID;
+					score.Score = one.Score;
+					list.Add(score);
+				}
+			}
+			return list;
 		}
 
 		/// <summary>
@@ -547,6 +572,7 @@ namespace Garvibex
 		public int WantedBeatIndex
 		{
 			get { return m_WantedBeatIndex; }
+			set { m_WantedBeatIndex = value; }
 		}
 		#endregion
 
@@ -598,6 +624,15 @@ namespace Garvibex
 				m_WeekBattleWeekScore = 0;
 				m_WeekBattleWeeklyGot.Clear();
 			}
+		}
+
+		/// <summary>
+		/// What a week battle collected counts for today and for the week.
+		/// </summary>
+		public void AddWeekBattleScore(int count)
+		{
+			m_WeekBattleDayScore += count;
+			m_WeekBattleWeekScore += count;
 		}
 
 		public bool IsDailyRewardEnabled(int index, List<int> dailyNeedNum)

@@ -198,6 +198,28 @@ namespace Garvibex.Battle
 
         private void OpenEndPanel(GameEndType type)
         {
+            UserInfoData info = Singleton<UserDataManager>.Instance.UserInfoData;
+            if (m_levelData.LevelType == LevelType.Wanted)
+            {
+                // Reaching the targets beats every wanted enemy open to the player.
+                int before = info.WantedBeatIndex;
+                int beat = type == GameEndType.Win ? m_levelData.GetWantedCanPlayEnemyCount() - 1 : -1;
+                info.WantedBeatIndex = Mathf.Max(before, beat);
+                GameUIManager.Instance.OpenWantedEndPanel(before, beat, m_score, null);
+                return;
+            }
+            if (m_levelData.LevelType == LevelType.WeekBattle)
+            {
+                // The end panel counts what was collected of each target.
+                List<BlockLimitData> collected = new List<BlockLimitData>();
+                for (int i = 0; i < m_limits.Count; i++)
+                {
+                    collected.Add(new BlockLimitData(m_limits[i].Type, m_levelData.CollectTarget[i].Count - m_limits[i].Count));
+                    info.AddWeekBattleScore(collected[i].Count);
+                }
+                GameUIManager.Instance.OpenWeekBattleEndPanel(collected, m_score, null);
+                return;
+            }
             ShowGameEndArg arg = new ShowGameEndArg();
             arg.data = m_levelData;
             arg.type = type;
