@@ -627,12 +627,12 @@ namespace Garvibex
 		}
 
 		/// <summary>
-		/// What a week battle collected counts for today and for the week.
+		/// A week battle's score counts for today and for the week.
 		/// </summary>
-		public void AddWeekBattleScore(int count)
+		public void AddWeekBattleScore(int score)
 		{
-			m_WeekBattleDayScore += count;
-			m_WeekBattleWeekScore += count;
+			m_WeekBattleDayScore += score;
+			m_WeekBattleWeekScore += score;
 		}
 
 		public bool IsDailyRewardEnabled(int index, List<int> dailyNeedNum)

@@ -205,18 +205,21 @@ namespace Garvibex.Battle
                 int before = info.WantedBeatIndex;
                 int beat = type == GameEndType.Win ? m_levelData.GetWantedCanPlayEnemyCount() - 1 : -1;
                 info.WantedBeatIndex = Mathf.Max(before, beat);
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
                 GameUIManager.Instance.OpenWantedEndPanel(before, beat, m_score, null);
                 return;
             }
             if (m_levelData.LevelType == LevelType.WeekBattle)
             {
-                // The end panel counts what was collected of each target.
+                // The score counts for today's and the week's rewards; the end panel counts what
+                // was collected of each target.
                 List<BlockLimitData> collected = new List<BlockLimitData>();
                 for (int i = 0; i < m_limits.Count; i++)
                 {
                     collected.Add(new BlockLimitData(m_limits[i].Type, m_levelData.CollectTarget[i].Count - m_limits[i].Count));
-                    info.AddWeekBattleScore(collected[i].Count);
                 }
+                info.AddWeekBattleScore(m_score);
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
                 GameUIManager.Instance.OpenWeekBattleEndPanel(collected, m_score, null);
                 return;
             }
