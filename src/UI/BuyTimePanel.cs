@@ -51,10 +51,12 @@ namespace Garvibex.UI
                 case UIPanelType.WantedPanel:
                 case UIPanelType.WantedEndPanel:
                     info.WantedBuyTime++;
+                    info.WantedStartTime--;
                     break;
                 case UIPanelType.WeekBattlePanel:
                 case UIPanelType.WeekBattleEndPanel:
                     info.WeekBattleBuyTime++;
+                    info.WeekBattleStartTime--;
                     break;
             }
             Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
