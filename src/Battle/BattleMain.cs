@@ -201,10 +201,16 @@ namespace Garvibex.Battle
             UserInfoData info = Singleton<UserDataManager>.Instance.UserInfoData;
             if (m_levelData.LevelType == LevelType.Wanted)
             {
-                // Reaching the targets beats every wanted enemy open to the player.
+                // Reaching the targets beats every wanted enemy open to the player; each gives its
+                // first drop, or its normal drop once beaten before.
                 int before = info.WantedBeatIndex;
                 int beat = type == GameEndType.Win ? m_levelData.GetWantedCanPlayEnemyCount() - 1 : -1;
                 info.WantedBeatIndex = Mathf.Max(before, beat);
+                for (int i = 0; i <= beat; i++)
+                {
+                    WantedData enemy = m_levelData.WantedEnemyList[i];
+                    Singleton<UserDataManager>.Instance.AddItem(i > before ? enemy.FirstDrop : enemy.NormalDrop);
+                }
                 Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
                 GameUIManager.Instance.OpenWantedEndPanel(before, beat, m_score, null);
                 return;

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Garvibex.Battle;
+using Garvibex.Core;
+using Garvibex.UI;
+using PelviRio.UI;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Garvibex.Tests
+{
+    public class ModeJobTests : IDisposable
+    {
+        private const string Canvas = "GameManager/GameUIManager/Canvas/";
+        private const string Front = "GameManager/GameUIManager/FrontCanvas/";
+        private const string Higher = "GameManager/GameUIManager/HigherCanvas/";
+        private static GameServer.Server s_Server;
+        private static string s_Url;
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-modes-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Directory.Delete(m_Dir, true);
+        }
+
+        private static bool RunUntil(Func<bool> done, int frames = 3000)
+        {
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                Engine.RunFrames(1);
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        private static T Find<T>(string path) where T : Component
+        {
+            GameObject go = Engine.Find(path);
+            return go == null ? null : go.GetComponent<T>();
+        }
+
+        private static string TextOf(Component panel, string child)
+        {
+            return panel.transform.Find(child).GetComponent<Text>().text;
+        }
+
+        private static string Message()
+        {
+            return TextOf(Find<MessagePanel>(Front + "MessagePanel"), "Text");
+        }
+
+        private static UserInfoData Info
+        {
+            get { return UserDataManager.Instance.UserInfoData; }
+        }
+
+        // The start scene, with the game pointed at the stand-in server (one for all these tests).
+        private Scene0Manager Boot()
+        {
+            Engine.Reset(1);
+            if (s_Server == null)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                s_Server = new GameServer.Server();
+                s_Server.Start(port);
+                s_Url = "http://127.0.0.1:" + port + "/";
+            }
+            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", s_Url);
+            Engine.PersistentDataPath = m_Dir;
+            Engine.LoadScene(Engine.StartScene);
+            Assert.True(RunUntil(() => GameManager.Instance.InitOk));
+            Engine.RunFrames(60);
+            return Find<Scene0Manager>("Scene0Manager");
+        }
+
+        // A returning guest goes into the World; back from the background the game fetches its
+        // UDID, friends and the server's time.
+        private WorldMainPanel GuestStart()
+        {
+            Scene0Manager scene0 = Boot();
+            Info.CompleteTutorial((int)TutorialType.StartGame);
+            UserDataManager.Instance.UserLevelData.PassAllLevel();
+            scene0.GuestLoginButtonClick();
+            Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Assert.True(RunUntil(() => Info.HadUDID() && TimeManager.Instance.HadServerTime()));
+            Engine.RunFrames(30);
+            return Find<WorldMainPanel>("WorldMain/WorldMainPanel");
+        }
+
+        private static BattleMain InBattle()
+        {
+            Assert.True(RunUntil(() => Object.FindObjectOfType<BattleMain>() != null && Object.FindObjectOfType<BattleMain>().PanScene.Fsm.CurrentStateID == 1));
+            return Object.FindObjectOfType<BattleMain>();
+        }
+
+        // The player's eye on the board: a swap that lines blocks up, a warrior's first.
+        private static Coordinate[] FindSwap(CoreBlockPan pan)
+        {
+            Coordinate[] found = null;
+            foreach (Coordinate a in pan.ValidCoords)
+            {
+                foreach (Coordinate step in new[] { new Coordinate(1, 0), new Coordinate(0, 1) })
+                {
+                    Coordinate b = a + step;
+                    if (!pan.ValidCoords.Contains(b) || !pan.CanSwitch(a) || !pan.CanSwitch(b))
+                    {
+                        continue;
+                    }
+                    pan.SwitchTwoBlock(pan[a], pan[b]);
+                    bool match = pan.CanSwitchThenMatch(pan[b], pan[a]);
+                    pan.SwitchTwoBlock(pan[a], pan[b]);
+                    if (match && (pan[a].ID == 140001 || pan[b].ID == 140001))
+                    {
+                        return new[] { a, b };
+                    }
+                    found = match && found == null ? new[] { a, b } : found;
+                }
+            }
+            return found;
+        }
+
+        // Swipes until the moves run out or the end panel opens; then gives up when offered more.
+        private static void Play(BattleMain main, Func<bool> ended)
+        {
+            while (!ended() && main.BattleTurn > 0)
+            {
+                Coordinate[] swap = FindSwap(main.PanScene.Pan);
+                GameObject block = main.PanScene[swap[0]].gameObject;
+                Engine.Pointer("down", block, Vector2.zero);
+                Engine.Pointer("drag", block, new Vector2(swap[1].x - swap[0].x, swap[1].y - swap[0].y) * 40f);
+                Engine.Pointer("up", block, Vector2.zero);
+                RunUntil(() => ended() || (main.PanScene.Fsm.CurrentStateID == 1 && main.PanScene.CurrentStage == PanStage.Running), 900);
+                Engine.RunFrames(ended() ? 0 : 30);
+            }
+            Engine.RunFrames(120);
+            if (!ended())
+            {
+                main.AddMovePanel.ExitButtonClick();
+            }
+            Assert.True(RunUntil(ended, 300));
+        }
+
+        [Fact]
+        public void WantedBattleWonSendsTheScoreAndGivesEachEnemysFirstDrop()
+        {
+            WorldMainPanel world = GuestStart();
+            world.OnWantedButtonClick();
+            Engine.RunFrames(30);
+            WantedPanel wanted = Find<WantedPanel>(Canvas + "WantedPanel");
+            Assert.Equal("2/2", TextOf(wanted, "CanStartTimeText"));
+            int open = GameManager.Instance.CurrentLevelData.GetWantedCanPlayEnemyCount();
+            int coin = UserDataManager.Instance.UserCurrencyData.Coin;
+
+            wanted.OnStartButtonClick();
+            BattleMain main = InBattle();
+            WantedEndPanel end = null;
+            Play(main, () => (end = Find<WantedEndPanel>(Front + "WantedEndPanel")) != null && end.gameObject.activeSelf);
+
+            Assert.Equal(main.Score.ToString(), TextOf(end, "Score"));
+            Assert.Equal(open - 1, Info.WantedBeatIndex);
+            Assert.Equal(1, Info.WantedStartTime);
+            Assert.Equal(coin + 10 + 20, UserDataManager.Instance.UserCurrencyData.Coin);
+            Assert.True(RunUntil(() => Info.GetWantedRank() != null));
+            Assert.Contains(Info.GetWantedRank(), s => s.UDID == Info.UDID && s.Score == main.Score.ToString());
+        }
+
+        [Fact]
+        public void WantedTriesRunOutThenOneIsBoughtThenNoMoreCanBe()
+        {
+            WorldMainPanel world = GuestStart();
+            UserDataManager.Instance.AddCash(1000);
+            Info.WantedStartTime = GameConfigDataManager.Instance.WantedCanPlayTime;
+            world.OnWantedButtonClick();
+            Engine.RunFrames(30);
+            WantedPanel wanted = Find<WantedPanel>(Canvas + "WantedPanel");
+            Assert.Equal("<color=#FF3030>0</color>/2", TextOf(wanted, "CanStartTimeText"));
+
+            wanted.OnStartButtonClick();
+            Engine.RunFrames(10);
+            Find<BuyTimePanel>(Higher + "BuyTimePanel").OnBuyButtonClick();
+            InBattle();
+            Assert.Equal(GameConfigDataManager.Instance.WantedCanPlayTime, Info.WantedStartTime);
+            Assert.Equal(1, Info.WantedBuyTime);
+
+            LevelManager.Instance.LoadLevel(Level.World);
+            Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
+            Find<WorldMainPanel>("WorldMain/WorldMainPanel").OnWantedButtonClick();
+            Engine.RunFrames(30);
+            Find<WantedPanel>(Canvas + "WantedPanel").OnStartButtonClick();
+            Engine.RunFrames(10);
+            Assert.Equal(GameUtility.GetString(StringType.HighLevel_NoBuyTime), Message());
+            Assert.Equal("World", Engine.Scene);
+        }
+
+        [Fact]
+        public void WeekBattleScoreGoesToTheServerAndTheDailyRewardIsTakenOnce()
+        {
+            WorldMainPanel world = GuestStart();
+            world.OnWeekBattleButtonClick();
+            Engine.RunFrames(30);
+            WeekBattlePanel week = Find<WeekBattlePanel>(Canvas + "WeekBattlePanel");
+            Assert.Equal("2/2", TextOf(week, "CanStartTimeText"));
+
+            week.OnStartButtonClick();
+            BattleMain main = InBattle();
+            WeekBattleEndPanel end = null;
+            Play(main, () => (end = Find<WeekBattleEndPanel>(Front + "WeekBattleEndPanel")) != null && end.gameObject.activeSelf);
+            Assert.True(main.Score >= 100);
+            Assert.Equal(main.Score, Info.WeekBattleWeekScore);
+            Assert.True(RunUntil(() => Info.GetWeekBattleRank() != null));
+            Assert.Contains(Info.GetWeekBattleRank(), s => s.UDID == Info.UDID && s.Score == main.Score.ToString());
+
+            end.OnExitButtonClick();
+            Assert.True(RunUntil(() => Engine.Find(Canvas + "WeekBattlePanel") != null && Engine.Find(Canvas + "WeekBattlePanel").activeSelf && Engine.Scene == "World"));
+            Engine.RunFrames(30);
+            week = Find<WeekBattlePanel>(Canvas + "WeekBattlePanel");
+            WeekBattleItem daily = week.m_DailyGird.Items[0] as WeekBattleItem;
+            int cash = UserDataManager.Instance.UserCurrencyData.Cash;
+            daily.OnClick();
+            daily.OnClick();
+            Assert.Equal(cash + 500, UserDataManager.Instance.UserCurrencyData.Cash);
+        }
+
+        [Fact]
+        public void WeekBattleWithoutTheServersTimeAsksForTheNetwork()
+        {
+            Scene0Manager scene0 = Boot();
+            Info.CompleteTutorial((int)TutorialType.StartGame);
+            UserDataManager.Instance.UserLevelData.PassAllLevel();
+            scene0.GuestLoginButtonClick();
+            Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
+
+            Find<WorldMainPanel>("WorldMain/WorldMainPanel").OnWeekBattleButtonClick();
+            Engine.RunFrames(10);
+
+            Assert.Equal(GameUtility.GetString(StringType.NeedNetWork), Message());
+            Assert.False(Engine.Find(Canvas + "WeekBattlePanel") != null && Engine.Find(Canvas + "WeekBattlePanel").activeSelf);
+        }
+    }
+}
