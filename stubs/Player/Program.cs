@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.UI;
@@ -18,7 +19,8 @@ public static class Program
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
         {
-            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            // Words are split at spaces; "double quotes" keep a path or text with spaces whole.
+            string[] words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
             if (words.Length == 0 || words[0].StartsWith("#"))
             {
                 continue;
@@ -146,7 +148,9 @@ public static class Program
         foreach (Component c in go.GetComponents<Component>())
         {
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+                .Where(x => x.Name == method && x.GetParameters().Length == args.Length)
+                .OrderBy(x => x.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum) ? 0 : 1)
+                .FirstOrDefault();
             if (m != null)
             {
                 object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
