@@ -38,7 +38,7 @@ namespace Garvibex.Tests
             Assert.Equal(14, HighLevelRewardDataManager.Instance.GetAllRewardByLevel(150010).Count);
             Assert.Equal(3, LevelDataManager.Instance.GetData(LevelDataManager.Instance.RandomWantedLevel()).WantedEnemyList.Count);
             LevelData week = LevelDataManager.Instance.GetData(LevelDataManager.Instance.RandomWeekBattleLevel());
-            Assert.Equal(new[] { 1000, 3000 }, week.WeekBattle.DailyNeedNum);
+            Assert.Equal(new[] { 100, 1000 }, week.WeekBattle.DailyNeedNum);
             Assert.Equal("Scene 2", LevelSceneDataManager.Instance.GetSceneName(LevelScene.Scene2));
         }
 

@@ -80,6 +80,8 @@ namespace Garvibex.Tests
             Engine.PersistentDataPath = m_Dir;
             Engine.LoadScene(Engine.StartScene);
             Assert.True(RunUntil(() => GameManager.Instance.InitOk));
+            // The network keeps the game server's URL of its first start in this process.
+            PelviRio.NetworkManager.Instance.SetServerURL(PelviRio.ServerType.Game, s_Url);
             Engine.RunFrames(60);
             return Find<Scene0Manager>("Scene0Manager");
         }
