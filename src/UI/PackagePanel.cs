@@ -23,8 +23,10 @@ namespace Garvibex.UI
             m_Gird.ClearData(true);
             for (int i = 0; i < items.Count; i++)
             {
+                // A piece of a character not yet held is built in the character store, or sought.
                 EquipState state = EquipState.None;
-                if (items[i].Data.ItemType == ItemType.Piece)
+                ItemData target = items[i].Data.ItemType == ItemType.Piece ? ItemDataManager.Instance.GetData(items[i].Data.GetPieceData().CompoundItemId) : null;
+                if (target != null && target.ItemType == ItemType.Character && Singleton<UserDataManager>.Instance.UserCharacterData.GetCharacterHad(target.GetCharacterId()) == null)
                 {
                     state = items[i].Count >= items[i].Data.GetPieceData().NeedCount ? EquipState.CanCompound : EquipState.CanCollect;
                 }
