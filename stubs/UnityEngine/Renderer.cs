@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Renderer, SpriteRenderer and Terrain: blank renderers holding one blank material and the lightmap values set on them.
+// Stands in for UnityEngine.Renderer, SpriteRenderer, Terrain and Vector4: blank renderers holding one blank material and the lightmap values set on them.
 namespace UnityEngine
 {
     public class Renderer : Behaviour
