@@ -495,6 +495,11 @@ namespace UnityEngine.Host
                     DestroyNow(root);
                 }
             }
+            foreach (GameObject g in AllGameObjects().ToArray())
+            {
+                g.m_Destroyed = true;
+                g.m_Components.ForEach(c => c.m_Destroyed = true);
+            }
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
