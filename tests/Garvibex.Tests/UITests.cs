@@ -244,5 +244,44 @@ namespace Garvibex.Tests
             Engine.RunFrames(400);
             Assert.True(ui.m_ScreenLock.activeSelf);
         }
+        [Fact]
+        public void TutorialWithoutStepsEndsAtOnceAndReportsItsEnd()
+        {
+            GameUIManager ui = StartUI();
+            int ended = 0;
+            int endId = 0;
+            EventSystem.Instance.TutorialEndHandler += (sender, arg) => endId = arg.ID;
+            TutorialData data = new TutorialData();
+            data.SetTutorialData(179004, "CharStorePlot");
+
+            ui.StartTutorial(data, () => ended++);
+            Engine.RunFrames(5);
+
+            Assert.Equal(1, ended);
+            Assert.Equal(179004, endId);
+            Assert.False(ui.InTutorial);
+            Assert.True(UserDataManager.Instance.UserInfoData.IsTutorialComplete(179004));
+        }
+
+        // The hammer tutorial hands out its two hammers at the start; a forced close ends it
+        // without its end callback.
+        [Fact]
+        public void TutorialGivesItsItemsAndAForcedCloseSkipsTheEndCallback()
+        {
+            GameUIManager ui = StartUI();
+            int ended = 0;
+            int before = UserDataManager.Instance.UserPackageData.GetItemCount(90015);
+
+            ui.StartTutorial(TutorialDataManager.Instance.GetData((int)TutorialType.Hummer), () => ended++);
+            Engine.RunFrames(5);
+            Assert.True(ui.InTutorial);
+            Assert.Equal(TutorialType.Hummer, ui.InTutorialType);
+            Assert.Equal(before + 2, UserDataManager.Instance.UserPackageData.GetItemCount(90015));
+
+            ui.ForceCloseTutorial();
+            Engine.RunFrames(60);
+            Assert.False(ui.InTutorial);
+            Assert.Equal(0, ended);
+        }
     }
 }
