@@ -393,10 +393,10 @@ namespace Garvibex.Battle
             UserInfoData info = Singleton<UserDataManager>.Instance.UserInfoData;
             if (m_levelData.LevelType == LevelType.Wanted)
             {
-                // Reaching the targets beats every wanted enemy open to the player; each gives its
-                // first drop, or its normal drop once beaten before.
+                // The enemies beaten in the battle each give their first drop, or their normal drop
+                // once beaten before.
                 int before = info.WantedBeatIndex;
-                int beat = type == GameEndType.Win ? m_levelData.GetWantedCanPlayEnemyCount() - 1 : -1;
+                int beat = m_enemyIndex - 1;
                 info.WantedBeatIndex = Mathf.Max(before, beat);
                 for (int i = 0; i <= beat; i++)
                 {
