@@ -64,7 +64,16 @@ namespace GameServer
                 {
                     return;
                 }
-                Serve(context);
+                try
+                {
+                    Serve(context);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("GameServer bad request: " + e.Message);
+                    context.Response.StatusCode = 400;
+                    context.Response.Close();
+                }
             }
         }
 
