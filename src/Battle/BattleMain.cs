@@ -390,6 +390,37 @@ namespace Garvibex.Battle
 
         private void OpenEndPanel(GameEndType type)
         {
+            UserInfoData info = Singleton<UserDataManager>.Instance.UserInfoData;
+            if (m_levelData.LevelType == LevelType.Wanted)
+            {
+                // Reaching the targets beats every wanted enemy open to the player; each gives its
+                // first drop, or its normal drop once beaten before.
+                int before = info.WantedBeatIndex;
+                int beat = type == GameEndType.Win ? m_levelData.GetWantedCanPlayEnemyCount() - 1 : -1;
+                info.WantedBeatIndex = Mathf.Max(before, beat);
+                for (int i = 0; i <= beat; i++)
+                {
+                    WantedData enemy = m_levelData.WantedEnemyList[i];
+                    Singleton<UserDataManager>.Instance.AddItem(i > before ? enemy.FirstDrop : enemy.NormalDrop);
+                }
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
+                GameUIManager.Instance.OpenWantedEndPanel(before, beat, m_score, null);
+                return;
+            }
+            if (m_levelData.LevelType == LevelType.WeekBattle)
+            {
+                // The score counts for today's and the week's rewards; the end panel counts what
+                // was collected of each target.
+                List<BlockLimitData> collected = new List<BlockLimitData>();
+                for (int i = 0; i < m_limits.Count; i++)
+                {
+                    collected.Add(new BlockLimitData(m_limits[i].Type, m_levelData.CollectTarget[i].Count - m_limits[i].Count));
+                }
+                info.AddWeekBattleScore(m_score);
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
+                GameUIManager.Instance.OpenWeekBattleEndPanel(collected, m_score, null);
+                return;
+            }
             ShowGameEndArg arg = new ShowGameEndArg();
             arg.data = m_levelData;
             arg.type = type;
