@@ -7,7 +7,7 @@ namespace Garvibex
 {
     /// <summary>
     /// The characters' skills on the board. A skill handed to the board waits until the checks
-    /// between turns reach it; then the skill plays (PlayerSkillState) and its check ends when
+    /// between turns reach it; then the skills play one by one (PlayerSkillState) and its check ends when
     /// the battle reports the skill over. A block skill acts on the board first: TurnBlock turns
     /// ToTargetArg0 plain blocks into its ToType.
     /// </summary>
@@ -87,7 +87,14 @@ namespace Garvibex
             m_spawning = null;
             if (m_node != null)
             {
-                m_node.SetEnd();
+                if (m_skills.Count > 0)
+                {
+                    m_node.SetReady(m_node.IsBlockSwitched);
+                }
+                else
+                {
+                    m_node.SetEnd();
+                }
                 m_node = null;
             }
         }

@@ -32,7 +32,7 @@ namespace Garvibex.Battle
         private List<BattleCharController> m_team = new List<BattleCharController>();
         private List<BattleCharController> m_enemies = new List<BattleCharController>();
         private int m_enemyIndex;
-        private BattleCharController m_skillAtker;
+        private List<BattleCharController> m_skillAtkers = new List<BattleCharController>();
 
         #region property
         public int BattleTurn
@@ -143,7 +143,8 @@ namespace Garvibex.Battle
             m_team.Clear();
             m_enemies.Clear();
             m_enemyIndex = 0;
-            m_skillAtker = null;
+            m_skillAtkers.Clear();
+            StopAllCoroutines();
 
             UserCharacterData chars = Singleton<UserDataManager>.Instance.UserCharacterData;
             bool isDemo = m_levelData.Id == GameUtility.DemoLevelID;
@@ -256,14 +257,21 @@ namespace Garvibex.Battle
         private void EnemyMove(BattleCharController enemy)
         {
             EventSystem.Instance.FireEnterEnemyMoveEvent(this, new EnterEnemyMoveArg());
-            SkillData skill = enemy.GetAttackSkill();
+            SkillToPan(enemy, enemy.GetAttackSkill());
+        }
+
+        /// <summary>
+        /// A character's skill goes to the board, which plays the skills in turn.
+        /// </summary>
+        private void SkillToPan(BattleCharController atker, SkillData skill)
+        {
             if (skill == null)
             {
                 return;
             }
-            m_skillAtker = enemy;
+            m_skillAtkers.Add(atker);
             SkillReadyToPanArg ready = new SkillReadyToPanArg();
-            ready.Atker = enemy;
+            ready.Atker = atker;
             ready.skill = skill;
             EventSystem.Instance.FireSkillReadyToPanEvent(this, ready);
             SkillToPanEventArg toPan = new SkillToPanEventArg();
@@ -278,7 +286,7 @@ namespace Garvibex.Battle
         private IEnumerator EndSkill(float time)
         {
             yield return new WaitForSeconds(time);
-            m_skillAtker = null;
+            m_skillAtkers.RemoveAt(0);
             EventSystem.Instance.FireBattleStopBossFlashEvent(this, null);
             PlayerSkillStateArg arg = new PlayerSkillStateArg();
             arg.IsEnd = true;
@@ -521,7 +529,8 @@ namespace Garvibex.Battle
 
         /// <summary>
         /// The board has settled after a move: the team hits the enemy with what was cleared; the
-        /// goals reached start the last bonus, else a turn of the player's may be the enemy's move,
+        /// goals reached start the last bonus, else a swap lets the hero (MoLi) use her active skill
+        /// and a turn of the player's may be the enemy's move,
         /// and no moves left open the add-move panel; then the turn ends.
         /// </summary>
         private void HandleEliminateEnd(object sender, EliminateEndArg arg)
@@ -529,6 +538,10 @@ namespace Garvibex.Battle
             HurtEnemy(CountTeamDamage(arg.Command));
             if (!m_isEnd && !CheckWin())
             {
+                if (arg.IsMoLiCanUseSkill && m_team.Count > 0 && m_team[0].Data.IsHero && m_team[0].Data.ActiveSkill.Count > 0)
+                {
+                    SkillToPan(m_team[0], SkillDataManager.Instance.GetData(m_team[0].Data.ActiveSkill[0]));
+                }
                 BattleCharController enemy = CurrentEnemy;
                 if (arg.IsSwtich && enemy != null && enemy.CountTurn())
                 {
@@ -554,7 +567,7 @@ namespace Garvibex.Battle
         {
             if (!arg.IsEnd)
             {
-                StartCoroutine(EndSkill(m_skillAtker != null ? m_skillAtker.AttackTime : 0f));
+                StartCoroutine(EndSkill(m_skillAtkers[0].AttackTime));
             }
         }
 
