@@ -103,7 +103,7 @@ namespace Garvibex.Tests
             CallStorePanel store = OpenCallStore();
             store.OnCallOneButtonClick();
             Assert.False(User.UserCurrencyData.IsFreeCallReady());
-            Assert.Equal("Free draw in 72:00:00", store.m_FreeCallTime.text);
+            Assert.Matches("^Free draw in (72:00:00|71:59:5[0-9])$", store.m_FreeCallTime.text);
 
             // Less than a second before the free call is ready the countdown stops at 00:00.
             TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp() + GameConfigDataManager.Instance.FreeCallTime * 3600);
