@@ -39,6 +39,8 @@ namespace Garvibex.Tests
             NetworkManager.Instance.SetServerURL(ServerType.Game, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.BI, s_Url);
+            // Requests other tests left unanswered run out their 30 s and stop blocking new sends.
+            Engine.RunFrames(31 * 30);
         }
 
         private static int FreePort(out TcpListener listener)
