@@ -342,11 +342,36 @@ namespace Garvibex
 		public void SetWantedRank(List<UserScore> rank)
 		{
 			m_WantedRank = rank;
+			m_FriendsWantedScore = FriendsIn(rank);
 		}
 
 		public void SetWeekBattleRank(List<UserScore> rank)
 		{
 			m_WeekBattleRank = rank;
+			m_FriendsWeekBattleScore = FriendsIn(rank);
+		}
+
+		/// <summary>
+		/// The friends' scores among a rank from the server, with the name and portrait it gives.
+		/// </summary>
+		List<FriendScore> FriendsIn(List<UserScore> rank)
+		{
+			List<FriendScore> list = new List<FriendScore>();
+			foreach (UserScore one in rank)
+			{
+				if (IsFriend(one.UDID))
+				{
+					FriendInfo info = GetFriendInfoByUDID(one.UDID) ?? new FriendInfo();
+					info.Name = one.Name;
+					info.IconIndex = one.IconIndex;
+					m_FriendInfos[one.UDID] = info;
+					FriendScore score = new FriendScore();
+					score.UDID = one.UDID;
+					score.Score = one.Score;
+					list.Add(score);
+				}
+			}
+			return list;
 		}
 
 		/// <summary>
@@ -548,6 +573,7 @@ namespace Garvibex
 		public int WantedBeatIndex
 		{
 			get { return m_WantedBeatIndex; }
+			set { m_WantedBeatIndex = value; }
 		}
 		#endregion
 
@@ -599,6 +625,15 @@ namespace Garvibex
 				m_WeekBattleWeekScore = 0;
 				m_WeekBattleWeeklyGot.Clear();
 			}
+		}
+
+		/// <summary>
+		/// A week battle's score counts for today and for the week.
+		/// </summary>
+		public void AddWeekBattleScore(int score)
+		{
+			m_WeekBattleDayScore += score;
+			m_WeekBattleWeekScore += score;
 		}
 
 		public bool IsDailyRewardEnabled(int index, List<int> dailyNeedNum)
@@ -659,6 +694,14 @@ namespace Garvibex
 				plants.Add(new WorldTreePlantData(pair.Key, pair.Value, new DateTime(m_PlantTimes[pair.Key]), m_PlantGrown.Contains(pair.Key)));
 			}
 			return plants;
+		}
+
+		public void AddWorldTreePlant(int index, int itemId)
+		{
+			m_PlantItems[index] = itemId;
+			m_PlantTimes[index] = TimeManager.Instance.GetTimeNow().Ticks;
+			m_PlantGrown.Remove(index);
+			UserDataManager.Instance.WriterToFile(UserDataType.InfoData);
 		}
 
 		public void RemoveWorldTreePlant(int index)

@@ -23,7 +23,14 @@ namespace Garvibex.UI
             m_Gird.ClearData(true);
             for (int i = 0; i < items.Count; i++)
             {
-                m_Gird.AddData(new PackageItemData(items[i], OnItemClick, -1));
+                // A piece of a character not yet held is built in the character store, or sought.
+                EquipState state = EquipState.None;
+                ItemData target = items[i].Data.ItemType == ItemType.Piece ? ItemDataManager.Instance.GetData(items[i].Data.GetPieceData().CompoundItemId) : null;
+                if (target != null && target.ItemType == ItemType.Character && Singleton<UserDataManager>.Instance.UserCharacterData.GetCharacterHad(target.GetCharacterId()) == null)
+                {
+                    state = items[i].Count >= items[i].Data.GetPieceData().NeedCount ? EquipState.CanCompound : EquipState.CanCollect;
+                }
+                m_Gird.AddData(new PackageItemData(new EquipItemData(items[i], state, -1), OnItemClick));
             }
             Singleton<GameUIManager>.Instance.AddNullItemToGird(m_Gird, m_PageCount, OnItemClick);
             m_Gird.Validate();

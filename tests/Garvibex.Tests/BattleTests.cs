@@ -22,7 +22,7 @@ namespace Garvibex.Tests
         {
             Engine.Reset(1);
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            string dir = Path.Combine(Path.GetTempPath(), "GarvibexBattleTests");
+            string dir = Path.Combine(Path.GetTempPath(), "GarvibexBattleTests" + Environment.ProcessId);
             if (Directory.Exists(dir))
             {
                 Directory.Delete(dir, true);
@@ -116,6 +116,24 @@ namespace Garvibex.Tests
         }
 
         [Fact]
+        public void AnItemChosenOnTheBarActsOnTheBlockClicked()
+        {
+            BattleMain main = StartBattle(Level1);
+            CoreBlockPan pan = main.PanScene.Pan;
+            UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90018, 1));
+            Coordinate cell = pan.ValidCoords[0];
+
+            main.PanScene.ProperManager.OnItemClick(90018);
+            Assert.True(main.PanScene.ProperManager.InProperReady);
+            Engine.Pointer("click", main.PanScene[cell].gameObject, Vector2.zero);
+            Engine.RunFrames(5);
+
+            Assert.Equal(BlockType.MatchFive, pan[cell].Type);
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90018));
+            Assert.Equal(20, main.BattleTurn);
+        }
+
+        [Fact]
         public void CollectingTheTargetsWinsWithTheLastBonusAndSavesTheStars()
         {
             BattleMain main = StartBattle(Level1);
@@ -151,6 +169,43 @@ namespace Garvibex.Tests
 
             Assert.Equal(GameEndType.Fail.ToString(), EndType());
             Assert.False(UserDataManager.Instance.UserLevelData.IsLevelPass(Level1));
+        }
+
+        [Fact]
+        public void MatchesHurtTheEnemyAndBeatingItWinsALevelWithNoTargets()
+        {
+            BattleMain main = StartBattle(GameUtility.DemoLevelID);
+            BattleCharController enemy = main.CurrentEnemy;
+            int hp = enemy.Hp;
+            Coordinate[] first = FindSwap(main.PanScene.Pan, false, true);
+            Swipe(main, first[0], first[1]);
+            Assert.True(enemy.Hp < hp);
+
+            for (int i = 0; i < 30 && EndType() == null; i++)
+            {
+                Coordinate[] swap = FindSwap(main.PanScene.Pan, false, true) ?? FindSwap(main.PanScene.Pan, true, true);
+                Swipe(main, swap[0], swap[1]);
+                Engine.RunFrames(240);
+            }
+
+            Assert.Equal(0, enemy.Hp);
+            Assert.Null(main.CurrentEnemy);
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
+        }
+
+        [Fact]
+        public void TheBossMovesEveryThirdTurnTurningBlocksIntoClouds()
+        {
+            BattleMain main = StartBattle(150004);
+            CoreBlockPan pan = main.PanScene.Pan;
+            for (int turn = 1; turn <= 3; turn++)
+            {
+                Assert.DoesNotContain(pan.ValidCoords, c => pan[c] != null && pan[c].ID == 140055);
+                Coordinate[] swap = FindSwap(pan, false, true);
+                Swipe(main, swap[0], swap[1]);
+            }
+            Assert.Equal(3, pan.ValidCoords.FindAll(c => pan[c] != null && pan[c].ID == 140055).Count);
+            Assert.False(main.PanScene.IsClickDisabled);
         }
     }
 }

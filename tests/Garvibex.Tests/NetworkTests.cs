@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Garvibex.Proto.Common;
 using PelviRio;
+using PelviRio.UI;
 using SimpleJson;
 using UnityEngine;
 using UnityEngine.Host;
@@ -38,6 +39,8 @@ namespace Garvibex.Tests
             NetworkManager.Instance.SetServerURL(ServerType.Game, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.BI, s_Url);
+            // Requests other tests left unanswered run out their 30 s and stop blocking new sends.
+            Engine.RunFrames(31 * 30);
         }
 
         private static int FreePort(out TcpListener listener)
@@ -82,6 +85,27 @@ namespace Garvibex.Tests
             Assert.True(info.HadUDID());
             Assert.Equal(new List<string> { add.UDID }, info.GetFriendsUDID());
             Assert.True(TimeManager.Instance.HadServerTime());
+        }
+
+        [Fact]
+        public void WantedScoreReplyFillsTheWorldRankAndRefreshesIt()
+        {
+            StartNetwork();
+            Engine.PersistentDataPath = Directory.CreateTempSubdirectory().FullName;
+            GameDataManager.Instance.Init();
+            UserDataManager.Instance.Init();
+            RefreshRankArg refreshed = null;
+            EventSystem.Instance.RefreshRankHandler += (sender, arg) => refreshed = arg;
+
+            UpdateWantedScoreCmd score = new UpdateWantedScoreCmd();
+            score.UDID = "wanted-1";
+            score.Score = "420";
+            NetworkManager.Instance.Send(score);
+            RunUntil(() => refreshed != null);
+
+            Assert.Equal(RankType.World, refreshed.type);
+            Assert.Equal(GameManager.Instance.CurrentLevel, refreshed.Levelid);
+            Assert.Contains(UserDataManager.Instance.UserInfoData.GetWantedRank(), s => s.UDID == "wanted-1" && s.Score == "420");
         }
 
         [Fact]
@@ -137,6 +161,7 @@ namespace Garvibex.Tests
             iap.ProductId = "coin_6";
             iap.Price = 6;
             NetworkManager.Instance.Send(iap);
+            RunUntil(() => Engine.Log.Exists(line => line.Contains("Respond uploadiap")));
             CheckOrderIdCmd check = new CheckOrderIdCmd();
             check.OrderId = iap.OrderId;
             NetworkManager.Instance.Send(check);
@@ -164,11 +189,14 @@ namespace Garvibex.Tests
             // A second check of an order waits for the first to end.
             Assert.False(NetworkManager.Instance.Send(new CheckOrderIdCmd()));
             RunUntil(() => reply != null);
+            Assert.Equal(CmdCode.TimeOut, reply.code);
+
+            // The connection dropped later reaches the handler once more, as a failed link.
+            silent.Stop();
+            RunUntil(() => reply.code != CmdCode.TimeOut);
             EventSystem.Instance.CheckOrderBackHandler -= collect;
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
-            silent.Stop();
-
-            Assert.Equal(CmdCode.TimeOut, reply.code);
+            Assert.Equal(CmdCode.LinkFail, reply.code);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using Garvibex.Battle;
 using Garvibex.UI;
 using Garvibex.World;
 using UnityEngine;
@@ -17,7 +18,10 @@ namespace Garvibex.Tests
         public void Dispose()
         {
             Engine.Reset();
-            Directory.Delete(m_Dir, true);
+            if (Directory.Exists(m_Dir))
+            {
+                Directory.Delete(m_Dir, true);
+            }
         }
 
         // Frames at 1 ms of wall time each, so the update check's reply can come in.
@@ -84,9 +88,9 @@ namespace Garvibex.Tests
             Scene0Manager scene0 = Boot();
 
             scene0.GuestLoginButtonClick();
-            Engine.RunFrames(5);
+            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BattleMain>() != null));
 
-            Assert.Equal("Movie", Engine.Scene);
+            Assert.Equal("Battle", Engine.Scene);
             Assert.Equal(GameUtility.DemoLevelID, GameManager.Instance.CurrentLevel);
         }
 

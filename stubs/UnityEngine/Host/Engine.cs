@@ -69,6 +69,7 @@ namespace UnityEngine.Host
             Random.s_Random = new System.Random(seed);
             Application.s_QuitRequested = false;
             Application.s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Input.s_KeyFrame = -1;
             s_Pressed = null;
         }
 
@@ -122,7 +123,7 @@ namespace UnityEngine.Host
                     s_Pressed = null;
                     return sent;
                 case "click":
-                    PointerEventData click = new PointerEventData { position = at, pressPosition = at, pointerPress = target };
+                    PointerEventData click = new PointerEventData { position = at, pressPosition = at };
                     return Send<IPointerClickHandler>(Handler<IPointerClickHandler>(target), h => h.OnPointerClick(click));
             }
             return false;

@@ -36,6 +36,7 @@ namespace UnityEngine.Host
             { "_BattlePlotDialogue", "UIDialogueUnit" },
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
+            { "CharStorePlot", "PlotManager" },
             { "SevenDayReward", "SevenDayRewardPanel" },
             { "OneRMBBuy", "OneRMBBuyPanel" },
             { "SixRMBBuy", "OneRMBBuyPanel" },
