@@ -43,8 +43,8 @@ namespace Garvibex.Tests
             get { return GameUIManager.Instance; }
         }
 
-        // Guest start from the start scene (no server answers: port 9), then the World as the start
-        // button loads it; the server's clock as its reply would set it.
+        // Guest start from the start scene into the World (no server answers: port 9); the
+        // server's clock as its reply would set it.
         private WorldMainPanel World()
         {
             Engine.Reset();
@@ -57,13 +57,15 @@ namespace Garvibex.Tests
                 Thread.Sleep(1);
             }
             Engine.RunFrames(60);
-            Engine.Find("Scene0Manager").GetComponent<Scene0Manager>().GuestLoginButtonClick();
-            Engine.RunFrames(5);
-            // On the map the demo level (the first-time start's tutorial) is behind the player.
+            // A player past the demo level (the first start's tutorial) goes straight to the map.
             User.UserInfoData.CompleteTutorial((int)TutorialType.StartGame);
+            Engine.Find("Scene0Manager").GetComponent<Scene0Manager>().GuestLoginButtonClick();
+            for (int i = 0; i < 600 && Engine.Find("WorldMain/WorldMainPanel") == null; i++)
+            {
+                Engine.RunFrames(1);
+            }
+            Engine.RunFrames(10);
             TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp());
-            LevelManager.Instance.LoadLevel(Level.World);
-            Engine.RunFrames(150);
             return Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>();
         }
 
