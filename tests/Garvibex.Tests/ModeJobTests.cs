@@ -63,7 +63,7 @@ namespace Garvibex.Tests
         }
 
         // The start scene, with the game pointed at the stand-in server (one for all these tests).
-        private Scene0Manager Boot()
+        private Scene0Manager Boot(Action beforeInit = null)
         {
             Engine.Reset(1);
             if (s_Server == null)
@@ -79,6 +79,10 @@ namespace Garvibex.Tests
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", s_Url);
             Engine.PersistentDataPath = m_Dir;
             Engine.LoadScene(Engine.StartScene);
+            if (beforeInit != null)
+            {
+                beforeInit();
+            }
             Assert.True(RunUntil(() => GameManager.Instance.InitOk));
             // The network keeps the game server's URL of its first start in this process.
             PelviRio.NetworkManager.Instance.SetServerURL(PelviRio.ServerType.Game, s_Url);
@@ -88,11 +92,10 @@ namespace Garvibex.Tests
 
         // A returning guest goes into the World; back from the background the game fetches its
         // UDID, friends and the server's time.
-        private WorldMainPanel GuestStart()
+        private WorldMainPanel GuestStart(Action beforeInit = null)
         {
-            Scene0Manager scene0 = Boot();
-            Info.CompleteTutorial((int)TutorialType.StartGame);
-            UserDataManager.Instance.UserLevelData.PassAllLevel();
+            Scene0Manager scene0 = Boot(beforeInit);
+            ReturningPlayer();
             scene0.GuestLoginButtonClick();
             Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
             Engine.Pause(true);
@@ -100,6 +103,17 @@ namespace Garvibex.Tests
             Assert.True(RunUntil(() => Info.HadUDID() && TimeManager.Instance.HadServerTime()));
             Engine.RunFrames(30);
             return Find<WorldMainPanel>("WorldMain/WorldMainPanel");
+        }
+
+        private static void ReturningPlayer()
+        {
+            Info.CompleteTutorial((int)TutorialType.StartGame);
+            UserDataManager.Instance.UserLevelData.PassAllLevel();
+        }
+
+        private static bool Logged(string text)
+        {
+            return Engine.Log.Exists(line => line.Contains(text));
         }
 
         private static BattleMain InBattle()
@@ -240,8 +254,7 @@ namespace Garvibex.Tests
         public void WeekBattleWithoutTheServersTimeAsksForTheNetwork()
         {
             Scene0Manager scene0 = Boot();
-            Info.CompleteTutorial((int)TutorialType.StartGame);
-            UserDataManager.Instance.UserLevelData.PassAllLevel();
+            ReturningPlayer();
             scene0.GuestLoginButtonClick();
             Assert.True(RunUntil(() => Engine.Find("WorldMain/WorldMainPanel") != null));
 
@@ -250,6 +263,178 @@ namespace Garvibex.Tests
 
             Assert.Equal(GameUtility.GetString(StringType.NeedNetWork), Message());
             Assert.False(Engine.Find(Canvas + "WeekBattlePanel") != null && Engine.Find(Canvas + "WeekBattlePanel").activeSelf);
+        }
+
+        [Fact]
+        public void RankListsTheFriendsAndTheWorldFromTheServersReply()
+        {
+            WorldMainPanel world = GuestStart();
+            PlatFormManager.Instance.OnOpenAppWithUrl("garvibex://add?udid=rank-friend");
+            UpdateWantedScoreCmd other = new UpdateWantedScoreCmd();
+            other.UDID = "rank-friend";
+            other.Score = "900";
+            PelviRio.NetworkManager.Instance.Send(other);
+            Assert.True(RunUntil(() => Info.GetWantedRank() != null));
+            world.OnWantedButtonClick();
+            Engine.RunFrames(30);
+            RankPanel rank = Find<RankPanel>(Canvas + "WantedPanel/RankPanel");
+
+            Assert.Equal(new[] { "900", "0" }, rank.m_Gird.Items.ConvertAll(i => TextOf(i, "FriendScore")));
+            Assert.Equal("ID:rank-friend", TextOf(rank.m_Gird.Items[0], "ID"));
+            rank.ToggleClick((int)RankType.World);
+            Assert.Equal(new[] { "ID:rank-friend", "ID:" + Info.UDID }, rank.m_Gird.Items.ConvertAll(i => TextOf(i, "ID")));
+
+            rank.ToggleClick((int)RankType.Friend);
+            Engine.Reachability = NetworkReachability.NotReachable;
+            rank.ToggleClick((int)RankType.World);
+            Assert.Equal(GameUtility.GetString(StringType.Rank_NoNetWork), Message());
+        }
+
+        [Fact]
+        public void FriendFromALinkIsAddedOnceTheDeviceHasItsUDID()
+        {
+            GuestStart(() => Find<Scene0Manager>("Scene0Manager").OnOpenAppWithUrl("garvibex://add?udid=link-friend"));
+
+            Assert.True(Info.IsFriend("link-friend"));
+            Assert.True(RunUntil(() => Logged("Respond addfriend code:RespondSuccess")));
+            Assert.Equal(GameUtility.GetString(StringType.WebChat_AddFriendSuccess), Message());
+
+            PlatFormManager.Instance.OnOpenAppWithUrl("garvibex://add?udid=" + Info.UDID);
+            Assert.Equal(GameUtility.GetString(StringType.AddSelfTip), Message());
+            PlatFormManager.Instance.OnOpenAppWithUrl("garvibex://add?udid=link-friend");
+            Assert.Equal(GameUtility.GetString(StringType.AddFriendTip), Message());
+        }
+
+        private static UserNoticeData Notice(NoticeType type, int arg, string from, int days)
+        {
+            SimpleJson.JsonObject json = new SimpleJson.JsonObject();
+            json["type"] = (int)type;
+            json["arg"] = arg;
+            json["from"] = from;
+            json["progress"] = arg;
+            json["invalid"] = TimeManager.Instance.GetTimeNow().AddDays(days).Ticks;
+            return new UserNoticeData(json);
+        }
+
+        private static void ClickRow(SystemNoticePanel panel, NoticeType tab)
+        {
+            panel.ToggleClick((int)tab);
+            ((NoticeItem)panel.m_Gird.Items[0]).OnOkButtonClick();
+        }
+
+        [Fact]
+        public void NoticesAreReadOrAnsweredAndAResetReturnsToTheStart()
+        {
+            WorldMainPanel world = GuestStart();
+            UserNoticeBoxData box = UserDataManager.Instance.UserNoticeBoxData;
+            UserNoticeData system = Notice(NoticeType.SystemNotice, 1, string.Empty, 3);
+            box.AddNotice(system);
+            box.AddNotice(Notice(NoticeType.SystemNotice, 2, string.Empty, -1));
+            box.AddNotice(Notice(NoticeType.AddFriendNotice, 0, "box-friend", 3));
+            box.AddNotice(Notice(NoticeType.RequestEnergyNotice, 0, "box-friend2", 3));
+            box.AddNotice(Notice(NoticeType.RequestUnLockNotice, 4, "box-friend3", 3));
+            UserDataManager.Instance.UserLevelData.ResetLevel(2);
+            box.AddNotice(Notice(NoticeType.ResetLevelNotice, 5, "box-friend4", 3));
+
+            world.OnNoticeButtonClick();
+            SystemNoticePanel panel = Find<SystemNoticePanel>(Canvas + "SystemNoticePanel");
+            Assert.Single(panel.m_Gird.Items);
+            ClickRow(panel, NoticeType.SystemNotice);
+            Assert.True(system.IsRead);
+            ClickRow(panel, NoticeType.AddFriendNotice);
+            Assert.True(Info.IsFriend("box-friend"));
+            ClickRow(panel, NoticeType.RequestEnergyNotice);
+            ClickRow(panel, NoticeType.RequestUnLockNotice);
+            panel.OnExitButtonClick();
+            Assert.True(RunUntil(() => Engine.Log.FindAll(line => line.Contains("Respond sendfriendsmessage code:RespondSuccess")).Count >= 2));
+            Assert.True(Logged("Respond addfriend code:RespondSuccess"));
+            Assert.Empty(box.GetDataByType(NoticeType.RequestEnergyNotice));
+
+            Engine.RunFrames(30);
+            world.OnNoticeButtonClick();
+            ClickRow(panel, NoticeType.ResetLevelNotice);
+            Find<ConfBoxPanel>(Higher + "ConfBoxPanel").OnOkButtonClick();
+            Engine.RunFrames(5);
+            Assert.Equal(5, UserDataManager.Instance.UserLevelData.CurrentLevelIndex);
+            Assert.Equal("Main", Engine.Scene);
+        }
+
+        [Fact]
+        public void CloudSyncKeepsTheUploadedSideOrTheDownloadedOne()
+        {
+            Scene0Manager scene0 = Boot();
+            ReturningPlayer();
+            int progress = UserDataManager.Instance.UserLevelData.Progress;
+            scene0.SocialLoginButtonClick();
+            Assert.True(RunUntil(() => Engine.Find(Front + "SyncSocialPanel") != null && Engine.Find(Front + "SyncSocialPanel").activeSelf));
+            SyncSocialPanel sync = Find<SyncSocialPanel>(Front + "SyncSocialPanel");
+            Assert.Equal("0", TextOf(sync, "WebLevel"));
+            sync.Button2Click();
+            Find<ConfBoxPanel>(Higher + "ConfBoxPanel").OnOkButtonClick();
+            Assert.True(RunUntil(() => Logged("uploadalluserdata") && !sync.gameObject.activeSelf));
+
+            // A second device of the same account, behind the uploaded one, takes the server's side.
+            Engine.PersistentDataPath = Path.Combine(m_Dir, "second");
+            Directory.CreateDirectory(Engine.PersistentDataPath);
+            scene0 = Boot();
+            Info.CompleteTutorial((int)TutorialType.StartGame);
+            UserDataManager.Instance.UserLevelData.ResetLevel(2);
+            scene0.SocialLoginButtonClick();
+            Assert.True(RunUntil(() => Engine.Find(Front + "SyncSocialPanel") != null && Engine.Find(Front + "SyncSocialPanel").activeSelf));
+            sync = Find<SyncSocialPanel>(Front + "SyncSocialPanel");
+            Assert.Equal(progress.ToString(), TextOf(sync, "WebLevel"));
+            sync.Button1Click();
+            Find<ConfBoxPanel>(Higher + "ConfBoxPanel").OnOkButtonClick();
+            Assert.True(RunUntil(() => UserDataManager.Instance.UserLevelData.Progress == progress));
+        }
+
+        [Fact]
+        public void StartingALevelKeepsItsPassLevelShareShot()
+        {
+            GuestStart();
+            GameUIManager.Instance.StartLevel(150001);
+            Engine.RunFrames(10);
+            Find<UILevelPanel>(Canvas + "LevelPanel").OnStartButtonClick();
+            InBattle();
+
+            Assert.True(File.Exists(Path.Combine(m_Dir, "passlevel.png")));
+        }
+
+        [Fact]
+        public void DebugPanelButtonsChangeWhatTheyName()
+        {
+            Boot();
+            DEBUGPanel debug = Find<DEBUGPanel>("Scene0Manager/DEBUGPanel");
+            UserCurrencyData currency = UserDataManager.Instance.UserCurrencyData;
+            int coin = currency.Coin;
+            int cash = currency.Cash;
+            int energy = currency.Energy;
+            int time = TimeManager.Instance.DebugTime;
+
+            debug.m_TimeInput.text = "3600";
+            debug.ChangeSystemTime();
+            debug.m_TimeInput.text = "1.5";
+            debug.ChangeSystemTime();
+            Assert.Equal(time + 3600, TimeManager.Instance.DebugTime);
+            Assert.Equal("输入错误!", Message());
+            debug.m_ItemIdInput.text = "90016|3";
+            debug.GetItem();
+            Assert.Equal(3, UserDataManager.Instance.UserPackageData.GetItemCount(90016));
+            debug.AddCoin();
+            debug.AddCash();
+            debug.AddEnergy();
+            Assert.Equal(new[] { coin + 10000, cash + 10000, energy + 100 }, new[] { currency.Coin, currency.Cash, currency.Energy });
+            Info.WeekBattleStartTime = 2;
+            debug.WeekBattle();
+            Assert.Equal(0, Info.WeekBattleStartTime);
+            LanguageType language = Info.Language;
+            debug.SetEn();
+            Assert.NotEqual(language, Info.Language);
+            debug.PassAllLevel();
+            debug.m_LevelIndexInput.text = "3";
+            debug.StartLevel();
+            Engine.RunFrames(10);
+            Assert.Equal(string.Format(GameUtility.GetString(StringType.LevelPanel_Title), 3), TextOf(Find<UILevelPanel>(Canvas + "LevelPanel"), "LevelTitle"));
         }
     }
 }
