@@ -1,5 +1,6 @@
 // Stands in for the Unity player: opens the start scene, then runs frames and sends the typed commands (frames, look, call, down/drag/up/click, key, pause/resume, quit).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -68,10 +69,7 @@ public static class Program
                 break;
             case "look":
                 Console.WriteLine("scene " + Engine.Scene + ", frame " + Math.Round(Time.time * 30f));
-                foreach (GameObject root in Engine.Roots)
-                {
-                    Look(root, 1);
-                }
+                LookAll(Engine.Roots.ToList(), 1);
                 break;
             case "call":
                 Call(Target(words), words[2], words.Skip(3).ToArray());
@@ -107,19 +105,30 @@ public static class Program
         return go;
     }
 
-    private static void Look(GameObject go, int depth)
+    // One line an object; a name shared by siblings gets its [index] for paths, and a run of
+    // inactive siblings of one name (a pool) is one line.
+    private static void LookAll(IList<GameObject> siblings, int depth)
     {
         string pad = new string(' ', depth * 2);
-        if (!go.activeSelf)
+        for (int i = 0; i < siblings.Count; i++)
         {
-            Console.WriteLine(pad + go.name + " (inactive)");
-            return;
-        }
-        string parts = string.Join(" ", go.GetComponents<Component>().Skip(1).Select(Describe));
-        Console.WriteLine(pad + go.name + (parts.Length > 0 ? " " + parts : string.Empty));
-        foreach (Transform child in go.transform)
-        {
-            Look(child.gameObject, depth + 1);
+            GameObject go = siblings[i];
+            List<GameObject> same = siblings.Where(g => g.name == go.name).ToList();
+            string name = same.Count > 1 ? go.name + "[" + same.IndexOf(go) + "]" : go.name;
+            if (!go.activeSelf)
+            {
+                int run = 1;
+                while (i + run < siblings.Count && !siblings[i + run].activeSelf && siblings[i + run].name == go.name)
+                {
+                    run++;
+                }
+                Console.WriteLine(pad + (run > 1 ? go.name + " (inactive) x" + run : name + " (inactive)"));
+                i += run - 1;
+                continue;
+            }
+            string parts = string.Join(" ", go.GetComponents<Component>().Skip(1).Select(Describe));
+            Console.WriteLine(pad + name + (parts.Length > 0 ? " " + parts : string.Empty));
+            LookAll(go.transform.Cast<Transform>().Select(t => t.gameObject).ToList(), depth + 1);
         }
     }
 
