@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Garvibex.Battle;
+using Garvibex.Core;
 using Garvibex.UI;
 using Garvibex.World;
 using PelviRio;
@@ -133,23 +134,63 @@ namespace Garvibex.Tests
             Assert.Equal(Level.Battle, LevelManager.Instance.LoadingLevel);
         }
 
-        // The battle's win (BattleMain.LevelWin: PassLevel, then the end panel); its exit button
-        // goes back to the map, which counts the stars and offers the next level.
+        // The player's eye on the board: a swap that lines blocks up, warriors (the level's target)
+        // first; swiped, then the frames until the board waits again.
+        private static bool SwipeAMatch(BattleMain main, bool warriors)
+        {
+            CoreBlockPan pan = main.PanScene.Pan;
+            foreach (Coordinate a in pan.ValidCoords)
+            {
+                foreach (Coordinate b in new[] { a + new Coordinate(1, 0), a + new Coordinate(0, 1) })
+                {
+                    if (!pan.ValidCoords.Contains(b) || !pan.CanSwitch(a) || !pan.CanSwitch(b))
+                    {
+                        continue;
+                    }
+                    CoreBlock from = pan[a];
+                    CoreBlock to = pan[b];
+                    pan.SwitchTwoBlock(from, to);
+                    bool match = pan.CanSwitchThenMatch(from, to);
+                    pan.SwitchTwoBlock(from, to);
+                    if (!match || warriors && from.ID != 140001 && to.ID != 140001)
+                    {
+                        continue;
+                    }
+                    GameObject block = main.PanScene[a].gameObject;
+                    Engine.Pointer("down", block, Vector2.zero);
+                    Engine.Pointer("drag", block, new Vector2(b.x - a.x, b.y - a.y) * 40f);
+                    Engine.Pointer("up", block, Vector2.zero);
+                    Engine.RunFrames(240);
+                    return true;
+                }
+            }
+            return false;
+        }
+
         [Fact]
         public void WonLevelComesBackToTheMapWithItsStarsAndTheNextLevel()
         {
             World();
-            GameManager.Instance.CurrentLevel = 150001;
-            User.UserLevelData.PassLevel(150001, 3, 900);
-            UI.OpenGameEndPanel(new ShowGameEndArg { data = LevelDataManager.Instance.GetData(150001), type = GameEndType.Win });
-            Shown<UIGameEndPanel>().OnExitButtonClick();
+            UI.StartLevel(150001);
+            Shown<UILevelPanel>().OnStartButtonClick();
+            Engine.RunFrames(300);
+            BattleMain battle = Object.FindObjectOfType<BattleMain>();
+            for (int i = 0; i < 25 && Shown<UIGameEndPanel>() == null; i++)
+            {
+                Assert.True(SwipeAMatch(battle, true) || SwipeAMatch(battle, false));
+            }
+            UIGameEndPanel end = Shown<UIGameEndPanel>();
+            Assert.Equal("Win", Text(end, "EndType"));
+            end.OnExitButtonClick();
             Engine.RunFrames(150);
 
             WorldMainPanel map = Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>();
-            Assert.Equal("World", Engine.Scene);
-            Assert.Equal("3", map.m_StarCount.text);
-            Assert.Equal(1, User.UserLevelData.CurrentLevelIndex);
-            Assert.Equal(LevelScene.Scene1, Engine.Find("WorldMain").GetComponent<WorldMain>().GetCurrentLevelScene());
+            int stars = User.UserLevelData.GetLevelStar(150001);
+            Assert.True(stars >= 1);
+            Assert.Equal(stars.ToString(), map.m_StarCount.text);
+            Assert.Equal(150001, User.UserLevelData.CurrentLevel);
+            UI.StartLevel(LevelDataManager.Instance.GetLevelIdsByIndex(User.UserLevelData.CurrentLevelIndex + 1));
+            Assert.Equal("Level 2", Text(Shown<UILevelPanel>(), "LevelTitle"));
         }
 
         [Fact]
