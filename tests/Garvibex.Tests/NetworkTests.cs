@@ -51,14 +51,15 @@ namespace Garvibex.Tests
         }
 
         /// <summary>
-        /// Frames until done, or 3000 frames (100 s of game time).
+        /// Frames until done, or 3000 frames (100 s of game time); a frame takes at least 4 ms of
+        /// real time, so the 30 s request timeout leaves the server some seconds to answer.
         /// </summary>
         private static void RunUntil(Func<bool> done)
         {
             for (int i = 0; i < 3000 && !done(); i++)
             {
                 Engine.RunFrames(1);
-                Thread.Sleep(1);
+                Thread.Sleep(4);
             }
         }
 
