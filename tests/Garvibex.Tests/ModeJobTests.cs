@@ -251,7 +251,7 @@ namespace Garvibex.Tests
         }
 
         [Fact]
-        public void WeekBattleWithoutTheServersTimeAsksForTheNetwork()
+        public void WeekBattleOfflineAsksForTheNetworkAndWantedBeforeItsLevelIsLocked()
         {
             Scene0Manager scene0 = Boot();
             ReturningPlayer();
@@ -263,6 +263,11 @@ namespace Garvibex.Tests
 
             Assert.Equal(GameUtility.GetString(StringType.NeedNetWork), Message());
             Assert.False(Engine.Find(Canvas + "WeekBattlePanel") != null && Engine.Find(Canvas + "WeekBattlePanel").activeSelf);
+
+            UserDataManager.Instance.UserLevelData.ResetLevel(1);
+            Find<WorldMainPanel>("WorldMain/WorldMainPanel").OnWantedButtonClick();
+            Engine.RunFrames(10);
+            Assert.Equal(string.Format(GameUtility.GetString(StringType.UnLockFuncCloseTip), 2), Message());
         }
 
         [Fact]
@@ -365,6 +370,10 @@ namespace Garvibex.Tests
             Scene0Manager scene0 = Boot();
             ReturningPlayer();
             int progress = UserDataManager.Instance.UserLevelData.Progress;
+            Engine.Reachability = NetworkReachability.NotReachable;
+            scene0.SocialLoginButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.InitLoginSDKFail), Message());
+            Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             scene0.SocialLoginButtonClick();
             Assert.True(RunUntil(() => Engine.Find(Front + "SyncSocialPanel") != null && Engine.Find(Front + "SyncSocialPanel").activeSelf));
             SyncSocialPanel sync = Find<SyncSocialPanel>(Front + "SyncSocialPanel");
