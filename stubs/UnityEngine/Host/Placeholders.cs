@@ -37,6 +37,9 @@ namespace UnityEngine.Host
             { "StartGamePlot", "PlotManager" },
             { "HummerPlot", "PlotManager" },
             { "CharStorePlot", "PlotManager" },
+            { "SevenDayReward", "SevenDayRewardPanel" },
+            { "OneRMBBuy", "OneRMBBuyPanel" },
+            { "SixRMBBuy", "OneRMBBuyPanel" },
         };
 
         // Child name -> the engine components it carries besides its script (a button's image).
@@ -229,6 +232,10 @@ namespace UnityEngine.Host
         {
             { "BattleTargetPanel.m_TargetObjList", 4 },
             { "BattleTargetPanel.m_TargetTop", 4 },
+            { "SevenDayRewardPanel.m_RewardItem", 7 },
+            { "SevenDayRewardItem.m_RewardItems", 2 },
+            { "WorldMainPanel.m_CharButtons", 3 },
+            { "WorldMainPanel.m_InfoButtons", 3 },
         };
 
         // Every null serialized field gets a blank value: "" for strings, empty lists and arrays, a new
