@@ -97,10 +97,12 @@ namespace Garvibex
             PlotUnitBase unit = m_Units[m_Index];
             if (unit.Type == PlotMode.UnLockFucType)
             {
-                // An unlock step waits for nothing: it shows the function the player has reached.
+                // An unlock step waits for nothing: the function opens with the player's level
+                // (UnLockFuncDataManager), so the step refreshes the map's badges for it.
                 UnLockFucPlotUnit unlock = (UnLockFucPlotUnit)unit;
                 GameDebug.Log("Plot unlock " + unlock.FuncType + ": " + UnLockFuncDataManager.Instance.IsFuncUnLock(unlock.FuncType));
                 unit.RunPlot(m_Index);
+                Singleton<GameUIManager>.Instance.RefreshAllNewMask();
                 RunNextUnit();
                 return;
             }
