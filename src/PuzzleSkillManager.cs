@@ -7,9 +7,9 @@ namespace Garvibex
 {
     /// <summary>
     /// The characters' skills on the board. A skill handed to the board waits until the checks
-    /// between turns reach it; then the skills play one by one (PlayerSkillState) and its check ends when
-    /// the battle reports the skill over. A block skill acts on the board first: TurnBlock turns
-    /// ToTargetArg0 plain blocks into its ToType.
+    /// between turns reach it; then the skills play one by one (PlayerSkillState), and its check
+    /// ends when the battle reports the last one over. A block skill acts on the board first:
+    /// TurnBlock turns ToTargetArg0 plain blocks into its ToType.
     /// </summary>
     public class PuzzleSkillManager : MonoBehaviour
     {

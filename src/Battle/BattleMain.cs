@@ -13,8 +13,9 @@ namespace Garvibex.Battle
     /// moves (or seconds) left, the score and the targets collected, and fights the level's enemy
     /// (a wanted level's open enemies one after another) with the team: each block cleared deals
     /// the team's attack, and the enemy moves every few turns with its skill on the board. All
-    /// targets collected and, where the level needs it, the enemy beaten wins (the last bonus plays, then the end panel opens and the stars are
-    /// saved); out of moves offers more, and giving up fails it.
+    /// targets collected and, where the level needs it, the enemy beaten wins (the last bonus
+    /// plays, then the end panel opens and the stars are saved); out of moves offers more, and
+    /// giving up fails it.
     /// </summary>
     public class BattleMain : MonoBehaviour, IFSMHost
     {
