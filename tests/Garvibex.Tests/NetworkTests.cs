@@ -39,6 +39,8 @@ namespace Garvibex.Tests
             NetworkManager.Instance.SetServerURL(ServerType.Game, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
             NetworkManager.Instance.SetServerURL(ServerType.BI, s_Url);
+            // Requests other tests left unanswered run out their 30 s and stop blocking new sends.
+            Engine.RunFrames(31 * 30);
         }
 
         private static int FreePort(out TcpListener listener)
@@ -49,14 +51,15 @@ namespace Garvibex.Tests
         }
 
         /// <summary>
-        /// Frames until done, or 3000 frames (100 s of game time).
+        /// Frames until done, or 3000 frames (100 s of game time); a frame takes at least 4 ms of
+        /// real time, so the 30 s request timeout leaves the server some seconds to answer.
         /// </summary>
         private static void RunUntil(Func<bool> done)
         {
             for (int i = 0; i < 3000 && !done(); i++)
             {
                 Engine.RunFrames(1);
-                Thread.Sleep(1);
+                Thread.Sleep(4);
             }
         }
 
