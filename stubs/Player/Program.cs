@@ -156,13 +156,19 @@ public static class Program
     {
         foreach (Component c in go.GetComponents<Component>())
         {
-            MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .Where(x => x.Name == method && x.GetParameters().Length == args.Length)
-                .OrderBy(x => x.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum) ? 0 : 1)
-                .FirstOrDefault();
-            if (m != null)
+                .OrderBy(x => x.GetParameters().All(p => p.ParameterType == typeof(string) || p.ParameterType.IsPrimitive || p.ParameterType.IsEnum) ? 0 : 1))
             {
-                object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+                object[] values;
+                try
+                {
+                    values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+                }
+                catch (FormatException)
+                {
+                    continue;
+                }
                 try
                 {
                     m.Invoke(c, values);
