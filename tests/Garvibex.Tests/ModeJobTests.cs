@@ -194,7 +194,7 @@ namespace Garvibex.Tests
         }
 
         [Fact]
-        public void WantedTriesRunOutThenOneIsBoughtThenNoMoreCanBe()
+        public void WantedTriesRunOutThenOneIsBoughtThenNoMoreUntilTheNextDay()
         {
             WorldMainPanel world = GuestStart();
             UserDataManager.Instance.AddCash(1000);
@@ -219,6 +219,10 @@ namespace Garvibex.Tests
             Engine.RunFrames(10);
             Assert.Equal(GameUtility.GetString(StringType.HighLevel_NoBuyTime), Message());
             Assert.Equal("World", Engine.Scene);
+
+            // The next day brings the tries and the purchase back.
+            TimeManager.Instance.DebugTime += 24 * 3600;
+            Assert.Equal(new[] { 0, 0 }, new[] { Info.WantedStartTime, Info.WantedBuyTime });
         }
 
         [Fact]
