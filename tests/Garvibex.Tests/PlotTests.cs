@@ -37,20 +37,5 @@ namespace Garvibex.Tests
             Engine.RunFrames(1);
             Assert.Null(Object.FindObjectOfType<PlotManager>());
         }
-
-        [Fact]
-        public void ForceClosedTutorialLeavesNoPlotAndNoCallback()
-        {
-            GameUIManager ui = UITests.StartUI();
-            int ended = 0;
-            ui.StartTutorial(TutorialDataManager.Instance.GetData(171001), () => ended++);
-            Engine.RunFrames(5);
-            ui.ForceCloseTutorial();
-            Engine.RunFrames(60);
-            Assert.Null(Object.FindObjectOfType<PlotManager>());
-            Assert.Null(Object.FindObjectOfType<UIDialogueUnit>());
-            Assert.Equal(0, ended);
-            Assert.False(ui.InTutorial);
-        }
     }
 }

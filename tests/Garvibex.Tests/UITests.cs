@@ -252,15 +252,15 @@ namespace Garvibex.Tests
             int endId = 0;
             EventSystem.Instance.TutorialEndHandler += (sender, arg) => endId = arg.ID;
             TutorialData data = new TutorialData();
-            data.SetTutorialData(179004, "CharStorePlot");
+            data.SetTutorialData(179099, "CharStorePlot");
 
             ui.StartTutorial(data, () => ended++);
             Engine.RunFrames(5);
 
             Assert.Equal(1, ended);
-            Assert.Equal(179004, endId);
+            Assert.Equal(179099, endId);
             Assert.False(ui.InTutorial);
-            Assert.True(UserDataManager.Instance.UserInfoData.IsTutorialComplete(179004));
+            Assert.True(UserDataManager.Instance.UserInfoData.IsTutorialComplete(179099));
         }
 
         // The hammer tutorial hands out its two hammers at the start; a forced close ends it
@@ -282,6 +282,8 @@ namespace Garvibex.Tests
             Engine.RunFrames(60);
             Assert.False(ui.InTutorial);
             Assert.Equal(0, ended);
+            Assert.Null(Object.FindObjectOfType<PlotManager>());
+            Assert.Null(Object.FindObjectOfType<UIDialogueUnit>());
         }
     }
 }
