@@ -122,9 +122,20 @@ namespace Garvibex.Battle
             PanScene.IsClickDisabled = false;
             FireLimit();
 
+            // A tutorial that starts with this level's battle runs its plot over the board, which
+            // takes no swaps until the plot ends; not in the silent demo swap of a first entry.
+            TutorialData tutorial = GameManager.Instance.FirstInPan ? null : TutorialDataManager.Instance.GetCanStartTutorialData(GameManager.Instance.CurrentLevel, Define.TutorialStartType.StartBattle);
             BattleInitArg arg = new BattleInitArg();
             arg.LevelData = m_levelData;
+            arg.IsTutorial = tutorial != null;
+            arg.TutorialId = tutorial != null ? tutorial.Id : 0;
             EventSystem.Instance.FireBattleInitEndEvent(this, arg);
+            if (tutorial != null)
+            {
+                // GameUIManager announces the end (which frees the board) only to a caller that
+                // waits for it.
+                Singleton<GameUIManager>.Instance.StartTutorial(tutorial, () => { });
+            }
         }
 
         /// <summary>

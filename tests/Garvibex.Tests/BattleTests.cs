@@ -175,6 +175,14 @@ namespace Garvibex.Tests
         public void MatchesHurtTheEnemyAndBeatingItWinsALevelWithNoTargets()
         {
             BattleMain main = StartBattle(GameUtility.DemoLevelID);
+            // The demo's start tutorial runs over the board first; its lines are read through.
+            Assert.True(main.PanScene.IsTutorial);
+            for (int i = 0; i < 20 && Object.FindObjectOfType<PlotManager>() != null; i++)
+            {
+                Object.FindObjectOfType<UIDialogueUnit>()?.OnButtonPress();
+                Engine.RunFrames(30);
+            }
+            Assert.False(main.PanScene.IsTutorial);
             BattleCharController enemy = main.CurrentEnemy;
             int hp = enemy.Hp;
             Coordinate[] first = FindSwap(main.PanScene.Pan, false, true);
