@@ -444,5 +444,30 @@ namespace Garvibex.Tests
             Assert.Equal(15, User.UserCurrencyData.Coin);
             Assert.True(User.UserCurrencyData.IsFirstCharge(1));
         }
+
+        // An image and a text as a prefab carries them refresh when the debug panel switches the
+        // language: the picture takes the language's name, the text is read again.
+        [Fact]
+        public void LanguageSwitchRefreshesLocalizedImagesAndTexts()
+        {
+            World();
+            GameObject holder = new GameObject("Localized");
+            holder.SetActive(false);
+            Image image = holder.AddComponent<Image>();
+            Text text = holder.AddComponent<Text>();
+            holder.AddComponent<LocalizeImage>().m_SpriteName = "Active_Sign";
+            holder.AddComponent<LocalizeText>().m_StringId = 167;
+            holder.SetActive(true);
+            Engine.RunFrames(2);
+            Assert.Equal("Active_Sign", image.sprite.name);
+            text.text = string.Empty;
+
+            DEBUGPanel debug = new GameObject("Debug").AddComponent<DEBUGPanel>();
+            debug.SetEn();
+            Assert.Equal("Active_Sign_EN", image.sprite.name);
+            Assert.Equal("Week battle", text.text);
+            debug.SetEn();
+            Assert.Equal("Active_Sign_SC", image.sprite.name);
+        }
     }
 }
