@@ -13,6 +13,12 @@ namespace Garvibex
 		private int m_CallOneStoreCost;
 		private int m_CallTenStoreCost;
 		private int m_FreeCallTime;
+		private int m_DivinationCost;
+		private int m_CallDivCardAgainCost;
+		private int m_DivCardWeaponRP;
+		private int m_DivCardEquipRP;
+		private int m_DivCardCharRP;
+		private int m_DivCardPieceRP;
 		private int m_LearnSixHourCost;
 		private int m_HighLevelCanPlayTime;
 		private int m_HighLevelCanBuyTime;
@@ -53,6 +59,54 @@ namespace Garvibex
 			get
 			{
 				return m_FreeCallTime;
+			}
+		}
+
+		public int DivinationCost
+		{
+			get
+			{
+				return m_DivinationCost;
+			}
+		}
+
+		public int CallDivCardAgainCost
+		{
+			get
+			{
+				return m_CallDivCardAgainCost;
+			}
+		}
+
+		public int DivCardWeaponRP
+		{
+			get
+			{
+				return m_DivCardWeaponRP;
+			}
+		}
+
+		public int DivCardEquipRP
+		{
+			get
+			{
+				return m_DivCardEquipRP;
+			}
+		}
+
+		public int DivCardCharRP
+		{
+			get
+			{
+				return m_DivCardCharRP;
+			}
+		}
+
+		public int DivCardPieceRP
+		{
+			get
+			{
+				return m_DivCardPieceRP;
 			}
 		}
 
@@ -130,15 +184,15 @@ namespace Garvibex
 			m_CallOneStoreCost = cu.GetInt;
 			m_CallTenStoreCost = cu.GetInt;
 			m_FreeCallTime = cu.GetInt;
-			_ = cu.GetString;
-			_ = cu.GetString;
+			m_DivinationCost = cu.GetInt;
+			m_CallDivCardAgainCost = cu.GetInt;
 			_ = cu.GetString;
 			m_LearnSixHourCost = cu.GetInt;
 			_ = cu.GetString;
-			_ = cu.GetString;
-			_ = cu.GetString;
-			_ = cu.GetString;
-			_ = cu.GetString;
+			m_DivCardWeaponRP = cu.GetInt;
+			m_DivCardEquipRP = cu.GetInt;
+			m_DivCardCharRP = cu.GetInt;
+			m_DivCardPieceRP = cu.GetInt;
 			m_HighLevelCanPlayTime = cu.GetInt;
 			_ = cu.GetString;
 			m_HighLevelCanBuyTime = cu.GetInt;

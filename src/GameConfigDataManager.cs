@@ -54,6 +54,54 @@ namespace Garvibex
 			}
 		}
 
+		public int DivinationCost
+		{
+			get
+			{
+				return Config.DivinationCost;
+			}
+		}
+
+		public int CallDivCardAgainCost
+		{
+			get
+			{
+				return Config.CallDivCardAgainCost;
+			}
+		}
+
+		public int DivCardWeaponRP
+		{
+			get
+			{
+				return Config.DivCardWeaponRP;
+			}
+		}
+
+		public int DivCardEquipRP
+		{
+			get
+			{
+				return Config.DivCardEquipRP;
+			}
+		}
+
+		public int DivCardCharRP
+		{
+			get
+			{
+				return Config.DivCardCharRP;
+			}
+		}
+
+		public int DivCardPieceRP
+		{
+			get
+			{
+				return Config.DivCardPieceRP;
+			}
+		}
+
 		public int LearnSixHourCost
 		{
 			get

@@ -52,6 +52,11 @@ namespace Garvibex
 			get { return m_Cash; }
 		}
 
+		public int DivCash
+		{
+			get { return m_DivCash; }
+		}
+
 		public int Energy
 		{
 			get { return m_Energy; }

@@ -263,6 +263,11 @@ namespace Garvibex
 			return IsToday(m_DivCardTime);
 		}
 
+		public void SetDivCardTime()
+		{
+			m_DivCardTime = TimeManager.Instance.GetTimeNow();
+		}
+
 		public int GetSlotType()
 		{
 			CheckTime();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PelviRio;
 using UnityEngine;
 using UnityEngine.UI;
@@ -5,18 +6,88 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// Divination page: the player's coin, the last drawn item and the way to the draw preview.
+    /// Divination: calling the cards spends div cash (the day's first call divination_cost, each
+    /// further call that day calldivcardAgain_cost) and draws one item from the divination table.
     /// </summary>
     public class DivinationPanel : UIPanelBase
     {
-        [SerializeField] private Text m_CoinText;
+        static readonly ItemType[] CardTypes = { ItemType.Weapon, ItemType.Equipment, ItemType.Character, ItemType.Piece };
+
+        [SerializeField] private Text m_DivCashText;
+        [SerializeField] private Text m_CostText;
         [SerializeField] private DiShowItemPanel m_ShowItemPanel;
+        [SerializeField] private List<DivCardItem> m_Cards = new List<DivCardItem>();
 
         public void InitPanel()
         {
-            m_CoinText.text = Singleton<UserDataManager>.Instance.UserCurrencyData.Coin.ToString();
+            RefreshCost();
             m_ShowItemPanel.gameObject.SetActive(false);
+            if (!Singleton<UserDataManager>.Instance.UserInfoData.IsTutorialComplete(TutorialType.FirstDivination))
+            {
+                TutorialData tutorialdata = new TutorialData();
+                tutorialdata.SetTutorialData((int)TutorialType.FirstDivination, "DivinationPlot");
+                Singleton<GameUIManager>.Instance.StartTutorial(tutorialdata, null);
+            }
             ShowPanelDirect(UIPanelType.DivinationPanel, false);
+        }
+
+        int CallCost
+        {
+            get
+            {
+                return Singleton<UserDataManager>.Instance.UserInfoData.IsHadDivCard() ? GameConfigDataManager.Instance.CallDivCardAgainCost : GameConfigDataManager.Instance.DivinationCost;
+            }
+        }
+
+        void RefreshCost()
+        {
+            m_DivCashText.text = Singleton<UserDataManager>.Instance.UserCurrencyData.DivCash.ToString();
+            m_CostText.text = CallCost.ToString();
+        }
+
+        /// <summary>
+        /// Calls the cards: each shows a kind picked by the divCard_*RP weights and a family; the
+        /// cards of the drawn item's kind light up.
+        /// </summary>
+        public void OnCallCardButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            int cost = CallCost;
+            if (Singleton<UserDataManager>.Instance.UserCurrencyData.DivCash < cost)
+            {
+                Singleton<GameUIManager>.Instance.OpenCashNotEnoughPanel();
+                return;
+            }
+            UserItemData randomData = DivinationDataManager.Instance.RandomOne();
+            if (randomData == null)
+            {
+                return;
+            }
+            Singleton<UserDataManager>.Instance.AddDivCash(-cost);
+            Singleton<UserDataManager>.Instance.UserInfoData.SetDivCardTime();
+            Singleton<UserDataManager>.Instance.UserInfoData.AddDailyTaskCount(DailyTaskType.CallDivCard);
+            GameConfigDataManager config = GameConfigDataManager.Instance;
+            List<int> weights = new List<int> { config.DivCardWeaponRP, config.DivCardEquipRP, config.DivCardCharRP, config.DivCardPieceRP };
+            for (int i = 0; i < m_Cards.Count; i++)
+            {
+                ItemType cardType = CardTypes[LotteryDataBase.RandomIndex(weights)];
+                m_Cards[i].Init(cardType, (BlockType)MathUtility.GetIntRandom((int)BlockType.Assassin + 1, (int)BlockType.Warrior));
+                m_Cards[i].ShowEffect(cardType == randomData.Data.ItemType);
+            }
+            UserItemData subPieceData = Singleton<UserDataManager>.Instance.AddItem(randomData);
+            if (randomData.Data.ItemType == ItemType.Character && subPieceData == null)
+            {
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.CharacterData);
+            }
+            else
+            {
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.PackageData);
+            }
+            m_ShowItemPanel.gameObject.SetActive(true);
+            m_ShowItemPanel.ShowItem(new CallStoreItemData(randomData, subPieceData));
+            RefreshCost();
+            Singleton<GameUIManager>.Instance.RefreshNewMask(NewMaskType.DivCanCallCard);
+            Singleton<UserDataManager>.Instance.UploadAll(false, false);
         }
 
         public void OnPreViewButtonClick()

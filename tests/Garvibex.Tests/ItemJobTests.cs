@@ -300,5 +300,28 @@ namespace Garvibex.Tests
             Assert.Equal(10, User.UserCurrencyData.Coin);
             Assert.Equal(1, User.UserInfoData.SharedRewardGetCount);
         }
+
+        [Fact]
+        public void DivinationCallSpendsDivCashAndPutsTheDrawnItemInTheSave()
+        {
+            int cost = GameConfigDataManager.Instance.DivinationCost;
+            int again = GameConfigDataManager.Instance.CallDivCardAgainCost;
+            User.AddDivCash(cost - 1);
+            GameUIManager.Instance.OpenDivinationPanel();
+            DivinationPanel panel = Panel<DivinationPanel>();
+            panel.OnCallCardButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.CashNotEnough), TextOf(Panel<ConfBoxPanel>(), "Message"));
+            Assert.Equal(cost - 1, User.UserCurrencyData.DivCash);
+
+            User.AddDivCash(1 + again);
+            panel.OnCallCardButtonClick();
+            Assert.Equal(again, User.UserCurrencyData.DivCash);
+            panel.OnCallCardButtonClick();
+            Assert.Equal(0, User.UserCurrencyData.DivCash);
+            EquipItemData drawn = Panel<DiShowItemPanel>().m_Item.Data.Data;
+            User.Init();
+            Assert.Equal(0, User.UserCurrencyData.DivCash);
+            Assert.True(User.UserPackageData.GetItemCount(drawn.EquipItemId) > 0 || User.UserCharacterData.GetCharacterHad(drawn.ItemData.GetCharacterId()) != null);
+        }
     }
 }
