@@ -18,7 +18,6 @@ namespace Garvibex
 		private int m_DivCardWeaponRP;
 		private int m_DivCardEquipRP;
 		private int m_DivCardCharRP;
-		private int m_DivCardPieceRP;
 		private int m_LearnSixHourCost;
 		private int m_HighLevelCanPlayTime;
 		private int m_HighLevelCanBuyTime;
@@ -99,14 +98,6 @@ namespace Garvibex
 			get
 			{
 				return m_DivCardCharRP;
-			}
-		}
-
-		public int DivCardPieceRP
-		{
-			get
-			{
-				return m_DivCardPieceRP;
 			}
 		}
 
@@ -192,7 +183,7 @@ namespace Garvibex
 			m_DivCardWeaponRP = cu.GetInt;
 			m_DivCardEquipRP = cu.GetInt;
 			m_DivCardCharRP = cu.GetInt;
-			m_DivCardPieceRP = cu.GetInt;
+			_ = cu.GetString;
 			m_HighLevelCanPlayTime = cu.GetInt;
 			_ = cu.GetString;
 			m_HighLevelCanBuyTime = cu.GetInt;

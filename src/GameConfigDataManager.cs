@@ -94,14 +94,6 @@ namespace Garvibex
 			}
 		}
 
-		public int DivCardPieceRP
-		{
-			get
-			{
-				return Config.DivCardPieceRP;
-			}
-		}
-
 		public int LearnSixHourCost
 		{
 			get

@@ -11,7 +11,7 @@ namespace Garvibex.UI
     /// </summary>
     public class DivinationPanel : UIPanelBase
     {
-        static readonly ItemType[] CardTypes = { ItemType.Weapon, ItemType.Equipment, ItemType.Character, ItemType.Piece };
+        static readonly ItemType[] CardTypes = { ItemType.Weapon, ItemType.Equipment, ItemType.Character };
 
         [SerializeField] private Text m_DivCashText;
         [SerializeField] private Text m_CostText;
@@ -22,12 +22,6 @@ namespace Garvibex.UI
         {
             RefreshCost();
             m_ShowItemPanel.gameObject.SetActive(false);
-            if (!Singleton<UserDataManager>.Instance.UserInfoData.IsTutorialComplete(TutorialType.FirstDivination))
-            {
-                TutorialData tutorialdata = new TutorialData();
-                tutorialdata.SetTutorialData((int)TutorialType.FirstDivination, "DivinationPlot");
-                Singleton<GameUIManager>.Instance.StartTutorial(tutorialdata, null);
-            }
             ShowPanelDirect(UIPanelType.DivinationPanel, false);
         }
 
@@ -46,8 +40,8 @@ namespace Garvibex.UI
         }
 
         /// <summary>
-        /// Calls the cards: each shows a kind picked by the divCard_*RP weights and a family; the
-        /// cards of the drawn item's kind light up.
+        /// Calls the cards: each shows a kind (weights divCard_WeaponRP/EquipRP/CharRP) and a family;
+        /// the cards of the drawn item's kind light up.
         /// </summary>
         public void OnCallCardButtonClick()
         {
@@ -67,7 +61,7 @@ namespace Garvibex.UI
             Singleton<UserDataManager>.Instance.UserInfoData.SetDivCardTime();
             Singleton<UserDataManager>.Instance.UserInfoData.AddDailyTaskCount(DailyTaskType.CallDivCard);
             GameConfigDataManager config = GameConfigDataManager.Instance;
-            List<int> weights = new List<int> { config.DivCardWeaponRP, config.DivCardEquipRP, config.DivCardCharRP, config.DivCardPieceRP };
+            List<int> weights = new List<int> { config.DivCardWeaponRP, config.DivCardEquipRP, config.DivCardCharRP };
             for (int i = 0; i < m_Cards.Count; i++)
             {
                 ItemType cardType = CardTypes[LotteryDataBase.RandomIndex(weights)];

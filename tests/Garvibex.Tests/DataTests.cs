@@ -68,7 +68,7 @@ namespace Garvibex.Tests
             Assert.False(StoreItemDataManager.Instance.GetDataByItemId(90016).IsInDisCount);
 
             Assert.Contains(FirCallTenDataManager.Instance.RandomOne().ItemId, new[] { 99001, 99003, 99004, 99005, 99006, 99007 });
-            Assert.Equal(2, DivinationDataManager.Instance.GetCanDrowItemList().Count);
+            Assert.Equal(4, DivinationDataManager.Instance.GetCanDrowItemList().Count);
         }
 
         [Fact]

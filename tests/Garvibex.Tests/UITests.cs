@@ -91,7 +91,7 @@ namespace Garvibex.Tests
                 Case(UIPanelType.StorePanel, typeof(StorePanel), () => ui.OpenStorePanel(StoreType.Coin), "CoinText", () => user.UserCurrencyData.Coin.ToString()),
                 Case(UIPanelType.CallHallPanel, typeof(CallHallPanel), () => ui.OpenCallHallPanel(), "CoinText", () => user.UserCurrencyData.Coin.ToString()),
                 Case(UIPanelType.CallStorePanel, typeof(CallStorePanel), () => ui.OpenCallStorePanel(), "CallOneCost", () => GameConfigDataManager.Instance.CallOneStoreCost.ToString()),
-                Case(UIPanelType.DivinationPanel, typeof(DivinationPanel), () => ui.OpenDivinationPanel(), "CoinText", () => user.UserCurrencyData.Coin.ToString()),
+                Case(UIPanelType.DivinationPanel, typeof(DivinationPanel), () => ui.OpenDivinationPanel(), "DivCashText", () => user.UserCurrencyData.DivCash.ToString()),
                 Case(UIPanelType.CharacterSystemPanel, typeof(CharacterSystemManager), () => ui.OpenCharacterSystemManager(), "OnBattleNames", () => user.UserCharacterData.GetAllOnBattleCharacter(true)[0].Data.Name),
                 Case(UIPanelType.BattleSystemPanel, typeof(BattleSystemPanel), () => ui.OpenBattleSystemPanel(null), "OnBattleNames", () => user.UserCharacterData.GetAllOnBattleCharacter(true)[0].Data.Name),
                 Case(UIPanelType.EquipmentSystemPanel, typeof(EquipmentSystemPanel), () => ui.OpenEquipPanel(user.UserCharacterData.GetAllOnBattleCharacter(true)[0], null), "CharName", () => user.UserCharacterData.GetAllOnBattleCharacter(true)[0].Data.Name),
