@@ -36,7 +36,7 @@ namespace Garvibex.Tests
             for (int i = 0; i < frames && !done(); i++)
             {
                 Engine.RunFrames(1);
-                Thread.Sleep(1);
+                Thread.Sleep(4);
             }
             return done();
         }
