@@ -4,14 +4,23 @@ using UnityEngine;
 namespace Garvibex
 {
     /// <summary>
-    /// Refills energy, one every ReplySec seconds up to MaxEnergy, also for the time the game was
-    /// closed or paused: UserDataManager saves when the last refill happened and how far the next
-    /// one had come (LastTimer).
+    /// Refills energy, one every ReplySec seconds (the config's ReplyEnergyTime) up to MaxEnergy
+    /// (that of the player's energy level), also for the time the game was closed or paused:
+    /// UserDataManager saves when the last refill happened and how far the next one had come
+    /// (LastTimer).
     /// </summary>
     public class EnergyManager : Singleton<EnergyManager>
     {
-        private const int ReplySec = 300;
-        private const int MaxEnergy = 30;
+        private int ReplySec
+        {
+            get { return GameConfigDataManager.Instance.ReplyEnergyTime; }
+        }
+
+        private int MaxEnergy
+        {
+            get { return EnergyLvDataManager.Instance.GetSafeData(Singleton<UserDataManager>.Instance.UserCurrencyData.EnergyLv).MaxEnergy; }
+        }
+
         private float m_LastTimer;
         private bool m_IsInit;
 

@@ -9,6 +9,7 @@ namespace Garvibex
 	public class GameConfigData : CSVData
 	{
 		#region member
+		private int m_ReplyEnergyTime;
 		private List<int> m_Portrait;
 		private int m_CallOneStoreCost;
 		private int m_CallTenStoreCost;
@@ -29,6 +30,14 @@ namespace Garvibex
 		#endregion
 
 		#region property
+		public int ReplyEnergyTime
+		{
+			get
+			{
+				return m_ReplyEnergyTime;
+			}
+		}
+
 		public List<int> Portrait
 		{
 			get
@@ -169,7 +178,7 @@ namespace Garvibex
 		public override bool ParseCSV( string[] ItemData )
 		{
 			CSVUtility cu = new CSVUtility( ItemData );
-			_ = cu.GetString;
+			m_ReplyEnergyTime = cu.GetInt;
 			_ = cu.GetString;
 			m_Portrait = cu.GetIntList;
 			m_CallOneStoreCost = cu.GetInt;

@@ -27,6 +27,17 @@ namespace Garvibex
 			}
 		}
 
+		/// <summary>
+		/// Seconds for one energy to come back.
+		/// </summary>
+		public int ReplyEnergyTime
+		{
+			get
+			{
+				return Config.ReplyEnergyTime;
+			}
+		}
+
 		public int CallOneStoreCost
 		{
 			get

@@ -308,25 +308,28 @@ namespace Garvibex.Tests
             Assert.NotNull(Shown<RandomRewardPanel>());
         }
 
-        // Energy comes back one per 300 s while away, up to 30, and the energy panel shows it.
+        // Energy comes back one per ReplyEnergyTime while away, up to the energy level's cap, and
+        // the energy panel shows it.
         [Fact]
         public void EnergyRefillsWithTimeUpToItsCap()
         {
             World();
+            int reply = GameConfigDataManager.Instance.ReplyEnergyTime;
+            int max = EnergyLvDataManager.Instance.GetData(User.UserCurrencyData.EnergyLv).MaxEnergy;
             User.AddEnergy(-User.UserCurrencyData.Energy);
             int counted = User.UserInfoData.OnEnergyLastReplySec;
-            TimeManager.Instance.DebugTime += 610;
+            TimeManager.Instance.DebugTime += 2 * reply + 10;
             Engine.Pause(true);
             Engine.Pause(false);
-            Assert.Equal((610 + counted) / 300, User.UserCurrencyData.Energy);
+            Assert.Equal((2 * reply + 10 + counted) / reply, User.UserCurrencyData.Energy);
 
-            TimeManager.Instance.DebugTime += 3 * 3600;
+            TimeManager.Instance.DebugTime += 5 * 3600;
             Engine.Pause(true);
             Engine.Pause(false);
             Engine.RunFrames(1);
-            Assert.Equal(30, User.UserCurrencyData.Energy);
+            Assert.Equal(max, User.UserCurrencyData.Energy);
             UI.OnOpenEnergyPanel(null);
-            Assert.Equal("30", Text(Shown<EnergyPanel>(), "Energy"));
+            Assert.Equal(max.ToString(), Text(Shown<EnergyPanel>(), "Energy"));
         }
 
         [Fact]
