@@ -280,16 +280,6 @@ namespace Garvibex
             Fire(TutorialEndHandler, sender, arg);
         }
 
-        public void FireCheckCDKEYEvent(object sender, CheckCDKEYArg arg)
-        {
-            Fire(CheckCDKEYHandler, sender, arg);
-        }
-
-        public void FireCheckLoginTokenEvent(object sender, CheckLoginTokenArg arg)
-        {
-            Fire(CheckLoginTokenHandler, sender, arg);
-        }
-
         public void FireHttpCBEvent(object sender, HttpCallBackArg arg)
         {
             Fire(HttpCBHandler, sender, arg);
