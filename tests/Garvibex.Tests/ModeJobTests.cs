@@ -279,6 +279,8 @@ namespace Garvibex.Tests
         {
             WorldMainPanel world = GuestStart();
             PlatFormManager.Instance.OnOpenAppWithUrl("garvibex://add?udid=rank-friend");
+            // The friend is in before the score goes out, so the rank reply finds it.
+            Assert.True(RunUntil(() => Info.IsFriend("rank-friend")));
             UpdateWantedScoreCmd other = new UpdateWantedScoreCmd();
             other.UDID = "rank-friend";
             other.Score = "900";
@@ -356,7 +358,7 @@ namespace Garvibex.Tests
             ClickRow(panel, NoticeType.RequestUnLockNotice);
             panel.OnExitButtonClick();
             Assert.True(RunUntil(() => Engine.Log.FindAll(line => line.Contains("Respond sendfriendsmessage code:RespondSuccess")).Count >= 2));
-            Assert.True(Logged("Respond addfriend code:RespondSuccess"));
+            Assert.True(RunUntil(() => Logged("Respond addfriend code:RespondSuccess")));
             Assert.Empty(box.GetDataByType(NoticeType.RequestEnergyNotice));
 
             Engine.RunFrames(30);
