@@ -130,6 +130,11 @@ namespace Garvibex
             Fire(RefreshLocalizeHandler, sender, arg);
         }
 
+        public void FireRefreshNoticeBoxEvent(object sender, EventArgs arg)
+        {
+            Fire(RefreshNoticeBoxHandler, sender, arg);
+        }
+
         public void FireResetGameBattleEvent(object sender, EventArgs arg)
         {
             Fire(ResetGameBattleHandler, sender, arg);

@@ -1,10 +1,14 @@
+using System;
+using System.Collections.Generic;
 using PelviRio;
+using SimpleJson;
+using Garvibex.UI;
 
 namespace Garvibex
 {
     /// <summary>
-    /// A first reply hands the device its UDID; every reply brings the friend list and the
-    /// server's clock.
+    /// A first reply hands the device its UDID; every reply brings the friend list, the server's
+    /// clock and the friends' messages kept for the player, which go into the notice box.
     /// </summary>
     public class FetchUserInfoHandler : NetworkHandler<FetchUserInfoCmd>
     {
@@ -26,6 +30,20 @@ namespace Garvibex
                 info.AddFriend(friend);
             }
             Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
+            object notices;
+            if (cmd.TryGetValue("Notices", out notices))
+            {
+                foreach (JsonObject one in (List<object>)notices)
+                {
+                    NoticeType type = (NoticeType)Enum.Parse(typeof(NoticeType), UserDataJson.GetString(one, "NoticeType"));
+                    UserNoticeData notice = new UserNoticeData(UserDataJson.GetInt(one, "NoticeArg"), type);
+                    notice.FromUDID = UserDataJson.GetString(one, "UDID");
+                    notice.FromIconIndex = UserDataJson.GetInt(one, "IconIndex");
+                    Singleton<UserDataManager>.Instance.UserNoticeBoxData.AddNotice(notice);
+                }
+                Singleton<EventSystem>.Instance.FireRefreshNoticeBoxEvent(this, EventArgs.Empty);
+                Singleton<GameUIManager>.Instance.RefreshNewMask(NewMaskType.FriendNotice);
+            }
             Singleton<TimeManager>.Instance.SetServerTime(cmd.ServerTime);
             Singleton<GameManager>.Instance.ResetUserInfoTimer();
             if (newUDID)

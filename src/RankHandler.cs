@@ -7,8 +7,8 @@ using SimpleJson;
 namespace Garvibex
 {
     /// <summary>
-    /// The reply to a Wanted or WeekBattle score carries the world rank; the end panel's RankPanel
-    /// shows it for the level being played.
+    /// The reply to a Wanted or WeekBattle score carries the world rank, the friends' scores among
+    /// it; the RankPanel shows either tab for the level being played.
     /// </summary>
     public class RankHandler<T> : NetworkHandler<T> where T : ProtocolMessage, new()
     {
@@ -45,6 +45,7 @@ namespace Garvibex
                 Singleton<UserDataManager>.Instance.UserInfoData.SetWantedRank(rank);
             }
             Singleton<EventSystem>.Instance.FireRefreshRankEvent(this, new RefreshRankArg(Singleton<GameManager>.Instance.CurrentLevel, RankType.World));
+            Singleton<EventSystem>.Instance.FireRefreshRankEvent(this, new RefreshRankArg(Singleton<GameManager>.Instance.CurrentLevel, RankType.Friend));
         }
     }
 }

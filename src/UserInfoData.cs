@@ -320,11 +320,13 @@ namespace Garvibex
 
 		public List<FriendScore> GetFriendsWantedScore()
 		{
+			AskWantedRank();
 			return m_FriendsWantedScore == null ? null : new List<FriendScore>(m_FriendsWantedScore);
 		}
 
 		public List<FriendScore> GetFriendsWeekBattleScore()
 		{
+			AskWeekBattleRank();
 			return m_FriendsWeekBattleScore == null ? null : new List<FriendScore>(m_FriendsWeekBattleScore);
 		}
 
@@ -336,12 +338,41 @@ namespace Garvibex
 
 		public List<UserScore> GetWantedRank()
 		{
+			AskWantedRank();
 			return m_WantedRank == null ? null : new List<UserScore>(m_WantedRank);
 		}
 
 		public List<UserScore> GetWeekBattleRank()
 		{
+			AskWeekBattleRank();
 			return m_WeekBattleRank == null ? null : new List<UserScore>(m_WeekBattleRank);
+		}
+
+		/// <summary>
+		/// A rank not received yet is asked for with the score the player holds, as the end panel
+		/// sends it; the reply sets the rank and refreshes the rank panel.
+		/// </summary>
+		void AskWantedRank()
+		{
+			if (m_WantedRank == null && HadUDID())
+			{
+				UpdateWantedScoreCmd cmd = new UpdateWantedScoreCmd();
+				cmd.UDID = m_UDID;
+				cmd.Score = m_WantedScore.ToString();
+				NetworkManager.Instance.Send(cmd);
+			}
+		}
+
+		void AskWeekBattleRank()
+		{
+			if (m_WeekBattleRank == null && HadUDID())
+			{
+				UpdateWeekBattleScoreCmd cmd = new UpdateWeekBattleScoreCmd();
+				cmd.UDID = m_UDID;
+				cmd.Score = m_WeekBattleWeekScore.ToString();
+				cmd.WeekBattleRankId = m_WeekBattleRankId.ToString();
+				NetworkManager.Instance.Send(cmd);
+			}
 		}
 
 		public void SetWantedRank(List<UserScore> rank)

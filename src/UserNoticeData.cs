@@ -73,11 +73,13 @@ namespace Garvibex
 		public string FromUDID
 		{
 			get { return m_FromUDID; }
+			set { m_FromUDID = value; }
 		}
 
 		public int FromIconIndex
 		{
 			get { return m_FromIconIndex; }
+			set { m_FromIconIndex = value; }
 		}
 
 		public int FromProgress

@@ -19,6 +19,8 @@ namespace GameServer
         private int m_NextUDID = 10000;
         private Dictionary<string, HashSet<string>> m_Friends = new Dictionary<string, HashSet<string>>();
         private Dictionary<string, string> m_Names = new Dictionary<string, string>();
+        private Dictionary<string, int> m_Icons = new Dictionary<string, int>();
+        private Dictionary<string, List<object>> m_Notices = new Dictionary<string, List<object>>();
         private Dictionary<string, JsonObject> m_Saves = new Dictionary<string, JsonObject>();
         private Dictionary<string, string> m_SocialUDID = new Dictionary<string, string>();
         private Dictionary<string, Dictionary<string, int>> m_Scores = new Dictionary<string, Dictionary<string, int>>();
@@ -126,13 +128,28 @@ namespace GameServer
                     res["UDID"] = udid;
                     res["ServerTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                     res["Friends"] = Friends(udid).Cast<object>().ToList();
+                    // The messages kept for the player are handed over once.
+                    res["Notices"] = Notices(udid).ToList();
+                    Notices(udid).Clear();
                     break;
                 case "addfriend":
-                    Friends(udid).Add(Get(req, "FriendUDID"));
-                    Friends(Get(req, "FriendUDID")).Add(udid);
+                    // A request until the friend adds the player back, which accepts it.
+                    string friend = Get(req, "FriendUDID");
+                    Friends(udid).Add(friend);
+                    if (!Friends(friend).Contains(udid))
+                    {
+                        Notices(friend).Add(Notice(udid, 0, "AddFriendNotice"));
+                    }
                     break;
                 case "sendfriendsmessage":
                     m_Names[udid] = Get(req, "Name");
+                    m_Icons[udid] = GetInt(req, "IconIndex");
+                    object sendFriends;
+                    req.TryGetValue("SendFriends", out sendFriends);
+                    foreach (object to in (sendFriends as List<object>) ?? new List<object>())
+                    {
+                        Notices(to.ToString()).Add(Notice(udid, GetInt(req, "NoticeArg"), Get(req, "NoticeType")));
+                    }
                     break;
                 case "updatesocialdata":
                     m_SocialUDID[Get(req, "SocialUserID")] = udid;
@@ -210,13 +227,32 @@ namespace GameServer
             return m_Friends[udid];
         }
 
+        private List<object> Notices(string udid)
+        {
+            if (!m_Notices.ContainsKey(udid))
+            {
+                m_Notices[udid] = new List<object>();
+            }
+            return m_Notices[udid];
+        }
+
+        private JsonObject Notice(string from, int arg, string type)
+        {
+            JsonObject notice = UserScore(from, 0);
+            notice.Remove("Score");
+            notice["NoticeArg"] = arg;
+            notice["NoticeType"] = type;
+            return notice;
+        }
+
         private JsonObject UserScore(string udid, int score)
         {
             JsonObject item = new JsonObject();
             string name;
+            int icon;
             item["UDID"] = udid;
             item["Name"] = m_Names.TryGetValue(udid, out name) ? name : string.Empty;
-            item["IconIndex"] = 0;
+            item["IconIndex"] = m_Icons.TryGetValue(udid, out icon) ? icon : 0;
             item["Score"] = score.ToString();
             return item;
         }

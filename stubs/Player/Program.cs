@@ -16,6 +16,8 @@ public static class Program
     {
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         Engine.Reset();
+        // A second player on the same machine keeps its saves apart (GARVIBEX_DATA_PATH).
+        Engine.PersistentDataPath = Environment.GetEnvironmentVariable("GARVIBEX_DATA_PATH") ?? Engine.PersistentDataPath;
         Engine.LoadScene(Engine.StartScene);
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
