@@ -44,8 +44,8 @@ namespace Garvibex
             {
                 Singleton<UserDataManager>.Instance.UserInfoData.SetWantedRank(rank);
             }
-            Singleton<EventSystem>.Instance.FireRefreshRankEvent(this, new RefreshRankArg(Singleton<GameManager>.Instance.CurrentLevel, RankType.World));
             Singleton<EventSystem>.Instance.FireRefreshRankEvent(this, new RefreshRankArg(Singleton<GameManager>.Instance.CurrentLevel, RankType.Friend));
+            Singleton<EventSystem>.Instance.FireRefreshRankEvent(this, new RefreshRankArg(Singleton<GameManager>.Instance.CurrentLevel, RankType.World));
         }
     }
 }

@@ -75,16 +75,17 @@ namespace Garvibex.Tests
 
             GameManager.Instance.FetchUserInfo();
             RunUntil(() => info.HadUDID());
+            // The friends the player added on the server (the answer to a request) come back.
             AddFriendCmd add = new AddFriendCmd();
-            add.UDID = "friend-of-" + info.UDID;
-            add.FriendUDID = info.UDID;
+            add.UDID = info.UDID;
+            add.FriendUDID = "friend-of-" + info.UDID;
             NetworkManager.Instance.Send(add);
             RunUntil(() => Engine.Log.Exists(line => line.Contains("Respond addfriend")));
             GameManager.Instance.FetchUserInfo();
-            RunUntil(() => info.IsFriend(add.UDID));
+            RunUntil(() => info.IsFriend(add.FriendUDID));
 
             Assert.True(info.HadUDID());
-            Assert.Equal(new List<string> { add.UDID }, info.GetFriendsUDID());
+            Assert.Equal(new List<string> { add.FriendUDID }, info.GetFriendsUDID());
             Assert.True(TimeManager.Instance.HadServerTime());
         }
 
