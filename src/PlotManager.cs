@@ -81,6 +81,8 @@ namespace Garvibex
                     DialoguePlotUnit dialogue = obj.AddComponent<DialoguePlotUnit>();
                     dialogue.DialogType = (DialoguePlotType)step.Arg;
                     dialogue.PlotId = step.Id;
+                    // Its skip button shows once the line is read; skipping ends the plot.
+                    dialogue.CanSkip = true;
                     m_Units.Add(dialogue);
                 }
             }

@@ -3,8 +3,8 @@ using PelviRio;
 namespace Garvibex
 {
 	/// <summary>
-	/// A tutorial: where it starts (a start type with the level id) and the plot prefab it plays;
-	/// the id is the TutorialType value.
+	/// A tutorial: where it starts (a start type with the level id: a battle's level, or the
+	/// World's level index) and the plot prefab it plays; the id is the TutorialType value.
 	/// </summary>
 	public class TutorialData : CSVData
 	{

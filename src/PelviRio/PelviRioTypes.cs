@@ -18,6 +18,7 @@ namespace PelviRio
     {
         None = 0,
         StartBattle = 1,
+        EnterWorld = 2,
     }
 
     /// <summary>

@@ -2269,6 +2269,19 @@ namespace Garvibex.UI
         }
 
         /// <summary>
+        /// The World's tutorial at the player's level index, when it isn't done yet; its end
+        /// refreshes the marks its panels change.
+        /// </summary>
+        public void StartWorldTutorial()
+        {
+            TutorialData data = TutorialDataManager.Instance.GetCanStartTutorialData(PelviRio.Singleton<UserDataManager>.Instance.UserLevelData.CurrentLevelIndex, PelviRio.TutorialStartType.EnterWorld);
+            if (data != null)
+            {
+                StartTutorial(data, RefreshAllNewMask);
+            }
+        }
+
+        /// <summary>
         /// The end event and the id-specific step run only while a callback is pending. After
         /// ForceCloseTutorial clears the callback, a late plot end fires nothing. The id is read
         /// for the event before it is reset to 0.

@@ -60,15 +60,15 @@ namespace Garvibex.UI
 
         #region Unity Api
         /// <summary>
-        /// Only the first entry into this scene builds GameManager and starts timing the load. A
-        /// later return skips this, and the debug and log panels keep their scene state.
+        /// Every entry hides the debug and log panels; only the first builds GameManager and
+        /// starts timing the load.
         /// </summary>
         private void Awake()
         {
+            DEBUGPanel.SetActive(false);
+            LOGPanel.SetActive(false);
             if (!AssetManager.Instance.HadInitGameManager)
             {
-                DEBUGPanel.SetActive(false);
-                LOGPanel.SetActive(false);
                 AssetManager.Instance.Init();
                 AssetManager.Instance.LoadInstance("GameManager");
                 GameDataManager.Instance.PreInitStringData();

@@ -5,11 +5,12 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// Settings: the player's name and id, and the sound switch.
+    /// Settings: the player's name (typed in its field) and id, and the sound switch.
     /// </summary>
     public class SettingPanel : UIPanelBase
     {
         [SerializeField] private Text m_Name;
+        [SerializeField] private InputField m_NameInput;
         [SerializeField] private Text m_UDID;
         [SerializeField] private Toggle m_AudioToggle;
 
@@ -20,6 +21,17 @@ namespace Garvibex.UI
             m_UDID.text = info.UDID;
             m_AudioToggle.isOn = info.IsAudioOpen;
             ShowPanel(UIPanelType.SettingPanel, true, true);
+        }
+
+        /// <summary>
+        /// The typed name becomes the player's, which messages and ranks show.
+        /// </summary>
+        public void OnChangeNameButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            Singleton<UserDataManager>.Instance.UserInfoData.Name = m_NameInput.text;
+            Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
+            m_Name.text = m_NameInput.text;
         }
 
         public void OnAudioToggleChange(bool isopen)

@@ -70,6 +70,7 @@ namespace Garvibex.World
             m_WorldMainPanel.InitUI(this);
             Singleton<PlatFormManager>.Instance.DoSomethingAftterInWorld();
             Singleton<GameUIManager>.Instance.CheckOpenMainUIWhenEnterWorld();
+            Singleton<GameUIManager>.Instance.StartWorldTutorial();
         }
         #endregion
     }

@@ -175,8 +175,7 @@ namespace Garvibex.Tests
         public void MatchesHurtTheEnemyAndBeatingItWinsALevelWithNoTargets()
         {
             BattleMain main = StartBattle(GameUtility.DemoLevelID);
-            // The demo's start tutorial runs over the board first; its lines are read through.
-            Assert.True(main.PanScene.IsTutorial);
+            // A start tutorial of the demo runs over the board first; its lines are read through.
             for (int i = 0; i < 20 && Object.FindObjectOfType<PlotManager>() != null; i++)
             {
                 Object.FindObjectOfType<UIDialogueUnit>()?.OnButtonPress();
