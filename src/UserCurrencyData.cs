@@ -33,6 +33,7 @@ namespace Garvibex
 		private DateTime m_SpeLoginRewardTime;
 		private Dictionary<int, List<int>> m_SignRewards = new Dictionary<int, List<int>>();
 		private DateTime m_LastSignTime;
+		private DateTime m_DailySignTime;
 		private List<int> m_CharRewards = new List<int>();
 		private List<int> m_FirstCharges = new List<int>();
 		private Dictionary<int, int> m_ChargeActiveCount = new Dictionary<int, int>();
@@ -152,15 +153,29 @@ namespace Garvibex
 			{
 				m_SignRewards[(int)type].Add(id);
 			}
-			m_LastSignTime = TimeManager.Instance.GetTimeNow();
+			// The daily sign and the seven-day claims each keep their own day.
+			if (type == SignType.Daily)
+			{
+				m_DailySignTime = TimeManager.Instance.GetTimeNow();
+			}
+			else
+			{
+				m_LastSignTime = TimeManager.Instance.GetTimeNow();
+			}
+		}
+
+		public int GetSignCount(SignType type)
+		{
+			List<int> list;
+			return m_SignRewards.TryGetValue((int)type, out list) ? list.Count : 0;
 		}
 
 		/// <summary>
-		/// True while no sign reward was taken today.
+		/// True while today's daily sign is not taken.
 		/// </summary>
 		public bool IsHadSign()
 		{
-			return !IsToday(m_LastSignTime);
+			return !IsToday(m_DailySignTime);
 		}
 
 		public bool IsSevenDayRewardCanGet()
@@ -317,6 +332,7 @@ namespace Garvibex
 			m_SixRMBHadBuy = UserDataJson.GetBool(json, "SixRMB");
 			m_SpeLoginRewardTime = UserDataJson.GetTime(json, "SpeLoginRewardTime");
 			m_LastSignTime = UserDataJson.GetTime(json, "LastSignTime");
+			m_DailySignTime = UserDataJson.GetTime(json, "DailySignTime");
 			m_SignRewards.Clear();
 			JsonObject signs = UserDataJson.GetObject(json, "SignRewards");
 			foreach (var pair in signs)
@@ -345,6 +361,7 @@ namespace Garvibex
 			json["SixRMB"] = m_SixRMBHadBuy;
 			json["SpeLoginRewardTime"] = m_SpeLoginRewardTime.Ticks;
 			json["LastSignTime"] = m_LastSignTime.Ticks;
+			json["DailySignTime"] = m_DailySignTime.Ticks;
 			JsonObject signs = new JsonObject();
 			foreach (var pair in m_SignRewards)
 			{

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// The seven-day sign-in's days, each claimed or not, opened from the sign-in page.
+    /// The number of daily signs taken, opened from the sign-in page.
     /// </summary>
     public class TotalSignInfoPanel : UIPanelBase
     {
@@ -13,15 +13,7 @@ namespace Garvibex.UI
 
         public void InitPanel()
         {
-            int count = 0;
-            for (int id = 1; SevenDayRewardDataManager.Instance.GetData(id) != null; id++)
-            {
-                if (Singleton<UserDataManager>.Instance.UserCurrencyData.IsSignRewardGet(id, SignType.SevenDay))
-                {
-                    count++;
-                }
-            }
-            m_HadGetCount.text = count.ToString();
+            m_HadGetCount.text = Singleton<UserDataManager>.Instance.UserCurrencyData.GetSignCount(SignType.Daily).ToString();
             ShowPanel(UIPanelType.None, true, true);
         }
 

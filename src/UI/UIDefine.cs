@@ -220,6 +220,7 @@ namespace Garvibex.UI
     public enum SignType
     {
         SevenDay = 1,
+        Daily = 2,
     }
 
     public enum EquipState
