@@ -190,6 +190,11 @@ namespace Garvibex
 			return ActiveDataManager.Instance.IsActiveOpen(ActiveType.SpeLoginReward) && !IsToday(m_SpeLoginRewardTime);
 		}
 
+		public void GetSpeLoginReward()
+		{
+			m_SpeLoginRewardTime = TimeManager.Instance.GetTimeNow();
+		}
+
 		public void GetCharReward(int id)
 		{
 			if (!m_CharRewards.Contains(id))

@@ -47,6 +47,7 @@ namespace Garvibex.UI
                 Singleton<GameUIManager>.Instance.RefreshNewMask(NewMaskType.Sign);
                 Singleton<GameUIManager>.Instance.RefreshNewMask(NewMaskType.DailyTask);
                 RefreshPanel();
+                Singleton<GameAnalysisManager>.Instance.SendGetActiveReward(ActiveType.Sign, reward);
             }
         }
     }

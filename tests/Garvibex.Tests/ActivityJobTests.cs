@@ -97,5 +97,37 @@ namespace Garvibex.Tests
             hub.OnSignMoreButtonClick();
             Assert.Equal("1", Text(Shown<TotalSignInfoPanel>(), "HadGetCount"));
         }
+
+        [Fact]
+        public void LoginRewardPageIsOneAndClaimedOnceADay()
+        {
+            WorldMainPanel map = World();
+            map.OnActiveButtonClick();
+            ActivePanel hub = Shown<ActivePanel>();
+            Assert.True(UI.GetIsNewMask(NewMaskType.SpeLoginReward));
+            Content(hub, ActiveType.SpeLoginReward).OnClick();
+            Content(hub, ActiveType.SevenDayReward).OnClick();
+            Content(hub, ActiveType.SpeLoginReward).OnClick();
+            Assert.Single(hub.GetComponentsInChildren<SpeLoginRewardPanel>());
+            SpeLoginRewardPanel page = Shown<SpeLoginRewardPanel>();
+            int coin = User.UserCurrencyData.Coin;
+            page.OnRewardClick();
+            page.OnRewardClick();
+            Assert.Equal(coin + 5, User.UserCurrencyData.Coin);
+            Assert.False(UI.GetIsNewMask(NewMaskType.SpeLoginReward));
+            Assert.False(page.m_Button.activeSelf);
+        }
+
+        private static ActiveItem Content(ActivePanel hub, ActiveType type)
+        {
+            foreach (ActiveItem item in hub.GetComponentsInChildren<ActiveItem>())
+            {
+                if (item.Data.Data.Type == type)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
     }
 }

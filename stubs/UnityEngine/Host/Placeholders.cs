@@ -40,6 +40,7 @@ namespace UnityEngine.Host
             { "SevenDayReward", "SevenDayRewardPanel" },
             { "OneRMBBuy", "OneRMBBuyPanel" },
             { "SixRMBBuy", "OneRMBBuyPanel" },
+            { "SpeLoginReward", "SpeLoginRewardPanel" },
         };
 
         // Child name -> the engine components it carries besides its script (a button's image).
