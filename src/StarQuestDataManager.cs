@@ -22,7 +22,7 @@ namespace Garvibex
 		}
 
 		/// <summary>
-		/// Each scene's quest: ready once the scene's stars reach NeedStar.
+		/// Each scene's quest: ready once the scene's stars reach NeedStar, complete once claimed.
 		/// </summary>
 		public Dictionary<LevelScene, UserStarQuestData> GetNowQuestData( )
 		{
@@ -31,7 +31,12 @@ namespace Garvibex
 			{
 				LevelScene scene = ( LevelScene )data.Id;
 				int stars = Singleton<UserDataManager>.Instance.UserLevelData.GetLevelSceneStarCount( scene );
-				quests[ scene ] = new UserStarQuestData( stars >= data.NeedStar ? UIRewardType.CanReward : UIRewardType.InProgress );
+				UIRewardType type = stars >= data.NeedStar ? UIRewardType.CanReward : UIRewardType.InProgress;
+				if( Singleton<UserDataManager>.Instance.UserCurrencyData.IsStarQuestRewardGet( data.Id ) )
+				{
+					type = UIRewardType.Complete;
+				}
+				quests[ scene ] = new UserStarQuestData( type );
 			}
 			return quests;
 		}

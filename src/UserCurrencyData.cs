@@ -35,6 +35,7 @@ namespace Garvibex
 		private DateTime m_LastSignTime;
 		private DateTime m_DailySignTime;
 		private List<int> m_CharRewards = new List<int>();
+		private List<int> m_StarQuestRewards = new List<int>();
 		private List<int> m_FirstCharges = new List<int>();
 		private Dictionary<int, int> m_ChargeActiveCount = new Dictionary<int, int>();
 		private List<int> m_ChargeActiveGet = new List<int>();
@@ -208,6 +209,19 @@ namespace Garvibex
 			return m_CharRewards.Contains(id);
 		}
 
+		public void GetStarQuestReward(int id)
+		{
+			if (!m_StarQuestRewards.Contains(id))
+			{
+				m_StarQuestRewards.Add(id);
+			}
+		}
+
+		public bool IsStarQuestRewardGet(int id)
+		{
+			return m_StarQuestRewards.Contains(id);
+		}
+
 		internal bool IsSignToday()
 		{
 			return IsToday(m_LastSignTime);
@@ -345,6 +359,7 @@ namespace Garvibex
 				m_SignRewards[int.Parse(pair.Key)] = UserDataJson.GetIntList(signs, pair.Key);
 			}
 			m_CharRewards = UserDataJson.GetIntList(json, "CharRewards");
+			m_StarQuestRewards = UserDataJson.GetIntList(json, "StarQuestRewards");
 			m_FirstCharges = UserDataJson.GetIntList(json, "FirstCharges");
 			m_ChargeActiveCount = UserDataJson.GetIntMap(json, "ChargeActiveCount");
 			m_ChargeActiveGet = UserDataJson.GetIntList(json, "ChargeActiveGet");
@@ -374,6 +389,7 @@ namespace Garvibex
 			}
 			json["SignRewards"] = signs;
 			json["CharRewards"] = UserDataJson.ToArray(m_CharRewards);
+			json["StarQuestRewards"] = UserDataJson.ToArray(m_StarQuestRewards);
 			json["FirstCharges"] = UserDataJson.ToArray(m_FirstCharges);
 			json["ChargeActiveCount"] = UserDataJson.ToObject(m_ChargeActiveCount);
 			json["ChargeActiveGet"] = UserDataJson.ToArray(m_ChargeActiveGet);

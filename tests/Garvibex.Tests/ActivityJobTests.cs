@@ -118,6 +118,51 @@ namespace Garvibex.Tests
             Assert.False(page.m_Button.activeSelf);
         }
 
+        [Fact]
+        public void StarQuestIsClaimedOnceWithTheSceneStarsAndRefusedWithout()
+        {
+            WorldMainPanel map = World();
+            foreach (int id in new[] { 150001, 150002, 150003 })
+            {
+                User.UserLevelData.PassLevel(id, 1, 100);
+            }
+            int coin = User.UserCurrencyData.Coin;
+            map.OnStarQuestButtonClick();
+            StarQuestPanel panel = Shown<StarQuestPanel>();
+            StarQuestItem scene1 = Quest(panel, "Scene 1");
+            Assert.Equal("3/9", Text(scene1, "StarText"));
+            scene1.OnClick();
+            Assert.Equal(coin, User.UserCurrencyData.Coin);
+
+            foreach (int id in new[] { 150001, 150002, 150003 })
+            {
+                User.UserLevelData.PassLevel(id, 3, 100);
+            }
+            UI.RefreshNewMask(NewMaskType.StarQuest);
+            Assert.True(UI.GetIsNewMask(NewMaskType.StarQuest));
+            panel.OnExitButtonClick();
+            map.OnStarQuestButtonClick();
+            scene1 = Quest(Shown<StarQuestPanel>(), "Scene 1");
+            Assert.Equal("1", Text(panel, "CanRewardCount"));
+            scene1.OnClick();
+            Quest(panel, "Scene 1").OnClick();
+            Assert.Equal(coin + 10, User.UserCurrencyData.Coin);
+            Assert.False(UI.GetIsNewMask(NewMaskType.StarQuest));
+            Assert.True(Quest(panel, "Scene 1").m_CompleteObj.activeSelf);
+        }
+
+        private static StarQuestItem Quest(StarQuestPanel panel, string scene)
+        {
+            foreach (StarQuestItem item in panel.GetComponentsInChildren<StarQuestItem>())
+            {
+                if (Text(item, "SceneName") == scene)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
         private static ActiveItem Content(ActivePanel hub, ActiveType type)
         {
             foreach (ActiveItem item in hub.GetComponentsInChildren<ActiveItem>())
