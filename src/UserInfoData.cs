@@ -273,6 +273,13 @@ namespace Garvibex
 			CheckTime();
 			return m_SlotType;
 		}
+
+		public void SetSlotType(int type)
+		{
+			CheckTime();
+			m_SlotType = type;
+			UserDataManager.Instance.WriterToFile(UserDataType.InfoData);
+		}
 		#endregion
 
 		#region friends and rank

@@ -151,6 +151,41 @@ namespace Garvibex.Tests
             Assert.True(Quest(panel, "Scene 1").m_CompleteObj.activeSelf);
         }
 
+        [Fact]
+        public void SlotPlaysOncePerTimeWindowAndNotOutsideThem()
+        {
+            WorldMainPanel map = World();
+            At(12);
+            map.OnSlotButtonClick();
+            SlotPanel slot = Shown<SlotPanel>();
+            Assert.False(UI.GetIsNewMask(NewMaskType.Slot));
+            slot.OnPlayClick();
+            Assert.Equal(GameUtility.GetString(StringType.UnOpen), Shown<MessagePanel>().m_Text.text);
+            Assert.Equal(0, User.UserInfoData.GetSlotType());
+
+            At(15);
+            UI.RefreshNewMask(NewMaskType.Slot);
+            Assert.True(UI.GetIsNewMask(NewMaskType.Slot));
+            slot.OnPlayClick();
+            Assert.NotNull(Shown<GetRewardPanel>());
+            Assert.False(UI.GetIsNewMask(NewMaskType.Slot));
+            slot.OnPlayClick();
+            Assert.Equal(1, User.UserInfoData.GetSlotType());
+
+            At(20);
+            UI.RefreshNewMask(NewMaskType.Slot);
+            Assert.True(UI.GetIsNewMask(NewMaskType.Slot));
+            slot.OnPlayClick();
+            Assert.Equal(10, User.UserInfoData.GetSlotType());
+            Assert.False(UI.GetIsNewMask(NewMaskType.Slot));
+        }
+
+        // The server's clock at the hour of today (local time).
+        private static void At(int hour)
+        {
+            TimeManager.Instance.SetServerTime(new DateTimeOffset(DateTime.Today.AddHours(hour)).ToUnixTimeSeconds());
+        }
+
         private static StarQuestItem Quest(StarQuestPanel panel, string scene)
         {
             foreach (StarQuestItem item in panel.GetComponentsInChildren<StarQuestItem>())
