@@ -72,6 +72,7 @@ namespace Garvibex
 			LoadFile( "Active", ActiveDataManager.Instance.LoadData );
 			LoadFile( "StoreCoin", StoreCoinDataManager.Instance.LoadData );
 			LoadFile( "StoreItem", StoreItemDataManager.Instance.LoadData );
+			LoadFile( "StoreCash", StoreCashDataManager.Instance.LoadData );
 			LoadFile( "SevenDayReward", SevenDayRewardDataManager.Instance.LoadData );
 			LoadFile( "CharReward", CharRewardDataManager.Instance.LoadData );
 			LoadFile( "LotteryDraw", LotteryDrawDataManager.Instance.LoadData );

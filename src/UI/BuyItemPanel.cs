@@ -6,8 +6,9 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// Confirms one store purchase. Items are paid in coin here; cash packs and gift boxes go to
-    /// the platform's payment, and their success callback runs when that payment reports success.
+    /// Confirms one store purchase. Items and cash packs are paid in coin here (a cash pack counts
+    /// for the BuyCashItem daily task); gift boxes go to the platform's payment, and their success
+    /// callback runs when that payment reports success.
     /// </summary>
     public class BuyItemPanel : UIPanelBase
     {
@@ -16,6 +17,7 @@ namespace Garvibex.UI
         [SerializeField] private Text m_DisCount;
         [SerializeField] private Image m_ItemIcon;
         private StoreItemData m_ItemData;
+        private StoreCashData m_CashData;
         private string m_ProductName;
         private bool m_OpenFromBattle;
         private Callback m_BuySuccessCallBack;
@@ -36,6 +38,7 @@ namespace Garvibex.UI
         public void InitPanel(StoreItemData data, Callback buySuccessCallBack, bool openfrombattle)
         {
             m_ItemData = data;
+            m_CashData = null;
             m_ProductName = null;
             m_OpenFromBattle = openfrombattle;
             m_BuySuccessCallBack = buySuccessCallBack;
@@ -47,14 +50,22 @@ namespace Garvibex.UI
             ShowPanel(UIPanelType.BuyItemPanel, true, true);
         }
 
-        /// <summary>
-        /// A cash pack or a gift box is sold as the in-app product of the same id.
-        /// </summary>
         public void InitPanel(StoreCashData data, Callback buySuccessCallBack)
         {
-            InitPay(IAPDataManager.Instance.GetData(data.Id), buySuccessCallBack);
+            m_ItemData = null;
+            m_CashData = data;
+            m_ProductName = null;
+            m_OpenFromBattle = false;
+            m_BuySuccessCallBack = buySuccessCallBack;
+            ShowItem(data.Item.Data);
+            m_Price.text = data.Price.ToString();
+            m_DisCount.gameObject.SetActive(false);
+            ShowPanel(UIPanelType.BuyItemPanel, true, true);
         }
 
+        /// <summary>
+        /// A gift box is sold as the in-app product of the same id.
+        /// </summary>
         public void InitPanel(StoreGiftBoxData data, Callback buySuccessCallBack)
         {
             InitPay(IAPDataManager.Instance.GetData(data.Id), buySuccessCallBack);
@@ -63,6 +74,7 @@ namespace Garvibex.UI
         private void InitPay(IAPData product, Callback buySuccessCallBack)
         {
             m_ItemData = null;
+            m_CashData = null;
             m_ProductName = product.ProductName;
             m_OpenFromBattle = false;
             m_BuySuccessCallBack = buySuccessCallBack;
@@ -84,12 +96,21 @@ namespace Garvibex.UI
         public void OnBuyButtonClick()
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
-            if (m_ItemData != null)
+            if (m_ItemData != null || m_CashData != null)
             {
-                if (Singleton<UserDataManager>.Instance.UserCurrencyData.Coin >= m_ItemData.DisCountPrice)
+                int price = m_ItemData != null ? m_ItemData.DisCountPrice : m_CashData.Price;
+                if (Singleton<UserDataManager>.Instance.UserCurrencyData.Coin >= price)
                 {
-                    Singleton<UserDataManager>.Instance.AddCoin(-m_ItemData.DisCountPrice);
-                    Singleton<UserDataManager>.Instance.AddItem(m_ItemData.ItemId, 1);
+                    Singleton<UserDataManager>.Instance.AddCoin(-price);
+                    if (m_ItemData != null)
+                    {
+                        Singleton<UserDataManager>.Instance.AddItem(m_ItemData.ItemId, 1);
+                    }
+                    else
+                    {
+                        Singleton<UserDataManager>.Instance.AddItem(m_CashData.Item);
+                        Singleton<UserDataManager>.Instance.UserInfoData.AddDailyTaskCount(DailyTaskType.BuyCashItem);
+                    }
                     ClosePanel();
                     if (m_BuySuccessCallBack != null)
                     {

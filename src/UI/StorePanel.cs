@@ -8,8 +8,8 @@ namespace Garvibex.UI
 {
     /// <summary>
     /// The store: a cash, a coin and an item page (StoreType is the toggle index) and the
-    /// player's coin and cash. A product button of the coin or item page passes its row in the
-    /// page's table to OnProductClick: coin packs go to the platform's payment, items to the
+    /// player's coin and cash. A product button of a page passes its row in the page's table to
+    /// OnProductClick: coin packs go to the platform's payment, cash packs and items to the
     /// purchase box.
     /// </summary>
     public class StorePanel : UIPanelBase, IToggleManager
@@ -56,6 +56,13 @@ namespace Garvibex.UI
             Singleton<AudioManager>.Instance.PlayButtonClick();
             switch (m_CurrentType)
             {
+                case StoreType.Cash:
+                    List<StoreCashData> cash = StoreCashDataManager.Instance.GetAllData();
+                    if (index < cash.Count)
+                    {
+                        Singleton<GameUIManager>.Instance.OpenBuyItemPanel(cash[index], RefreshCurrency);
+                    }
+                    break;
                 case StoreType.Coin:
                     List<StoreCoinData> coin = StoreCoinDataManager.Instance.GetAllData();
                     if (index < coin.Count)

@@ -180,6 +180,33 @@ namespace Garvibex.Tests
             Assert.False(UI.GetIsNewMask(NewMaskType.Slot));
         }
 
+        [Fact]
+        public void CashPageSellsCashForCoinsAndTooFewCoinsSwitchTheOpenStoreToCoins()
+        {
+            WorldMainPanel map = World();
+            User.AddCoin(-User.UserCurrencyData.Coin);
+            int cash = User.UserCurrencyData.Cash;
+            map.OnStoreButtonClick();
+            StorePanel store = Shown<StorePanel>();
+            Assert.True(store.transform.Find("CashPage").gameObject.activeSelf);
+            store.OnProductClick(0);
+            Shown<BuyItemPanel>().OnBuyButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.CoinNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            Shown<ConfBoxPanel>().OnOkButtonClick();
+            Assert.True(store.transform.Find("CoinPage").gameObject.activeSelf);
+            Assert.False(store.transform.Find("CashPage").gameObject.activeSelf);
+            Assert.Equal(cash, User.UserCurrencyData.Cash);
+
+            User.AddCoin(15);
+            UI.OpenStorePanel(StoreType.Cash);
+            store.OnProductClick(0);
+            Shown<BuyItemPanel>().OnBuyButtonClick();
+            Assert.Equal(5, User.UserCurrencyData.Coin);
+            Assert.Equal(cash + 1000, User.UserCurrencyData.Cash);
+            Assert.Equal((cash + 1000).ToString(), Text(store, "CashText"));
+            Assert.Equal(1, User.UserInfoData.GetDailyTaskCount(DailyTaskType.BuyCashItem));
+        }
+
         // The server's clock at the hour of today (local time).
         private static void At(int hour)
         {

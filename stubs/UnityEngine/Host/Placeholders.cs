@@ -228,7 +228,8 @@ namespace UnityEngine.Host
                 || (!t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System")));
         }
 
-        // Prefab lists the game's code indexes up to a fixed count: "Script.field" -> blank elements.
+        // Prefab lists the game's code indexes up to a fixed count: "Script.field" (or, held by one
+        // owner only, "Owner/Script.field") -> blank elements.
         private static readonly Dictionary<string, int> s_ListSizes = new Dictionary<string, int>
         {
             { "BattleTargetPanel.m_TargetObjList", 4 },
@@ -236,6 +237,7 @@ namespace UnityEngine.Host
             { "DivinationPanel.m_Cards", 3 },
             { "SevenDayRewardPanel.m_RewardItem", 7 },
             { "SevenDayRewardItem.m_RewardItems", 2 },
+            { "StorePanel/ToggleManager.m_Toggles", 3 },
             { "WorldMainPanel.m_CharButtons", 3 },
             { "WorldMainPanel.m_InfoButtons", 3 },
         };
@@ -266,7 +268,9 @@ namespace UnityEngine.Host
                     object value = f.GetValue(target);
                     Type ft = f.FieldType;
                     string n = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
-                    if (value is IList list && list.Count == 0 && ft.IsGenericType && s_ListSizes.TryGetValue(t.Name + "." + f.Name, out int size))
+                    // A list sized only where one script holds it: "Owner/Script.field".
+                    string owned = chain.Count > 1 ? chain[chain.Count - 2].Name + "/" : string.Empty;
+                    if (value is IList list && list.Count == 0 && ft.IsGenericType && (s_ListSizes.TryGetValue(t.Name + "." + f.Name, out int size) || s_ListSizes.TryGetValue(owned + t.Name + "." + f.Name, out size)))
                     {
                         Type et = ft.GetGenericArguments()[0];
                         for (int i = 0; i < size; i++)
