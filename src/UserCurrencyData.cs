@@ -33,7 +33,9 @@ namespace Garvibex
 		private DateTime m_SpeLoginRewardTime;
 		private Dictionary<int, List<int>> m_SignRewards = new Dictionary<int, List<int>>();
 		private DateTime m_LastSignTime;
+		private DateTime m_DailySignTime;
 		private List<int> m_CharRewards = new List<int>();
+		private List<int> m_StarQuestRewards = new List<int>();
 		private List<int> m_FirstCharges = new List<int>();
 		private Dictionary<int, int> m_ChargeActiveCount = new Dictionary<int, int>();
 		private List<int> m_ChargeActiveGet = new List<int>();
@@ -152,15 +154,29 @@ namespace Garvibex
 			{
 				m_SignRewards[(int)type].Add(id);
 			}
-			m_LastSignTime = TimeManager.Instance.GetTimeNow();
+			// The daily sign and the seven-day claims each keep their own day.
+			if (type == SignType.Daily)
+			{
+				m_DailySignTime = TimeManager.Instance.GetTimeNow();
+			}
+			else
+			{
+				m_LastSignTime = TimeManager.Instance.GetTimeNow();
+			}
+		}
+
+		public int GetSignCount(SignType type)
+		{
+			List<int> list;
+			return m_SignRewards.TryGetValue((int)type, out list) ? list.Count : 0;
 		}
 
 		/// <summary>
-		/// True while no sign reward was taken today.
+		/// True while today's daily sign is not taken.
 		/// </summary>
 		public bool IsHadSign()
 		{
-			return !IsToday(m_LastSignTime);
+			return !IsToday(m_DailySignTime);
 		}
 
 		public bool IsSevenDayRewardCanGet()
@@ -175,6 +191,11 @@ namespace Garvibex
 			return ActiveDataManager.Instance.IsActiveOpen(ActiveType.SpeLoginReward) && !IsToday(m_SpeLoginRewardTime);
 		}
 
+		public void GetSpeLoginReward()
+		{
+			m_SpeLoginRewardTime = TimeManager.Instance.GetTimeNow();
+		}
+
 		public void GetCharReward(int id)
 		{
 			if (!m_CharRewards.Contains(id))
@@ -186,6 +207,19 @@ namespace Garvibex
 		public bool IsCharRewardGet(int id)
 		{
 			return m_CharRewards.Contains(id);
+		}
+
+		public void GetStarQuestReward(int id)
+		{
+			if (!m_StarQuestRewards.Contains(id))
+			{
+				m_StarQuestRewards.Add(id);
+			}
+		}
+
+		public bool IsStarQuestRewardGet(int id)
+		{
+			return m_StarQuestRewards.Contains(id);
 		}
 
 		internal bool IsSignToday()
@@ -317,6 +351,7 @@ namespace Garvibex
 			m_SixRMBHadBuy = UserDataJson.GetBool(json, "SixRMB");
 			m_SpeLoginRewardTime = UserDataJson.GetTime(json, "SpeLoginRewardTime");
 			m_LastSignTime = UserDataJson.GetTime(json, "LastSignTime");
+			m_DailySignTime = UserDataJson.GetTime(json, "DailySignTime");
 			m_SignRewards.Clear();
 			JsonObject signs = UserDataJson.GetObject(json, "SignRewards");
 			foreach (var pair in signs)
@@ -324,6 +359,7 @@ namespace Garvibex
 				m_SignRewards[int.Parse(pair.Key)] = UserDataJson.GetIntList(signs, pair.Key);
 			}
 			m_CharRewards = UserDataJson.GetIntList(json, "CharRewards");
+			m_StarQuestRewards = UserDataJson.GetIntList(json, "StarQuestRewards");
 			m_FirstCharges = UserDataJson.GetIntList(json, "FirstCharges");
 			m_ChargeActiveCount = UserDataJson.GetIntMap(json, "ChargeActiveCount");
 			m_ChargeActiveGet = UserDataJson.GetIntList(json, "ChargeActiveGet");
@@ -345,6 +381,7 @@ namespace Garvibex
 			json["SixRMB"] = m_SixRMBHadBuy;
 			json["SpeLoginRewardTime"] = m_SpeLoginRewardTime.Ticks;
 			json["LastSignTime"] = m_LastSignTime.Ticks;
+			json["DailySignTime"] = m_DailySignTime.Ticks;
 			JsonObject signs = new JsonObject();
 			foreach (var pair in m_SignRewards)
 			{
@@ -352,6 +389,7 @@ namespace Garvibex
 			}
 			json["SignRewards"] = signs;
 			json["CharRewards"] = UserDataJson.ToArray(m_CharRewards);
+			json["StarQuestRewards"] = UserDataJson.ToArray(m_StarQuestRewards);
 			json["FirstCharges"] = UserDataJson.ToArray(m_FirstCharges);
 			json["ChargeActiveCount"] = UserDataJson.ToObject(m_ChargeActiveCount);
 			json["ChargeActiveGet"] = UserDataJson.ToArray(m_ChargeActiveGet);
