@@ -63,9 +63,44 @@ namespace Garvibex
 			return list;
 		}
 
+		/// <summary>
+		/// Every character owned, hero aside, in the order they came.
+		/// </summary>
+		public List<GameCharacterData> GetAllCharacterHad()
+		{
+			return new List<GameCharacterData>(m_Characters.Values);
+		}
+
+		/// <summary>
+		/// Puts an owned character into the battle team (last) or takes it out, and saves.
+		/// </summary>
+		public void SetOnBattle(int charId, bool onBattle)
+		{
+			m_OnBattle.Remove(charId);
+			if (onBattle && GetCharacterHad(charId) != null)
+			{
+				m_OnBattle.Add(charId);
+			}
+			UserDataManager.Instance.WriterToFile(UserDataType.CharacterData);
+		}
+
+		public bool IsOnBattle(int charId)
+		{
+			return m_OnBattle.Contains(charId);
+		}
+
 		public bool IsOnBattleHadNewMask()
 		{
 			return m_NewCharacters.Count > 0;
+		}
+
+		/// <summary>
+		/// The battle screen has shown every new character.
+		/// </summary>
+		public void ClearNewCharacters()
+		{
+			m_NewCharacters.Clear();
+			UserDataManager.Instance.WriterToFile(UserDataType.CharacterData);
 		}
 
 		public List<GameCharacterData> GetDemoLevelOnBattleCharacter()

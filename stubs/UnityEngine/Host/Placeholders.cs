@@ -232,6 +232,7 @@ namespace UnityEngine.Host
         {
             { "BattleTargetPanel.m_TargetObjList", 4 },
             { "BattleTargetPanel.m_TargetTop", 4 },
+            { "CallTenPanel.m_Item", 10 },
             { "DivinationPanel.m_Cards", 3 },
             { "SevenDayRewardPanel.m_RewardItem", 7 },
             { "SevenDayRewardItem.m_RewardItems", 2 },
