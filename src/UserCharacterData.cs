@@ -89,6 +89,48 @@ namespace Garvibex
 			return m_OnBattle.Contains(charId);
 		}
 
+		/// <summary>
+		/// The character (the hero too) who wears the item; null when no one does.
+		/// </summary>
+		public GameCharacterData GetEquipOwner(int itemId)
+		{
+			List<GameCharacterData> all = GetAllCharacterHad();
+			all.Insert(0, m_HeroData);
+			return all.Find(c => c != null && c.EquipmentInfo().Contains(itemId));
+		}
+
+		/// <summary>
+		/// The character puts on a weapon or equipment the package holds, taking it from whoever
+		/// wore it; a weapon takes the place of the weapon it held. Saves; false when it can't.
+		/// </summary>
+		public bool Equip(GameCharacterData data, int itemId)
+		{
+			ItemData item = ItemDataManager.Instance.GetData(itemId);
+			if (item == null || (item.ItemType != ItemType.Weapon && item.ItemType != ItemType.Equipment)
+				|| UserDataManager.Instance.UserPackageData.GetEquipCount(itemId) <= 0)
+			{
+				return false;
+			}
+			GameCharacterData owner = GetEquipOwner(itemId);
+			if (owner != null)
+			{
+				owner.EquipmentInfo().Remove(itemId);
+			}
+			if (item.ItemType == ItemType.Weapon)
+			{
+				data.EquipmentInfo().RemoveAll(id => ItemDataManager.Instance.GetData(id).ItemType == ItemType.Weapon);
+			}
+			data.EquipmentInfo().Add(itemId);
+			UserDataManager.Instance.WriterToFile(UserDataType.CharacterData);
+			return true;
+		}
+
+		public void TakeOff(GameCharacterData data, int itemId)
+		{
+			data.EquipmentInfo().Remove(itemId);
+			UserDataManager.Instance.WriterToFile(UserDataType.CharacterData);
+		}
+
 		public bool IsOnBattleHadNewMask()
 		{
 			return m_NewCharacters.Count > 0;

@@ -30,6 +30,10 @@ namespace Garvibex.UI
                 {
                     state = items[i].Count >= items[i].Data.GetPieceData().NeedCount ? EquipState.CanCompound : EquipState.CanCollect;
                 }
+                else if (Singleton<UserDataManager>.Instance.UserCharacterData.GetEquipOwner(items[i].ItemId) != null)
+                {
+                    state = EquipState.Equipped;
+                }
                 m_Gird.AddData(new PackageItemData(new EquipItemData(items[i], state, -1), OnItemClick));
             }
             Singleton<GameUIManager>.Instance.AddNullItemToGird(m_Gird, m_PageCount, OnItemClick);

@@ -102,5 +102,28 @@ namespace Garvibex.Tests
             team.OnCharacterClick(60002);
             Assert.False(User.UserCharacterData.IsOnBattle(60002));
         }
+
+        [Fact]
+        public void WeaponIsPutOnTheHeroAndTakenOffButOnlyOneThePackageHolds()
+        {
+            World().OnCharButtonClick();
+            User.AddItem(90201);
+            Shown<CharacterSystemManager>().OnEquipButtonClick(0);
+            EquipmentSystemPanel equip = Shown<EquipmentSystemPanel>();
+            Assert.Equal("90201 Moon sword", Text(equip, "PackageEquips"));
+
+            equip.OnEquipClick(90108);
+            equip.OnEquipClick(90201);
+            Assert.Equal("Moon sword", Text(equip, "EquipNames"));
+            Assert.Equal("", Text(equip, "PackageEquips"));
+            User.Init();
+            Assert.Equal(10001, User.UserCharacterData.HeroData.GetWeaponSkillId());
+            Assert.Equal(BlockType.Warrior, User.UserCharacterData.HeroData.AllBlockType[0]);
+
+            equip.InitPanel(User.UserCharacterData.HeroData);
+            equip.OnEquipClick(90201);
+            Assert.Equal("", Text(equip, "EquipNames"));
+            Assert.Null(User.UserCharacterData.GetEquipOwner(90201));
+        }
     }
 }
