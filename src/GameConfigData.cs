@@ -19,7 +19,12 @@ namespace Garvibex
 		private int m_DivCardWeaponRP;
 		private int m_DivCardEquipRP;
 		private int m_DivCardCharRP;
+		private int m_FinishLearnCost;
 		private int m_LearnSixHourCost;
+		private int m_LearnTwelveHourCost;
+		private int m_LearnRandomItemSix;
+		private int m_LearnRandomItemTwelve;
+		private float m_WorldTreeFruitQuickCompletePrice;
 		private int m_HighLevelCanPlayTime;
 		private int m_HighLevelCanBuyTime;
 		private int m_SkillCostBlock;
@@ -110,11 +115,51 @@ namespace Garvibex
 			}
 		}
 
+		public int FinishLearnCost
+		{
+			get
+			{
+				return m_FinishLearnCost;
+			}
+		}
+
 		public int LearnSixHourCost
 		{
 			get
 			{
 				return m_LearnSixHourCost;
+			}
+		}
+
+		public int LearnTwelveHourCost
+		{
+			get
+			{
+				return m_LearnTwelveHourCost;
+			}
+		}
+
+		public int LearnRandomItemSix
+		{
+			get
+			{
+				return m_LearnRandomItemSix;
+			}
+		}
+
+		public int LearnRandomItemTwelve
+		{
+			get
+			{
+				return m_LearnRandomItemTwelve;
+			}
+		}
+
+		public float WorldTreeFruitQuickCompletePrice
+		{
+			get
+			{
+				return m_WorldTreeFruitQuickCompletePrice;
 			}
 		}
 
@@ -186,9 +231,9 @@ namespace Garvibex
 			m_FreeCallTime = cu.GetInt;
 			m_DivinationCost = cu.GetInt;
 			m_CallDivCardAgainCost = cu.GetInt;
-			_ = cu.GetString;
+			m_FinishLearnCost = cu.GetInt;
 			m_LearnSixHourCost = cu.GetInt;
-			_ = cu.GetString;
+			m_LearnTwelveHourCost = cu.GetInt;
 			m_DivCardWeaponRP = cu.GetInt;
 			m_DivCardEquipRP = cu.GetInt;
 			m_DivCardCharRP = cu.GetInt;
@@ -199,10 +244,10 @@ namespace Garvibex
 			m_SkillCostBlock = cu.GetInt;
 			_ = cu.GetString;
 			_ = cu.GetString;
+			m_LearnRandomItemSix = cu.GetInt;
+			m_LearnRandomItemTwelve = cu.GetInt;
 			_ = cu.GetString;
-			_ = cu.GetString;
-			_ = cu.GetString;
-			_ = cu.GetString;
+			m_WorldTreeFruitQuickCompletePrice = cu.GetFloat;
 			_ = cu.GetString;
 			_ = cu.GetString;
 			_ = cu.GetString;

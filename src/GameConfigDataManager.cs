@@ -105,11 +105,51 @@ namespace Garvibex
 			}
 		}
 
+		public int FinishLearnCost
+		{
+			get
+			{
+				return Config.FinishLearnCost;
+			}
+		}
+
 		public int LearnSixHourCost
 		{
 			get
 			{
 				return Config.LearnSixHourCost;
+			}
+		}
+
+		public int LearnTwelveHourCost
+		{
+			get
+			{
+				return Config.LearnTwelveHourCost;
+			}
+		}
+
+		public int LearnRandomItemSix
+		{
+			get
+			{
+				return Config.LearnRandomItemSix;
+			}
+		}
+
+		public int LearnRandomItemTwelve
+		{
+			get
+			{
+				return Config.LearnRandomItemTwelve;
+			}
+		}
+
+		public float WorldTreeFruitQuickCompletePrice
+		{
+			get
+			{
+				return Config.WorldTreeFruitQuickCompletePrice;
 			}
 		}
 

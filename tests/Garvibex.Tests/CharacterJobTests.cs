@@ -125,5 +125,45 @@ namespace Garvibex.Tests
             Assert.Equal("", Text(equip, "EquipNames"));
             Assert.Null(User.UserCharacterData.GetEquipOwner(90201));
         }
+
+        [Fact]
+        public void HeroLearnsABlockStepByRunsPaidInCashAndFinishedEarlyForCoins()
+        {
+            World().OnCharButtonClick();
+            Shown<CharacterSystemManager>().OnLvUpButtonClick();
+            LvUpSystemPanel learn = Shown<LvUpSystemPanel>();
+            HeroData hero = User.UserCharacterData.HeroData;
+            Assert.Equal("Sniper 0 1", Text(learn, "NextBlock"));
+
+            // The first block opens at level index 1; its first step needs 15 minutes, at 1200 cash an hour.
+            learn.OnLearnButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.NeedPassLevel), Text(Shown<MessagePanel>(), "Text"));
+            User.UserLevelData.PassLevel(150001, 1, 100);
+            learn.OnLearnButtonClick();
+            Assert.Equal("Sniper", Text(learn, "LearnBlock"));
+            Assert.Equal("0/15", Text(learn, "LearnTime"));
+            learn.OnLearnSixHourClick();
+            Assert.Equal(GameUtility.GetString(StringType.CashNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            User.AddCash(300);
+            learn.OnLearnSixHourClick();
+            Assert.Equal(0, User.UserCurrencyData.Cash);
+            Assert.Equal(1, User.UserInfoData.GetDailyTaskCount(DailyTaskType.HeroLearn));
+
+            // Five minutes on, ten are left: one hour's finish cost in coins.
+            TimeManager.Instance.SetServerTime(TimeManager.Instance.GetTimeNowStamp() + 310);
+            learn.ShowPanelDirect(UIPanelType.LvUpSystemPanel);
+            Assert.Equal("5/15", Text(learn, "LearnTime"));
+            learn.OnFinishButtonClick();
+            Assert.Equal(GameUtility.GetString(StringType.CoinNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            User.AddCoin(GameConfigDataManager.Instance.FinishLearnCost);
+            hero.LearnProgress = 9;
+            hero.NowMin = 105;
+            learn.OnFinishButtonClick();
+            Assert.Equal(0, User.UserCurrencyData.Coin);
+            Assert.Equal(1, User.UserPackageData.GetItemCount(GameConfigDataManager.Instance.LearnRandomItemSix));
+            User.Init();
+            Assert.Contains(LearnBlockType.Sniper, User.UserCharacterData.HeroData.AddBlockType);
+            Assert.Equal(LearnBlockType.None, User.UserCharacterData.HeroData.InProgressLearnBlock);
+        }
     }
 }
