@@ -165,5 +165,48 @@ namespace Garvibex.Tests
             Assert.Contains(LearnBlockType.Sniper, User.UserCharacterData.HeroData.AddBlockType);
             Assert.Equal(LearnBlockType.None, User.UserCharacterData.HeroData.InProgressLearnBlock);
         }
+
+        // The package's one item, its info's button pressed.
+        private static PackageInfo PressOnlyPackageItem()
+        {
+            GameUIManager.Instance.OpenPackagePanel();
+            Shown<PackagePanel>().GetComponentInChildren<PackageItem>().OnClick();
+            PackageInfo info = Shown<PackageInfo>();
+            info.OnClick();
+            return info;
+        }
+
+        [Fact]
+        public void PackageUsesTheEnergyDrinkAndTheRandomBagAndCompoundsTenEquipmentPieces()
+        {
+            World().OnPackageButtonClick();
+            int energy = User.UserCurrencyData.Energy;
+            User.AddItem(GameUtility.SmEnergyItem);
+            PressOnlyPackageItem();
+            Assert.Equal(energy + 5, User.UserCurrencyData.Energy);
+            Assert.Equal(0, User.UserPackageData.GetItemCount(GameUtility.SmEnergyItem));
+
+            User.AddItem(90010);
+            PressOnlyPackageItem();
+            Assert.Equal(0, User.UserPackageData.GetItemCount(90010));
+            Assert.True(Shown<RandomRewardPanel>().gameObject.activeInHierarchy);
+            Shown<RandomRewardPanel>().OnExitButtonClick();
+
+            foreach (UserItemData had in User.UserPackageData.GetAllItem())
+            {
+                User.UserPackageData.UseItem(had.ItemId, had.Count);
+            }
+            User.AddCash(-User.UserCurrencyData.Cash);
+            User.AddItem(98889, 10);
+            Assert.True(GameUIManager.Instance.GetIsNewMask(NewMaskType.CompoundItem));
+            PackageInfo info = PressOnlyPackageItem();
+            Assert.Equal(GameUtility.GetString(StringType.ItemInfo_Compound), Text(info, "ButtonText"));
+            Assert.Equal(GameUtility.GetString(StringType.CashNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            User.AddCash(500);
+            PressOnlyPackageItem();
+            Assert.Equal(0, User.UserCurrencyData.Cash);
+            Assert.Equal(0, User.UserPackageData.GetItemCount(98889));
+            Assert.Equal(1, User.UserPackageData.GetItemCount(95101));
+        }
     }
 }
