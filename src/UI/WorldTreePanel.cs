@@ -9,7 +9,9 @@ namespace Garvibex.UI
     /// <summary>
     /// The world tree: a seed from the package is planted in a free fruit slot (the Ming fruit's
     /// slot while today's Ming fruit is still to come) and shows in the slot of its index. A ripe
-    /// fruit gives its reward when clicked; a growing one opens its seed level-up.
+    /// fruit gives its reward when clicked; a growing one opens its seed level-up, or ripens at
+    /// once for coins by the minute left (GameConfig WorldTreeFruitQuickCompletePrice). A fruit
+    /// levelled up shows and pays as its new seed.
     /// </summary>
     public class WorldTreePanel : UIPanelBase
     {
@@ -19,6 +21,26 @@ namespace Garvibex.UI
         [SerializeField] private WorldTreeFruit m_Fruit3;
         [SerializeField] private Text m_PlantCount;
         private List<WorldTreeFruit> m_Fruits = new List<WorldTreeFruit>();
+        private bool m_SeedChanged;
+
+        void Awake()
+        {
+            Singleton<EventSystem>.Instance.RefreshSeedPackageHandler += OnRefreshSeedPackage;
+        }
+
+        void OnDestroy()
+        {
+            if (EventSystem.Instance != null)
+            {
+                EventSystem.Instance.RefreshSeedPackageHandler -= OnRefreshSeedPackage;
+            }
+        }
+
+        // Fired before the fruit's plant takes its new seed: the fruits take it on the next frame.
+        private void OnRefreshSeedPackage(object sender, System.EventArgs arg)
+        {
+            m_SeedChanged = true;
+        }
 
         public void InitPanel()
         {
@@ -49,7 +71,12 @@ namespace Garvibex.UI
                 {
                     m_Fruits[i].HideFruit();
                 }
+                else if (m_SeedChanged && m_Fruits[i].gameObject.activeSelf)
+                {
+                    m_Fruits[i].InitFruit(this, plants.Find(p => p.Index == i));
+                }
             }
+            m_SeedChanged = false;
             m_PlantCount.text = plants.Count.ToString();
         }
 
@@ -81,6 +108,28 @@ namespace Garvibex.UI
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
             Singleton<GameUIManager>.Instance.OpenSeedLvUpPanel(fruit);
+        }
+
+        /// <summary>
+        /// The growing fruit of the slot ripens now, for its price.
+        /// </summary>
+        public void OnQuickGrowClick(int index)
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            WorldTreeFruit fruit = m_Fruits[index];
+            if (!fruit.gameObject.activeSelf || fruit.CanGet)
+            {
+                return;
+            }
+            double leftMin = fruit.SeedData.GrowTime + Singleton<TimeManager>.Instance.GetLeftTime(fruit.StartTime).TotalMinutes;
+            int cost = Mathf.CeilToInt((float)leftMin * GameConfigDataManager.Instance.WorldTreeFruitQuickCompletePrice);
+            if (Singleton<UserDataManager>.Instance.UserCurrencyData.Coin < cost)
+            {
+                Singleton<GameUIManager>.Instance.OpenCoinNotEnoughPanel();
+                return;
+            }
+            Singleton<UserDataManager>.Instance.AddCoin(-cost);
+            fruit.QuickGrowEnd();
         }
 
         public override void OnExitButtonClick()

@@ -208,5 +208,32 @@ namespace Garvibex.Tests
             Assert.Equal(0, User.UserPackageData.GetItemCount(98889));
             Assert.Equal(1, User.UserPackageData.GetItemCount(95101));
         }
+
+        [Fact]
+        public void LevelledUpFruitRipensForCoinsAndPaysItsNewReward()
+        {
+            World().OnWorldTreeButtonClick();
+            WorldTreePanel tree = Shown<WorldTreePanel>();
+            User.AddItem(96001, 4);
+            tree.OnPlantSeedClick(96001);
+            tree.OnPlantSeedClick(96001);
+            WorldTreeFruit fruit = tree.transform.Find("Fruit1").GetComponent<WorldTreeFruit>();
+            fruit.OnFruitClick();
+            Shown<SeedLvUpPanel>().LvUpButtonClick();
+            Engine.RunFrames(1);
+            Assert.Equal(96002, fruit.FruitItemData.Id);
+
+            // The big seed grows 120 minutes: 6 coins at 0.05 a minute.
+            int cash = User.UserCurrencyData.Cash;
+            User.AddCoin(-User.UserCurrencyData.Coin);
+            tree.OnQuickGrowClick(1);
+            Assert.Equal(GameUtility.GetString(StringType.CoinNotEnough), Text(Shown<ConfBoxPanel>(), "Message"));
+            Assert.False(fruit.CanGet);
+            User.AddCoin(6);
+            tree.OnQuickGrowClick(1);
+            Assert.Equal(0, User.UserCurrencyData.Coin);
+            fruit.OnFruitClick();
+            Assert.Equal(cash + 300, User.UserCurrencyData.Cash);
+        }
     }
 }
