@@ -235,5 +235,30 @@ namespace Garvibex.Tests
             fruit.OnFruitClick();
             Assert.Equal(cash + 300, User.UserCurrencyData.Cash);
         }
+
+        [Fact]
+        public void TenDrawShowsItsTenItemsAfterTheNewCharacterReveal()
+        {
+            World().OnCallStoreButtonClick();
+            Shown<CallHallPanel>().OnCallStoreButtonClick();
+            User.AddCoin(GameConfigDataManager.Instance.CallTenStoreCost);
+            Shown<CallStorePanel>().OnCallTenButtonClick();
+            CallTenPanel ten = Shown<CallTenPanel>();
+            Assert.Equal(10, ten.m_Item.Count);
+            int reveals = 0;
+            for (int i = 0; i < 600 && !ten.m_ExitButton.activeSelf; i++)
+            {
+                Engine.RunFrames(1);
+                NewCharPanel reveal = Object.FindObjectOfType<NewCharPanel>();
+                if (reveal != null && reveal.gameObject.activeInHierarchy)
+                {
+                    Engine.RunFrames(30);
+                    reveal.OnExitButtonClick();
+                    reveals++;
+                }
+            }
+            Assert.True(reveals >= 1);
+            Assert.All(ten.m_Item, item => Assert.True(item.gameObject.activeSelf && item.Data.Data.ItemData.Id != 0));
+        }
     }
 }
