@@ -78,7 +78,7 @@ namespace Garvibex.Tests
         public void DrawnCharacterGoesIntoTheTeamTheBattleTakesAndOutAgain()
         {
             World().OnCharButtonClick();
-            User.AddItem(99002);
+            User.AddItem(99003);
             Shown<CharacterSystemManager>().OnBattleButtonClick();
             BattleSystemPanel team = Shown<BattleSystemPanel>();
             Assert.Equal("BaiYu", Text(team, "OffBattleNames"));

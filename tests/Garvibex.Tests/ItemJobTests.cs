@@ -223,18 +223,18 @@ namespace Garvibex.Tests
             User.AddItem(99103, 30);
             GameUIManager.Instance.OpenCharStorePanel();
             CharStorePanel store = Panel<CharStorePanel>();
-            Assert.Equal(CharacterDataManager.Instance.GetData(60003).Name, store.m_CharName.text);
+            Assert.Equal(CharacterDataManager.Instance.GetData(60002).Name, store.m_CharName.text);
             Assert.Equal("30/30", store.m_PieceSliderText.text);
 
             store.OnButtonClick();
             Panel<ConfBoxPanel>().OnOkButtonClick();
             Assert.Equal(GameUtility.GetString(StringType.CashNotEnough), TextOf(Panel<ConfBoxPanel>(), "Message"));
-            Assert.Null(User.UserCharacterData.GetCharacterHad(60003));
+            Assert.Null(User.UserCharacterData.GetCharacterHad(60002));
 
             User.AddCash(1000);
             store.OnButtonClick();
             Panel<ConfBoxPanel>().OnOkButtonClick();
-            Assert.NotNull(User.UserCharacterData.GetCharacterHad(60003));
+            Assert.NotNull(User.UserCharacterData.GetCharacterHad(60002));
             Assert.Equal(0, User.UserCurrencyData.Cash);
             Assert.Equal(0, User.UserPackageData.GetItemCount(99103));
             Assert.True(Shown(Panel<NewCharPanel>()));

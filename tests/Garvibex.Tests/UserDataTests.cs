@@ -118,7 +118,7 @@ namespace Garvibex.Tests
             data = Reload();
             Assert.Equal(90, data.UserCurrencyData.Coin);
             Assert.Equal(1000, data.UserCurrencyData.Cash);
-            Assert.NotNull(data.UserCharacterData.GetCharacterHad(60003));
+            Assert.NotNull(data.UserCharacterData.GetCharacterHad(60002));
             Assert.Equal(10, data.UserPackageData.GetItemCount(99103));
             Assert.Equal(energy - 5, data.UserCurrencyData.Energy);
             Assert.Equal(3, data.UserPackageData.GetItemCount(90016));
