@@ -10,6 +10,7 @@ namespace Garvibex
 	{
 		#region member
 		private int m_ReplyEnergyTime;
+		private int m_BuyEnergyCoin;
 		private List<int> m_Portrait;
 		private int m_CallOneStoreCost;
 		private int m_CallTenStoreCost;
@@ -21,12 +22,17 @@ namespace Garvibex
 		private int m_DivCardCharRP;
 		private int m_LearnSixHourCost;
 		private int m_HighLevelCanPlayTime;
+		private int m_HighLevelBuyTimeCost;
 		private int m_HighLevelCanBuyTime;
 		private int m_SkillCostBlock;
+		private int m_MingFruitCanGetTime;
+		private int m_WantedBuyTimeCost;
 		private int m_WantedCanPlayTime;
 		private int m_WantedCanBuyTime;
+		private List<int> m_SharedReward;
 		private int m_WeekBattleCanPlayTime;
 		private int m_WeekBattleCanBuyTime;
+		private int m_WeekBattleBuyTimeCost;
 		#endregion
 
 		#region property
@@ -35,6 +41,14 @@ namespace Garvibex
 			get
 			{
 				return m_ReplyEnergyTime;
+			}
+		}
+
+		public int BuyEnergyCoin
+		{
+			get
+			{
+				return m_BuyEnergyCoin;
 			}
 		}
 
@@ -126,6 +140,14 @@ namespace Garvibex
 			}
 		}
 
+		public int HighLevelBuyTimeCost
+		{
+			get
+			{
+				return m_HighLevelBuyTimeCost;
+			}
+		}
+
 		public int HighLevelCanBuyTime
 		{
 			get
@@ -139,6 +161,22 @@ namespace Garvibex
 			get
 			{
 				return m_SkillCostBlock;
+			}
+		}
+
+		public int MingFruitCanGetTime
+		{
+			get
+			{
+				return m_MingFruitCanGetTime;
+			}
+		}
+
+		public int WantedBuyTimeCost
+		{
+			get
+			{
+				return m_WantedBuyTimeCost;
 			}
 		}
 
@@ -158,6 +196,14 @@ namespace Garvibex
 			}
 		}
 
+		public List<int> SharedReward
+		{
+			get
+			{
+				return m_SharedReward;
+			}
+		}
+
 		public int WeekBattleCanPlayTime
 		{
 			get
@@ -173,13 +219,21 @@ namespace Garvibex
 				return m_WeekBattleCanBuyTime;
 			}
 		}
+
+		public int WeekBattleBuyTimeCost
+		{
+			get
+			{
+				return m_WeekBattleBuyTimeCost;
+			}
+		}
 		#endregion
 
 		public override bool ParseCSV( string[] ItemData )
 		{
 			CSVUtility cu = new CSVUtility( ItemData );
 			m_ReplyEnergyTime = cu.GetInt;
-			_ = cu.GetString;
+			m_BuyEnergyCoin = cu.GetInt;
 			m_Portrait = cu.GetIntList;
 			m_CallOneStoreCost = cu.GetInt;
 			m_CallTenStoreCost = cu.GetInt;
@@ -194,23 +248,24 @@ namespace Garvibex
 			m_DivCardCharRP = cu.GetInt;
 			_ = cu.GetString;
 			m_HighLevelCanPlayTime = cu.GetInt;
-			_ = cu.GetString;
+			m_HighLevelBuyTimeCost = cu.GetInt;
 			m_HighLevelCanBuyTime = cu.GetInt;
 			m_SkillCostBlock = cu.GetInt;
 			_ = cu.GetString;
 			_ = cu.GetString;
 			_ = cu.GetString;
 			_ = cu.GetString;
+			m_MingFruitCanGetTime = cu.GetInt;
 			_ = cu.GetString;
 			_ = cu.GetString;
 			_ = cu.GetString;
-			_ = cu.GetString;
-			_ = cu.GetString;
+			m_WantedBuyTimeCost = cu.GetInt;
 			m_WantedCanPlayTime = cu.GetInt;
 			m_WantedCanBuyTime = cu.GetInt;
-			_ = cu.GetString;
+			m_SharedReward = cu.GetIntList;
 			m_WeekBattleCanPlayTime = cu.GetInt;
 			m_WeekBattleCanBuyTime = cu.GetInt;
+			m_WeekBattleBuyTimeCost = cu.GetInt;
 			return true;
 		}
 	}

@@ -38,6 +38,17 @@ namespace Garvibex
 			}
 		}
 
+		/// <summary>
+		/// Coins for one energy bought.
+		/// </summary>
+		public int BuyEnergyCoin
+		{
+			get
+			{
+				return Config.BuyEnergyCoin;
+			}
+		}
+
 		public int CallOneStoreCost
 		{
 			get
@@ -121,6 +132,14 @@ namespace Garvibex
 			}
 		}
 
+		public int HighLevelBuyTimeCost
+		{
+			get
+			{
+				return Config.HighLevelBuyTimeCost;
+			}
+		}
+
 		public int HighLevelCanBuyTime
 		{
 			get
@@ -134,6 +153,17 @@ namespace Garvibex
 			get
 			{
 				return Config.SkillCostBlock;
+			}
+		}
+
+		/// <summary>
+		/// Ming fruits that can be picked a day.
+		/// </summary>
+		public int MingFruitCanGetTime
+		{
+			get
+			{
+				return Config.MingFruitCanGetTime;
 			}
 		}
 
@@ -153,6 +183,25 @@ namespace Garvibex
 			}
 		}
 
+		public int WantedBuyTimeCost
+		{
+			get
+			{
+				return Config.WantedBuyTimeCost;
+			}
+		}
+
+		/// <summary>
+		/// The coin of each rewarded share of a day, in order.
+		/// </summary>
+		public List<int> SharedReward
+		{
+			get
+			{
+				return Config.SharedReward;
+			}
+		}
+
 		public int WeekBattleCanPlayTime
 		{
 			get
@@ -166,6 +215,14 @@ namespace Garvibex
 			get
 			{
 				return Config.WeekBattleCanBuyTime;
+			}
+		}
+
+		public int WeekBattleBuyTimeCost
+		{
+			get
+			{
+				return Config.WeekBattleBuyTimeCost;
 			}
 		}
 

@@ -97,14 +97,14 @@ namespace Garvibex
 		}
 
 		/// <summary>
-		/// Extends the unlimited-energy time by the given minutes, from now or from the end of a
-		/// period still running.
+		/// Extends the unlimited-energy time by the given seconds (a store gift's minutes times 60),
+		/// from now or from the end of a period still running.
 		/// </summary>
-		public void AddUnLimitEnergyTime(int minutes)
+		public void AddUnLimitEnergyTime(int seconds)
 		{
 			DateTime now = TimeManager.Instance.GetTimeNow();
 			DateTime start = m_UnLimitEnergyEnd > now ? m_UnLimitEnergyEnd : now;
-			m_UnLimitEnergyEnd = start.AddMinutes(minutes);
+			m_UnLimitEnergyEnd = start.AddSeconds(seconds);
 			UserDataManager.Instance.WriterToFile(UserDataType.CurrencyData);
 		}
 

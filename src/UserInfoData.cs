@@ -19,12 +19,6 @@ namespace Garvibex
 	/// </summary>
 	public class UserInfoData : IUserData
 	{
-		#region default
-		const int SharedRewardCoin = 10;
-		const int SharedRewardMaxCount = 1;
-		const int MingFruitMaxPlantTime = 1;
-		#endregion
-
 		#region member
 		private string m_UDID = string.Empty;
 		private string m_Name = string.Empty;
@@ -416,10 +410,15 @@ namespace Garvibex
 			return SpriteUtility.GetPortrait(iconIndex);
 		}
 
+		/// <summary>
+		/// The coin the next share pays: the config's reward for that share of the day, none once
+		/// they are all given.
+		/// </summary>
 		public int CanGetSharedReward()
 		{
 			CheckTime();
-			return m_SharedRewardGetCount < SharedRewardMaxCount ? SharedRewardCoin : 0;
+			List<int> reward = GameConfigDataManager.Instance.SharedReward;
+			return m_SharedRewardGetCount < reward.Count ? reward[m_SharedRewardGetCount] : 0;
 		}
 
 		public int SharedRewardGetCount
@@ -589,6 +588,9 @@ namespace Garvibex
 			set { m_WeekBattleId = value; }
 		}
 
+		/// <summary>
+		/// The week's rank board: the day the week starts, as yyyyMMdd.
+		/// </summary>
 		public int WeekBattleRankId
 		{
 			get { return m_WeekBattleRankId; }
@@ -612,8 +614,8 @@ namespace Garvibex
 		}
 
 		/// <summary>
-		/// Starts the daily score and claims again on a new day and the weekly ones on a new week,
-		/// so the claimable tiers read after it are current.
+		/// Starts the daily score and claims again on a new day and the weekly ones, with the
+		/// week's rank board, on a new week, so the claimable tiers read after it are current.
 		/// </summary>
 		public void CheckWeekBattleReward(List<int> dailyNeedNum, List<int> weeklyNeedNum)
 		{
@@ -627,6 +629,7 @@ namespace Garvibex
 			if (m_WeekBattleWeekStart != weekStart)
 			{
 				m_WeekBattleWeekStart = weekStart;
+				m_WeekBattleRankId = weekStart.Year * 10000 + weekStart.Month * 100 + weekStart.Day;
 				m_WeekBattleWeekScore = 0;
 				m_WeekBattleWeeklyGot.Clear();
 			}
@@ -768,7 +771,7 @@ namespace Garvibex
 		public bool IsMingFruitCanPlant()
 		{
 			CheckTime();
-			return m_MingFruitPlantTime < MingFruitMaxPlantTime;
+			return m_MingFruitPlantTime < GameConfigDataManager.Instance.MingFruitCanGetTime;
 		}
 		#endregion
 

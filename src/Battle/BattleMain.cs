@@ -430,12 +430,15 @@ namespace Garvibex.Battle
             if (m_levelData.LevelType == LevelType.WeekBattle)
             {
                 // The score counts for today's and the week's rewards; the end panel counts what
-                // was collected of each target.
+                // was collected of each target, and the cash it shows for them is given here.
                 List<BlockLimitData> collected = new List<BlockLimitData>();
+                int cash = 0;
                 for (int i = 0; i < m_limits.Count; i++)
                 {
                     collected.Add(new BlockLimitData(m_limits[i].Type, m_levelData.CollectTarget[i].Count - m_limits[i].Count));
+                    cash += m_levelData.WeekBattle.PerCashCount * collected[i].Count;
                 }
+                Singleton<UserDataManager>.Instance.AddCash(cash);
                 info.AddWeekBattleScore(m_score);
                 Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
                 GameUIManager.Instance.OpenWeekBattleEndPanel(collected, m_score, null);

@@ -5,14 +5,15 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// Buys one more play of a limited mode (wanted, week battle, a high-level pool) with cash.
+    /// Buys one more play of a limited mode (wanted, week battle, a high-level pool) with cash, at
+    /// the mode's price in the game config.
     /// A purchase raises the mode's bought-times count, which its panel adds to the plays left.
     /// </summary>
     public class BuyTimePanel : UIPanelBase
     {
         [SerializeField] private Text m_LeftBuyTime;
         [SerializeField] private Text m_CashCost;
-        [SerializeField] private int m_Cost = 20;
+        private int m_Cost;
         private UIPanelType m_FromType;
         private int m_HighLevelPool;
         private Callback m_SuccessCallBack;
@@ -27,6 +28,20 @@ namespace Garvibex.UI
             m_FromType = type;
             m_HighLevelPool = highlevelpool;
             m_SuccessCallBack = successcallback;
+            switch (type)
+            {
+                case UIPanelType.HighLevelPanel:
+                    m_Cost = GameConfigDataManager.Instance.HighLevelBuyTimeCost;
+                    break;
+                case UIPanelType.WantedPanel:
+                case UIPanelType.WantedEndPanel:
+                    m_Cost = GameConfigDataManager.Instance.WantedBuyTimeCost;
+                    break;
+                case UIPanelType.WeekBattlePanel:
+                case UIPanelType.WeekBattleEndPanel:
+                    m_Cost = GameConfigDataManager.Instance.WeekBattleBuyTimeCost;
+                    break;
+            }
             m_LeftBuyTime.text = string.Format("{0}/{1}", canbuytime - hadbuytime, canbuytime);
             m_CashCost.text = m_Cost.ToString();
             ShowPanel(UIPanelType.BuyTimePanel, true, true);

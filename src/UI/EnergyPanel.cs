@@ -5,14 +5,18 @@ using UnityEngine.UI;
 namespace Garvibex.UI
 {
     /// <summary>
-    /// Energy: what the player has, its level, and the level-up when the next level's coin or
-    /// level requirement is met.
+    /// Energy: what the player has, its level, the level-up when the next level's coin or
+    /// level requirement is met, the next level sold for real money (through the platform's
+    /// payment) and the energy missing to the cap bought with coins (BuyEnergyCoin each).
     /// </summary>
     public class EnergyPanel : UIPanelBase
     {
         [SerializeField] private Text m_Energy;
         [SerializeField] private Text m_EnergyLv;
         [SerializeField] private GameObject m_LvUpButton;
+        [SerializeField] private Text m_BuyEnergyCost;
+        [SerializeField] private GameObject m_RMBLvUpButton;
+        [SerializeField] private Text m_RMBPrice;
 
         public void InitPanel()
         {
@@ -20,6 +24,19 @@ namespace Garvibex.UI
             m_Energy.text = currency.Energy.ToString();
             m_EnergyLv.text = ((int)currency.EnergyLv).ToString();
             m_LvUpButton.SetActive(Singleton<GameUIManager>.Instance.IsEnergyCanLvUp());
+            m_BuyEnergyCost.text = (GetMissingEnergy() * GameConfigDataManager.Instance.BuyEnergyCoin).ToString();
+            EnergyLvData next = EnergyLvDataManager.Instance.GetData((int)currency.EnergyLv + 1);
+            m_RMBLvUpButton.SetActive(next != null && next.UnLockType == UnLockEnergyLvType.RMB);
+            if (m_RMBLvUpButton.activeSelf)
+            {
+                m_RMBPrice.text = IAPDataManager.Instance.GetIAPDataByProductName(next.RMBProductId).Price.ToString();
+            }
+        }
+
+        private int GetMissingEnergy()
+        {
+            UserCurrencyData currency = Singleton<UserDataManager>.Instance.UserCurrencyData;
+            return Mathf.Max(0, EnergyLvDataManager.Instance.GetSafeData(currency.EnergyLv).MaxEnergy - currency.Energy);
         }
 
         public void OnLvUpButtonClick()
@@ -37,6 +54,35 @@ namespace Garvibex.UI
                 Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.CurrencyData);
                 InitPanel();
             }
+        }
+
+        /// <summary>
+        /// The next level's product goes to the platform's payment; the level comes with its
+        /// purchase's success (PlatFormManager.BuySomethingSuccessCallBack).
+        /// </summary>
+        public void OnRMBLvUpButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            EnergyLvData next = EnergyLvDataManager.Instance.GetData((int)Singleton<UserDataManager>.Instance.UserCurrencyData.EnergyLv + 1);
+            if (next != null && next.UnLockType == UnLockEnergyLvType.RMB)
+            {
+                Singleton<PlatFormManager>.Instance.StartBuySomething(next.RMBProductId);
+            }
+        }
+
+        public void OnBuyEnergyButtonClick()
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            int count = GetMissingEnergy();
+            int cost = count * GameConfigDataManager.Instance.BuyEnergyCoin;
+            if (Singleton<UserDataManager>.Instance.UserCurrencyData.Coin < cost)
+            {
+                Singleton<GameUIManager>.Instance.OpenCoinNotEnoughPanel();
+                return;
+            }
+            Singleton<UserDataManager>.Instance.AddCoin(-cost, true, true);
+            Singleton<UserDataManager>.Instance.AddEnergy(count, true, true);
+            InitPanel();
         }
 
         public override void OnExitButtonClick()
