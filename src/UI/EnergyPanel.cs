@@ -6,8 +6,9 @@ namespace Garvibex.UI
 {
     /// <summary>
     /// Energy: what the player has, its level, the level-up when the next level's coin or
-    /// level requirement is met, the next level sold for real money (through the platform's
-    /// payment) and the energy missing to the cap bought with coins (BuyEnergyCoin each).
+    /// level requirement is met, the first level above it sold for real money (through the
+    /// platform's payment) and the energy missing to the cap bought with coins (BuyEnergyCoin
+    /// each).
     /// </summary>
     public class EnergyPanel : UIPanelBase
     {
@@ -17,6 +18,7 @@ namespace Garvibex.UI
         [SerializeField] private Text m_BuyEnergyCost;
         [SerializeField] private GameObject m_RMBLvUpButton;
         [SerializeField] private Text m_RMBPrice;
+        private EnergyLvData m_RMBLvData;
 
         public void InitPanel()
         {
@@ -25,11 +27,18 @@ namespace Garvibex.UI
             m_EnergyLv.text = ((int)currency.EnergyLv).ToString();
             m_LvUpButton.SetActive(Singleton<GameUIManager>.Instance.IsEnergyCanLvUp());
             m_BuyEnergyCost.text = (GetMissingEnergy() * GameConfigDataManager.Instance.BuyEnergyCoin).ToString();
-            EnergyLvData next = EnergyLvDataManager.Instance.GetData((int)currency.EnergyLv + 1);
-            m_RMBLvUpButton.SetActive(next != null && next.UnLockType == UnLockEnergyLvType.RMB);
-            if (m_RMBLvUpButton.activeSelf)
+            m_RMBLvData = null;
+            for (int id = currency.EnergyLv + 1; m_RMBLvData == null && EnergyLvDataManager.Instance.GetData(id) != null; id++)
             {
-                m_RMBPrice.text = IAPDataManager.Instance.GetIAPDataByProductName(next.RMBProductId).Price.ToString();
+                if (EnergyLvDataManager.Instance.GetData(id).UnLockType == UnLockEnergyLvType.RMB)
+                {
+                    m_RMBLvData = EnergyLvDataManager.Instance.GetData(id);
+                }
+            }
+            m_RMBLvUpButton.SetActive(m_RMBLvData != null);
+            if (m_RMBLvData != null)
+            {
+                m_RMBPrice.text = IAPDataManager.Instance.GetIAPDataByProductName(m_RMBLvData.RMBProductId).Price.ToString();
             }
         }
 
@@ -57,17 +66,13 @@ namespace Garvibex.UI
         }
 
         /// <summary>
-        /// The next level's product goes to the platform's payment; the level comes with its
+        /// The offered level's product goes to the platform's payment; the level comes with its
         /// purchase's success (PlatFormManager.BuySomethingSuccessCallBack).
         /// </summary>
         public void OnRMBLvUpButtonClick()
         {
             Singleton<AudioManager>.Instance.PlayButtonClick();
-            EnergyLvData next = EnergyLvDataManager.Instance.GetData((int)Singleton<UserDataManager>.Instance.UserCurrencyData.EnergyLv + 1);
-            if (next != null && next.UnLockType == UnLockEnergyLvType.RMB)
-            {
-                Singleton<PlatFormManager>.Instance.StartBuySomething(next.RMBProductId);
-            }
+            Singleton<PlatFormManager>.Instance.StartBuySomething(m_RMBLvData.RMBProductId);
         }
 
         public void OnBuyEnergyButtonClick()
