@@ -8,7 +8,7 @@ namespace Garvibex.UI
 {
     /// <summary>
     /// The world tree: a seed from the package is planted in a free fruit slot (the Ming fruit's
-    /// slot while today's Ming fruit is still to come) and shows in the slot of its index. A ripe
+    /// slot while today's Ming fruits are still to come) and shows in the slot of its index. A ripe
     /// fruit gives its reward when clicked; a growing one opens its seed level-up.
     /// </summary>
     public class WorldTreePanel : UIPanelBase

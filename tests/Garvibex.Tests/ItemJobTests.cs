@@ -211,10 +211,10 @@ namespace Garvibex.Tests
             Assert.False(ming.gameObject.activeSelf);
             Assert.Equal("1", TextOf(tree, "PlantCount"));
 
+            // A day has MingFruitCanGetTime Ming fruits: its slot takes the next seed again.
             User.AddItem(96001, 1);
             tree.OnPlantSeedClick(96001);
-            Assert.False(ming.gameObject.activeSelf);
-            Assert.True(tree.transform.Find("Fruit2").gameObject.activeSelf);
+            Assert.True(ming.gameObject.activeSelf);
         }
 
         [Fact]
@@ -281,7 +281,7 @@ namespace Garvibex.Tests
         }
 
         [Fact]
-        public void NewItemShareGoesToTheShareSdkAndPaysItsRewardOncePerDay()
+        public void NewItemShareGoesToTheShareSdkAndPaysItsRewardOncePerReveal()
         {
             User.UserInfoData.UDID = "guest-1";
             PlatFormManager.Instance.InitSharedSDK();
@@ -292,12 +292,13 @@ namespace Garvibex.Tests
             Panel<ConfBoxPanel>().OnOkButtonClick();
             NewCharPanel reveal = Panel<NewCharPanel>();
 
+            int coin = GameConfigDataManager.Instance.SharedReward[0];
             reveal.ShareButtonClick();
             Engine.RunFrames(30);
-            Assert.Equal(10, User.UserCurrencyData.Coin);
+            Assert.Equal(coin, User.UserCurrencyData.Coin);
             reveal.ShareButtonClick();
             Engine.RunFrames(30);
-            Assert.Equal(10, User.UserCurrencyData.Coin);
+            Assert.Equal(coin, User.UserCurrencyData.Coin);
             Assert.Equal(1, User.UserInfoData.SharedRewardGetCount);
         }
 

@@ -293,7 +293,7 @@ namespace Garvibex.Tests
             User.AddCash(100);
             boss.OnBuyTimeButtonClick();
             Shown<BuyTimePanel>().OnBuyButtonClick();
-            Assert.Equal(80, User.UserCurrencyData.Cash);
+            Assert.Equal(100 - GameConfigDataManager.Instance.HighLevelBuyTimeCost, User.UserCurrencyData.Cash);
             Assert.Equal("1/3", boss.m_HighLevelStartTime.text);
 
             boss.OnQuickPassLevelClick();

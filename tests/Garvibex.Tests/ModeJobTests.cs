@@ -234,12 +234,18 @@ namespace Garvibex.Tests
             WeekBattlePanel week = Find<WeekBattlePanel>(Canvas + "WeekBattlePanel");
             Assert.Equal("2/2", TextOf(week, "CanStartTimeText"));
 
+            int before = UserDataManager.Instance.UserCurrencyData.Cash;
             week.OnStartButtonClick();
             BattleMain main = InBattle();
             WeekBattleEndPanel end = null;
             Play(main, () => (end = Find<WeekBattleEndPanel>(Front + "WeekBattleEndPanel")) != null && end.gameObject.activeSelf);
             Assert.True(main.Score >= 100);
             Assert.Equal(main.Score, Info.WeekBattleWeekScore);
+            // The cash the end panel shows is given; the score goes to this week's board.
+            Assert.NotEqual("0", TextOf(end, "RewardCoin"));
+            Assert.Equal(before + int.Parse(TextOf(end, "RewardCoin")), UserDataManager.Instance.UserCurrencyData.Cash);
+            DateTime monday = TimeManager.Instance.GetTimeNow().Date.AddDays(-(((int)TimeManager.Instance.GetTimeNow().DayOfWeek + 6) % 7));
+            Assert.Equal(int.Parse(monday.ToString("yyyyMMdd")), Info.WeekBattleRankId);
             Assert.True(RunUntil(() => Info.GetWeekBattleRank() != null));
             Assert.Contains(Info.GetWeekBattleRank(), s => s.UDID == Info.UDID && s.Score == main.Score.ToString());
 
