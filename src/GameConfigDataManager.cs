@@ -38,6 +38,17 @@ namespace Garvibex
 			}
 		}
 
+		/// <summary>
+		/// Coins for one energy bought.
+		/// </summary>
+		public int BuyEnergyCoin
+		{
+			get
+			{
+				return Config.BuyEnergyCoin;
+			}
+		}
+
 		public int CallOneStoreCost
 		{
 			get
@@ -161,6 +172,14 @@ namespace Garvibex
 			}
 		}
 
+		public int HighLevelBuyTimeCost
+		{
+			get
+			{
+				return Config.HighLevelBuyTimeCost;
+			}
+		}
+
 		public int HighLevelCanBuyTime
 		{
 			get
@@ -174,6 +193,17 @@ namespace Garvibex
 			get
 			{
 				return Config.SkillCostBlock;
+			}
+		}
+
+		/// <summary>
+		/// Ming fruits that can be picked a day.
+		/// </summary>
+		public int MingFruitCanGetTime
+		{
+			get
+			{
+				return Config.MingFruitCanGetTime;
 			}
 		}
 
@@ -193,6 +223,25 @@ namespace Garvibex
 			}
 		}
 
+		public int WantedBuyTimeCost
+		{
+			get
+			{
+				return Config.WantedBuyTimeCost;
+			}
+		}
+
+		/// <summary>
+		/// The coin of each rewarded share of a day, in order.
+		/// </summary>
+		public List<int> SharedReward
+		{
+			get
+			{
+				return Config.SharedReward;
+			}
+		}
+
 		public int WeekBattleCanPlayTime
 		{
 			get
@@ -206,6 +255,14 @@ namespace Garvibex
 			get
 			{
 				return Config.WeekBattleCanBuyTime;
+			}
+		}
+
+		public int WeekBattleBuyTimeCost
+		{
+			get
+			{
+				return Config.WeekBattleBuyTimeCost;
 			}
 		}
 
