@@ -87,7 +87,7 @@ namespace Garvibex.Tests
             Assert.True(doubleDrop.IsClose);
             Assert.False(ActiveDataManager.Instance.IsActiveOpen(ActiveType.DoubleDrop));
             Assert.DoesNotContain(ActiveDataManager.Instance.GetAllActiveData(), data => data.Type == ActiveType.WeekBattle);
-            Assert.Equal("HummerPlot", TutorialDataManager.Instance.GetCanStartTutorialData(150002, TutorialStartType.StartBattle).PlotName);
+            Assert.Equal("HummerPlot", TutorialDataManager.Instance.GetData(171001).PlotName);
             Assert.Equal(0.5f, BlockEffectDataManager.Instance.GetData(79).EliTime);
         }
 

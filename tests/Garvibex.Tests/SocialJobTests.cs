@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -155,6 +156,7 @@ namespace Garvibex.Tests
             PlatFormManager.Instance.OnOpenAppWithUrl("garvibex://add?udid=wasp");
             Message("wasp", "RequestEnergyNotice", 0, "nobody");
             Other("updatewantedscore", "{\"UDID\":\"wasp\",\"Score\":\"700\"}");
+            Info.CheckWeekBattleReward(new List<int>(), new List<int>()); // this week's board, as the panel sets it
             Other("updateweekbattlescore", "{\"UDID\":\"wasp\",\"Score\":\"300\",\"WeekBattleRankId\":\"" + Info.WeekBattleRankId + "\"}");
 
             world.OnWantedButtonClick();
