@@ -40,6 +40,7 @@ namespace UnityEngine.Host
             { "SevenDayReward", "SevenDayRewardPanel" },
             { "OneRMBBuy", "OneRMBBuyPanel" },
             { "SixRMBBuy", "OneRMBBuyPanel" },
+            { "SpecialBlockWrapper", "PuzzleSpecialBlock" },
         };
 
         // Child name -> the engine components it carries besides its script (a button's image).
@@ -158,7 +159,7 @@ namespace UnityEngine.Host
                     child.transform.SetParent(prefab.transform, false);
                     Fill(child.AddComponent(Script(c)), new List<Type> { Script(c) });
                 }
-                if (n.StartsWith("Image_") || n == "BlockBG")
+                if (n.StartsWith("Image_") || n.StartsWith("Pre_Buff_") || n == "BlockBG" || n == "Pre_Belt" || n == "SpecialBlockWrapper")
                 {
                     prefab.AddComponent<UnityEngine.UI.Image>();
                 }
@@ -174,6 +175,18 @@ namespace UnityEngine.Host
                     {
                         new GameObject(c, true).transform.SetParent(prefab.transform, false);
                     }
+                }
+                else if (n.StartsWith("PuzzleBlock") && n.EndsWith("Wrapper"))
+                {
+                    // A block shows its life countdown (a bomb's, a bat's).
+                    GameObject cd = new GameObject("LifeCD", true);
+                    cd.transform.SetParent(prefab.transform, false);
+                    cd.AddComponent<UnityEngine.UI.Text>();
+                }
+                else if (n == "Pre_Belt")
+                {
+                    // A belt holds its scrolling arrows.
+                    new GameObject("Arrows", true).transform.SetParent(prefab.transform, false);
                 }
                 asset = type == typeof(GameObject) ? prefab : prefab.GetComponent(type) ?? (type.IsAbstract ? null : prefab.AddComponent(type));
             }

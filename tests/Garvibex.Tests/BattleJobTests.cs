@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using Garvibex.Battle;
+using Garvibex.Core;
+using Garvibex.UI;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Garvibex.Tests
+{
+    public class BattleJobTests
+    {
+        private static BattleMain StartBattle(int levelId)
+        {
+            Engine.Reset(1);
+            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
+            string dir = Path.Combine(Path.GetTempPath(), "GarvibexBattleJobTests" + Environment.ProcessId);
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+            Engine.PersistentDataPath = dir;
+            Engine.LoadScene(Engine.StartScene);
+            for (int i = 0; i < 3000 && !GameManager.Instance.InitOk; i++)
+            {
+                Engine.RunFrames(1);
+                System.Threading.Thread.Sleep(1);
+            }
+            Engine.RunFrames(60);
+            GameManager.Instance.CurrentLevel = levelId;
+            LevelManager.Instance.LoadLevel(Level.Battle, null);
+            Engine.RunFrames(300);
+            BattleMain main = Object.FindObjectOfType<BattleMain>();
+            Assert.Equal(1, main.PanScene.Fsm.CurrentStateID);
+            return main;
+        }
+
+        private static void Swipe(BattleMain main, Coordinate from, Coordinate to)
+        {
+            GameObject block = main.PanScene[from].gameObject;
+            Engine.Pointer("down", block, Vector2.zero);
+            Engine.Pointer("drag", block, new Vector2(to.x - from.x, to.y - from.y) * 40f);
+            Engine.Pointer("up", block, Vector2.zero);
+            for (int i = 0; i < 900 && (main.PanScene.Fsm.CurrentStateID != 1 || main.PanScene.CurrentStage != PanStage.Running); i++)
+            {
+                Engine.RunFrames(1);
+            }
+        }
+
+        private static Coordinate[] FindSwap(CoreBlockPan pan)
+        {
+            Coordinate[] steps = { new Coordinate(1, 0), new Coordinate(0, 1) };
+            foreach (Coordinate a in pan.ValidCoords)
+            {
+                foreach (Coordinate step in steps)
+                {
+                    Coordinate b = a + step;
+                    if (!pan.ValidCoords.Contains(b) || !pan.CanSwitch(a) || !pan.CanSwitch(b) || pan[a] == null || pan[b] == null)
+                    {
+                        continue;
+                    }
+                    CoreBlock from = pan[a];
+                    CoreBlock to = pan[b];
+                    pan.SwitchTwoBlock(from, to);
+                    bool match = pan.CanSwitchThenMatch(from, to);
+                    pan.SwitchTwoBlock(from, to);
+                    if (match)
+                    {
+                        return new[] { a, b };
+                    }
+                }
+            }
+            return null;
+        }
+
+        private static string EndType()
+        {
+            UIGameEndPanel panel = Object.FindObjectOfType<UIGameEndPanel>();
+            return panel != null && panel.gameObject.activeInHierarchy ? panel.transform.Find("EndType").GetComponent<Text>().text : null;
+        }
+
+        // Swaps the player's eye finds until the end panel opens.
+        private static void PlayToEnd(BattleMain main)
+        {
+            for (int i = 0; i < 30 && EndType() == null; i++)
+            {
+                Coordinate[] swap = FindSwap(main.PanScene.Pan);
+                Swipe(main, swap[0], swap[1]);
+                Engine.RunFrames(240);
+            }
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception"));
+        }
+
+        [Fact]
+        public void EveryObstacleLevelPlaysToItsEndWithItsObstacleActing()
+        {
+            // Belts and a transporter: the board shows the belts and plays through.
+            BattleMain main = StartBattle(150006);
+            Assert.NotEmpty(main.PanScene.ExtraRoot.transform.Cast<Transform>());
+            PlayToEnd(main);
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
+
+            // Shields of each colour guard that colour's blocks until they are broken.
+            main = StartBattle(150008);
+            Assert.NotEmpty(main.PanScene.Pan.ShieldManager.ShieldDict);
+            PlayToEnd(main);
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
+
+            // The bear and lantern stand on the board as special and big blocks.
+            main = StartBattle(150012);
+            Assert.NotEmpty(main.PanScene.SpecialRoot.transform.Cast<Transform>());
+            PlayToEnd(main);
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
+
+            // The bomb counts down on its block each move and fails the level at zero.
+            main = StartBattle(150013);
+            CoreBlock bomb = main.PanScene.Pan.BombBlocks[0];
+            Text cd = bomb.Wrapper.transform.Find("LifeCD").GetComponent<Text>();
+            Assert.Equal("5", cd.text);
+            Coordinate[] swap = FindSwap(main.PanScene.Pan);
+            Swipe(main, swap[0], swap[1]);
+            Assert.Equal("4", cd.text);
+            PlayToEnd(main);
+            Assert.Equal(GameEndType.Fail.ToString(), EndType());
+        }
+    }
+}
