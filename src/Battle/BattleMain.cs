@@ -90,7 +90,12 @@ namespace Garvibex.Battle
             {
                 return;
             }
+            int shown = Mathf.CeilToInt(m_battleTime);
             m_battleTime = Mathf.Max(0f, m_battleTime - Time.deltaTime);
+            if (Mathf.CeilToInt(m_battleTime) != shown)
+            {
+                EventSystem.Instance.FireRefreshLimitToUIEvent(this, null);
+            }
             if (m_battleTime <= 0f)
             {
                 OutOfLimit();

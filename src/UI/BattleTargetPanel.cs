@@ -96,6 +96,7 @@ namespace Garvibex.UI
     public class BattleTargetPanel : UIPanelBase
     {
         public Text m_TargetText;
+        public Text m_LimitText;
         public CanvasGroup m_CanvasGroup;
         public CanvasGroup m_TargetCanvasGroup;
         public Image m_TargetTopBg;
@@ -138,6 +139,8 @@ namespace Garvibex.UI
             PelviRio.Singleton<EventSystem>.Instance.BattlePassLevelLimitHandler += ChangePassLevelLimit;
             PelviRio.Singleton<EventSystem>.Instance.BattlePlayerStateChangeEventHandler += EnemyDead;
             PelviRio.Singleton<EventSystem>.Instance.WantedChangeIndexHandler += WantedChangeIndex;
+            PelviRio.Singleton<EventSystem>.Instance.BattleLimitChangeHandler += BattleLimitChange;
+            PelviRio.Singleton<EventSystem>.Instance.RefreshLimitToUIHandler += RefreshLimitToUI;
         }
 
         /// <summary>
@@ -153,6 +156,8 @@ namespace Garvibex.UI
                 PelviRio.Singleton<EventSystem>.Instance.BattlePassLevelLimitHandler -= ChangePassLevelLimit;
                 PelviRio.Singleton<EventSystem>.Instance.BattlePlayerStateChangeEventHandler -= EnemyDead;
                 PelviRio.Singleton<EventSystem>.Instance.WantedChangeIndexHandler -= WantedChangeIndex;
+                PelviRio.Singleton<EventSystem>.Instance.BattleLimitChangeHandler -= BattleLimitChange;
+                PelviRio.Singleton<EventSystem>.Instance.RefreshLimitToUIHandler -= RefreshLimitToUI;
             }
         }
 
@@ -172,6 +177,23 @@ namespace Garvibex.UI
                     m_TargetTop[0].ChangeWantedBossProgress(canplaycount);
                 }
             }
+        }
+
+        /// <summary>
+        /// The moves (or seconds) left, as the battle counts them and the last bonus spends them.
+        /// </summary>
+        private void BattleLimitChange(object obj, BattleLimitArg arg)
+        {
+            m_LimitText.text = arg.LimitValue.ToString();
+        }
+
+        /// <summary>
+        /// A move spent or moves added: the top bar reads the battle's limit again.
+        /// </summary>
+        private void RefreshLimitToUI(object obj, EventArgs arg)
+        {
+            BattleMain main = GetComponentInParent<Garvibex.Core.PuzzlePanScene>().BattleMain;
+            m_LimitText.text = (m_CurrentLevelData.LimitType == LimitType.time ? Mathf.CeilToInt(main.BattleTime) : main.BattleTurn).ToString();
         }
 
         private void BattleReset(object obj, EventArgs arg)
@@ -210,6 +232,7 @@ namespace Garvibex.UI
         private void BattleInit(object obj, BattleInitArg arg)
         {
             m_CurrentLevelData = arg.LevelData;
+            m_LimitText.text = arg.LevelData.LimitValue.ToString();
             // Nothing runs on the first entry to the pan, so the event is never fired from here.
             if (!PelviRio.Singleton<GameManager>.Instance.FirstInPan)
             {

@@ -52,7 +52,8 @@ namespace Garvibex.Tests
             }
         }
 
-        private static Coordinate[] FindSwap(CoreBlockPan pan)
+        // A swap that lines blocks up; "avoid" keeps a target's blocks out of it.
+        private static Coordinate[] FindSwap(CoreBlockPan pan, int avoid = 0)
         {
             Coordinate[] steps = { new Coordinate(1, 0), new Coordinate(0, 1) };
             foreach (Coordinate a in pan.ValidCoords)
@@ -69,7 +70,7 @@ namespace Garvibex.Tests
                     pan.SwitchTwoBlock(from, to);
                     bool match = pan.CanSwitchThenMatch(from, to);
                     pan.SwitchTwoBlock(from, to);
-                    if (match)
+                    if (match && from.ID != avoid && to.ID != avoid)
                     {
                         return new[] { a, b };
                     }
@@ -127,6 +128,30 @@ namespace Garvibex.Tests
             Assert.Equal("4", cd.text);
             PlayToEnd(main);
             Assert.Equal(GameEndType.Fail.ToString(), EndType());
+        }
+
+        [Fact]
+        public void TheTopBarShowsTheMovesLeftGoingDownPerSwapAndUpWithTheAddMoveItem()
+        {
+            BattleMain main = StartBattle(150001);
+            Text limit = main.PanScene.transform.Find("TargetPanel/LimitText").GetComponent<Text>();
+            Assert.Equal("20", limit.text);
+            Coordinate[] swap = FindSwap(main.PanScene.Pan);
+            Swipe(main, swap[0], swap[1]);
+            Assert.Equal("19", limit.text);
+
+            UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90016, 1));
+            for (int i = 0; i < 30 && main.BattleTurn > 0; i++)
+            {
+                swap = FindSwap(main.PanScene.Pan, 140001) ?? FindSwap(main.PanScene.Pan);
+                Swipe(main, swap[0], swap[1]);
+            }
+            Engine.RunFrames(30);
+            Assert.Equal("0", limit.text);
+            main.AddMovePanel.UseItemButtonClick();
+            Engine.RunFrames(5);
+            Assert.Equal("5", limit.text);
+            Assert.False(main.PanScene.IsClickDisabled);
         }
     }
 }
