@@ -13,7 +13,7 @@ namespace Garvibex
         #region ids
         public const int CoinItemId = 90001;
         public const int SmEnergyItem = 90006;
-        public const int SweepItemId = 90015;
+        public const int SweepItemId = 90013;
         /// <summary>
         /// The level a new player plays after the intro movie, before the world.
         /// </summary>

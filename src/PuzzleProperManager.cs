@@ -52,7 +52,35 @@ namespace Garvibex
         {
             m_panScene = panScene;
             Reset();
+            InitItems();
             HandleRefreshCount();
+        }
+
+        /// <summary>
+        /// The bar offers the battle items that act on the board (those whose argument names a
+        /// kind), a button each; a click readies that item.
+        /// </summary>
+        private void InitItems()
+        {
+            m_ItemIds.Clear();
+            foreach (ItemData data in ItemDataManager.Instance.GetAllData())
+            {
+                if (data.ItemType == ItemType.BattleItem && data.GetArg(0) != 0)
+                {
+                    m_ItemIds.Add(data.Id);
+                }
+            }
+            for (int i = 0; i < m_Items.Count; i++)
+            {
+                m_Items[i].gameObject.SetActive(i < m_ItemIds.Count);
+                if (i < m_ItemIds.Count)
+                {
+                    int itemId = m_ItemIds[i];
+                    m_Items[i].m_ItemImage.sprite = SpriteUtility.GetSprite(ItemDataManager.Instance.GetData(itemId).ItemIcon);
+                    m_Items[i].m_Button.onClick.RemoveAllListeners();
+                    m_Items[i].m_Button.onClick.AddListener(() => OnItemClick(itemId));
+                }
+            }
         }
 
         /// <summary>
@@ -152,7 +180,7 @@ namespace Garvibex
         }
 
         /// <summary>
-        /// Each item button is usable only while the player owns one of it.
+        /// Each item button shows how many the player owns and is usable only while there is one.
         /// </summary>
         public void HandleRefreshCount()
         {
@@ -160,7 +188,9 @@ namespace Garvibex
             {
                 if (m_Items[i] != null && m_Items[i].m_Button != null)
                 {
-                    m_Items[i].m_Button.interactable = Singleton<UserDataManager>.Instance.UserPackageData.GetItemCount(m_ItemIds[i]) > 0;
+                    int count = Singleton<UserDataManager>.Instance.UserPackageData.GetItemCount(m_ItemIds[i]);
+                    m_Items[i].m_Button.interactable = count > 0;
+                    m_Items[i].m_Count.text = count.ToString();
                 }
             }
         }

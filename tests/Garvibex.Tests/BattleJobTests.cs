@@ -4,6 +4,7 @@ using System.Linq;
 using Garvibex.Battle;
 using Garvibex.Core;
 using Garvibex.UI;
+using PelviRio;
 using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.UI;
@@ -152,6 +153,32 @@ namespace Garvibex.Tests
             Engine.RunFrames(5);
             Assert.Equal("5", limit.text);
             Assert.False(main.PanScene.IsClickDisabled);
+        }
+
+        [Fact]
+        public void TheItemBarShowsTheOwnedItemsAndOneIsUsedFromIt()
+        {
+            UserItemData hammers = new UserItemData(90015, 2);
+            BattleMain main = StartBattle(150001);
+            UserDataManager.Instance.AddItem(hammers);
+            EventSystem.Instance.FireRefreshBattleItemEvent(null, null);
+            Transform bar = main.PanScene.ProperManager.transform;
+            UIBattleItem hammer = bar.Find("Items1").GetComponent<UIBattleItem>();
+            Assert.Equal("icon_hummer", hammer.m_ItemImage.sprite.name);
+            Assert.Equal("2", hammer.m_Count.text);
+            Assert.True(hammer.m_Button.interactable);
+            Assert.False(bar.Find("Items0").GetComponent<UIBattleItem>().m_Button.interactable);
+
+            // The hammer readied from the bar breaks the block clicked; a move is not spent.
+            Engine.Pointer("click", hammer.m_Button.gameObject, Vector2.zero);
+            Assert.True(main.PanScene.ProperManager.InProperReady);
+            Coordinate cell = main.PanScene.Pan.ValidCoords.Find(c => main.PanScene.Pan[c].Data.CanUseFan);
+            CoreBlock block = main.PanScene.Pan[cell];
+            Engine.Pointer("click", main.PanScene[cell].gameObject, Vector2.zero);
+            Engine.RunFrames(120);
+            Assert.NotSame(block, main.PanScene.Pan[cell]);
+            Assert.Equal("1", hammer.m_Count.text);
+            Assert.Equal(20, main.BattleTurn);
         }
     }
 }

@@ -120,16 +120,16 @@ namespace Garvibex.Tests
         {
             BattleMain main = StartBattle(Level1);
             CoreBlockPan pan = main.PanScene.Pan;
-            UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90018, 1));
+            UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90014, 1));
             Coordinate cell = pan.ValidCoords[0];
 
-            main.PanScene.ProperManager.OnItemClick(90018);
+            main.PanScene.ProperManager.OnItemClick(90014);
             Assert.True(main.PanScene.ProperManager.InProperReady);
             Engine.Pointer("click", main.PanScene[cell].gameObject, Vector2.zero);
             Engine.RunFrames(5);
 
             Assert.Equal(BlockType.MatchFive, pan[cell].Type);
-            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90018));
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90014));
             Assert.Equal(20, main.BattleTurn);
         }
 

@@ -64,7 +64,7 @@ namespace Garvibex.Tests
             Assert.Equal(IAPType.OneRMB, IAPDataManager.Instance.GetIAPDataByProductName("com.peldatro.maozhiming.1rmb").IAPType);
             Assert.Equal(4, EnergyLvDataManager.Instance.GetLvDataByProductName("com.peldatro.maozhiming.energyLv4").Id);
             Assert.Equal(190, StoreCoinDataManager.Instance.GetDataByProductName("com.peldatro.maozhiming.180coin").Count);
-            Assert.True(StoreItemDataManager.Instance.GetDataByItemId(90015).IsInDisCount);
+            Assert.True(StoreItemDataManager.Instance.GetDataByItemId(GameUtility.SweepItemId).IsInDisCount);
             Assert.False(StoreItemDataManager.Instance.GetDataByItemId(90016).IsInDisCount);
 
             Assert.Contains(FirCallTenDataManager.Instance.RandomOne().ItemId, new[] { 99001, 99003, 99004, 99005, 99006, 99007 });

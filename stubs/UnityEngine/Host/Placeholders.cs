@@ -246,6 +246,7 @@ namespace UnityEngine.Host
             { "BattleTargetPanel.m_TargetObjList", 4 },
             { "BattleTargetPanel.m_TargetTop", 4 },
             { "DivinationPanel.m_Cards", 3 },
+            { "PuzzleProperManager.m_Items", 4 },
             { "SevenDayRewardPanel.m_RewardItem", 7 },
             { "SevenDayRewardItem.m_RewardItems", 2 },
             { "WorldMainPanel.m_CharButtons", 3 },
