@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PelviRio;
+using Garvibex.Core;
 using Garvibex.PlotScene;
 using Garvibex.UI;
 
@@ -16,6 +17,7 @@ namespace Garvibex
     {
         private List<PlotUnitBase> m_Units = new List<PlotUnitBase>();
         private Dictionary<string, UIDialogueUnit> m_Dialogues = new Dictionary<string, UIDialogueUnit>();
+        private Dictionary<PlotUnitBase, List<Coordinate>> m_Cells = new Dictionary<PlotUnitBase, List<Coordinate>>();
         private int m_Index;
         private Callback m_EndCallback;
 
@@ -68,6 +70,10 @@ namespace Garvibex
                     {
                         wait.WaitPanelType = (UIPanelType)Enum.Parse(typeof(UIPanelType), step.PlotString);
                     }
+                    if (step.Coords.Count > 0)
+                    {
+                        m_Cells[wait] = step.Coords;
+                    }
                     m_Units.Add(wait);
                 }
                 else if (step.Mode == PlotMode.UnLockFucType)
@@ -105,6 +111,17 @@ namespace Garvibex
                 Singleton<GameUIManager>.Instance.RefreshAllNewMask();
                 RunNextUnit();
                 return;
+            }
+            if (m_Cells.Count > 0)
+            {
+                // A battle tutorial opens the board to the cells of the move its step waits for,
+                // and to none while its lines are read.
+                List<Coordinate> cells;
+                PuzzlePanScene pan = FindObjectOfType<PuzzlePanScene>();
+                if (pan != null)
+                {
+                    pan.BuildTutorial(m_Cells.TryGetValue(unit, out cells) ? cells : new List<Coordinate>());
+                }
             }
             unit.EndCallback = RunNextUnit;
             unit.RunPlot(m_Index);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Garvibex.PlotScene;
 
 namespace Garvibex
@@ -15,6 +16,7 @@ namespace Garvibex
 		private PlotMode m_Mode;
 		private int m_Arg;
 		private float m_Delay;
+		private List< Coordinate > m_Coords;
 		#endregion
 
 		#region property
@@ -72,6 +74,17 @@ namespace Garvibex
 				return m_Delay;
 			}
 		}
+
+		/// <summary>
+		/// The cells of the move a step waits for; the board takes no other during the tutorial.
+		/// </summary>
+		public List< Coordinate > Coords
+		{
+			get
+			{
+				return m_Coords;
+			}
+		}
 		#endregion
 
 		public override bool ParseCSV( string[] ItemData )
@@ -85,6 +98,7 @@ namespace Garvibex
 			m_Mode = ( PlotMode )cu.GetInt;
 			m_Arg = cu.GetInt;
 			m_Delay = cu.GetFloat;
+			m_Coords = cu.GetCoordList;
 			return true;
 		}
 	}

@@ -180,5 +180,32 @@ namespace Garvibex.Tests
             Assert.Equal("1", hammer.m_Count.text);
             Assert.Equal(20, main.BattleTurn);
         }
+
+        [Fact]
+        public void TheDemoTutorialLetsOnlyTheTaughtSwapThroughAndGoesOnAfterIt()
+        {
+            BattleMain main = StartBattle(GameUtility.DemoLevelID);
+            CoreBlockPan pan = main.PanScene.Pan;
+            UIDialogueUnit dialogue = Object.FindObjectOfType<UIDialogueUnit>();
+            Text line = dialogue.transform.Find("Content").GetComponent<Text>();
+            Assert.Equal("Swap two blocks to make a line of three.", line.text);
+
+            // While the line is read no swap goes through, not even the taught one.
+            Coordinate[] other = FindSwap(pan);
+            Swipe(main, other[0], other[1]);
+            Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
+            Assert.Equal(30, main.BattleTurn);
+
+            // Then the board takes the taught swap only, with the line still shown.
+            dialogue.OnButtonPress();
+            Engine.RunFrames(10);
+            Swipe(main, other[0], other[1]);
+            Assert.Equal(30, main.BattleTurn);
+            Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
+            Assert.Equal(29, main.BattleTurn);
+            Engine.RunFrames(30);
+            Assert.Equal("Lines of four and five make special blocks.", line.text);
+            Assert.True(main.PanScene.IsTutorial);
+        }
     }
 }

@@ -175,12 +175,17 @@ namespace Garvibex.Tests
         public void MatchesHurtTheEnemyAndBeatingItWinsALevelWithNoTargets()
         {
             BattleMain main = StartBattle(GameUtility.DemoLevelID);
-            // The demo's start tutorial runs over the board first; its lines are read through.
+            // The demo's start tutorial runs over the board first; its lines are read through and
+            // its taught swap made.
             Assert.True(main.PanScene.IsTutorial);
             for (int i = 0; i < 20 && Object.FindObjectOfType<PlotManager>() != null; i++)
             {
                 Object.FindObjectOfType<UIDialogueUnit>()?.OnButtonPress();
                 Engine.RunFrames(30);
+                if (main.BattleTurn == 30)
+                {
+                    Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
+                }
             }
             Assert.False(main.PanScene.IsTutorial);
             BattleCharController enemy = main.CurrentEnemy;
