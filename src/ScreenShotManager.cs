@@ -59,9 +59,17 @@ namespace Garvibex
             return PelviRio.Singleton<AssetManager>.Instance.LoadInstance(layout, transform);
         }
 
+        /// <summary>
+        /// Where the shot saved under that name is.
+        /// </summary>
+        public string GetShotPath(string name)
+        {
+            return PelviRio.Singleton<AssetManager>.Instance.PersistentDataPath + "/" + name + ".png";
+        }
+
         private string Capture(string name, GameObject share)
         {
-            string path = PelviRio.Singleton<AssetManager>.Instance.PersistentDataPath + "/" + name + ".png";
+            string path = GetShotPath(name);
             ScreenCapture.CaptureScreenshot(path);
             if (share != null)
             {

@@ -207,5 +207,27 @@ namespace Garvibex.Tests
             Assert.Equal("Lines of four and five make special blocks.", line.text);
             Assert.True(main.PanScene.IsTutorial);
         }
+
+        [Fact]
+        public void AWonLevelsEndPanelSharesItsPassLevelShot()
+        {
+            BattleMain main = StartBattle(150001);
+            string shot = Path.Combine(Engine.PersistentDataPath, "passlevel.png");
+            Assert.True(File.Exists(shot));
+            PlayToEnd(main);
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
+            UIGameEndPanel panel = Object.FindObjectOfType<UIGameEndPanel>();
+            Assert.True(panel.transform.Find("SharedButton").gameObject.activeSelf);
+
+            // Without a UDID the player is told so; with one the shot goes to the share.
+            UserDataManager.Instance.UserInfoData.UDID = string.Empty;
+            panel.OnSharedButtonClick();
+            Engine.RunFrames(30);
+            Assert.DoesNotContain(Engine.Log, l => l.StartsWith("ShareSDK.ShareContent"));
+            UserDataManager.Instance.UserInfoData.UDID = "u1";
+            panel.OnSharedButtonClick();
+            Engine.RunFrames(30);
+            Assert.Contains(Engine.Log, l => l.StartsWith("ShareSDK.ShareContent") && l.Contains("imagePath=" + AssetManager.Instance.PersistentDataPath + "/passlevel.png"));
+        }
     }
 }
