@@ -4114,6 +4114,14 @@ namespace Garvibex.Core
 
         #region Event_Handle
 
+        /// <summary>
+        /// A new level picked for the board (a week battle's reset) brings its layout first.
+        /// </summary>
+        void HandleResetPanData(object sender, System.EventArgs e)
+        {
+            RefreshPan();
+        }
+
         void HandleResetGame(object sender, ResetGamePuzzleArg e)
         {
             if (e != null)
@@ -4473,6 +4481,7 @@ namespace Garvibex.Core
         
             EventSystem.Instance.BattleInitEnd +=HandleBattleInitEnd;
             EventSystem.Instance.ResetGamePuzzleHandler += HandleResetGame;
+            EventSystem.Instance.ResetPanDataHandler += HandleResetPanData;
             EventSystem.Instance.EnterEnemyMoveHandler+=HandleEnterEnemyMove;
             EventSystem.Instance.SkillToPanEventHandler += HandleSkillToPanEvent;
             EventSystem.Instance.LastBonusHandler += HandleLastBonus;
@@ -4501,6 +4510,7 @@ namespace Garvibex.Core
                 
                 EventSystem.Instance.EnterEnemyMoveHandler -= HandleEnterEnemyMove;
                 EventSystem.Instance.ResetGamePuzzleHandler -= HandleResetGame;
+                EventSystem.Instance.ResetPanDataHandler -= HandleResetPanData;
                 EventSystem.Instance.BattleInitEnd -= HandleBattleInitEnd;
                 EventSystem.Instance.SkillToPanEventHandler -= HandleSkillToPanEvent;
                 EventSystem.Instance.LastBonusHandler -= HandleLastBonus;

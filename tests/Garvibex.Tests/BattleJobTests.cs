@@ -229,5 +229,32 @@ namespace Garvibex.Tests
             Engine.RunFrames(30);
             Assert.Contains(Engine.Log, l => l.StartsWith("ShareSDK.ShareContent") && l.Contains("imagePath=" + AssetManager.Instance.PersistentDataPath + "/passlevel.png"));
         }
+
+        [Fact]
+        public void TheWeekBattlePlaysOnItsOwnLayoutAndItsEndPanelsResetBringsTheLayoutBack()
+        {
+            // The week's activity, which the World's week battle button sets.
+            BattleMain main = StartBattle(152001);
+            UserDataManager.Instance.UserInfoData.WeekBattleId = 8;
+            Assert.True(main.PanScene.moveVars.IsWeekBattle);
+            Assert.Same(main.PanScene.PanMask.sprite, main.PanScene.PanRootMask.sprite);
+            for (int i = 0; i < 40 && main.BattleTurn > 0; i++)
+            {
+                Coordinate[] swap = FindSwap(main.PanScene.Pan);
+                Swipe(main, swap[0], swap[1]);
+            }
+            Engine.RunFrames(30);
+            main.AddMovePanel.ExitButtonClick();
+            Engine.RunFrames(60);
+            WeekBattleEndPanel end = Object.FindObjectOfType<WeekBattleEndPanel>();
+            Assert.True(end.gameObject.activeInHierarchy);
+
+            end.OnResetButtonClick();
+            Engine.RunFrames(30);
+            Object.FindObjectOfType<ConfBoxPanel>().OnOkButtonClick();
+            Engine.RunFrames(300);
+            Assert.Equal(30, main.BattleTurn);
+            Assert.Equal(LevelPanDataManager.Instance.GetData(200001).BlockConfig, main.PanScene.Pan.PanConfig.BlockConfig);
+        }
     }
 }
