@@ -153,6 +153,13 @@ namespace Garvibex.Tests
             Engine.RunFrames(5);
             Assert.Equal("5", limit.text);
             Assert.False(main.PanScene.IsClickDisabled);
+
+            // A time limit shows the seconds left as they run down.
+            main = StartBattle(150003);
+            limit = main.PanScene.transform.Find("TargetPanel/LimitText").GetComponent<Text>();
+            Engine.RunFrames(60);
+            Assert.Equal(Mathf.CeilToInt(main.BattleTime).ToString(), limit.text);
+            Assert.True(main.BattleTime < 59f);
         }
 
         [Fact]
