@@ -120,16 +120,16 @@ namespace Garvibex.Tests
         {
             BattleMain main = StartBattle(Level1);
             CoreBlockPan pan = main.PanScene.Pan;
-            UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90018, 1));
+            UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90014, 1));
             Coordinate cell = pan.ValidCoords[0];
 
-            main.PanScene.ProperManager.OnItemClick(90018);
+            main.PanScene.ProperManager.OnItemClick(90014);
             Assert.True(main.PanScene.ProperManager.InProperReady);
             Engine.Pointer("click", main.PanScene[cell].gameObject, Vector2.zero);
             Engine.RunFrames(5);
 
             Assert.Equal(BlockType.MatchFive, pan[cell].Type);
-            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90018));
+            Assert.Equal(0, UserDataManager.Instance.UserPackageData.GetItemCount(90014));
             Assert.Equal(20, main.BattleTurn);
         }
 
@@ -175,11 +175,17 @@ namespace Garvibex.Tests
         public void MatchesHurtTheEnemyAndBeatingItWinsALevelWithNoTargets()
         {
             BattleMain main = StartBattle(GameUtility.DemoLevelID);
-            // A start tutorial of the demo runs over the board first; its lines are read through.
+            // The demo's start tutorial runs over the board first; its lines are read through and
+            // its taught swap made.
+            Assert.True(main.PanScene.IsTutorial);
             for (int i = 0; i < 20 && Object.FindObjectOfType<PlotManager>() != null; i++)
             {
                 Object.FindObjectOfType<UIDialogueUnit>()?.OnButtonPress();
                 Engine.RunFrames(30);
+                if (main.BattleTurn == 30)
+                {
+                    Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
+                }
             }
             Assert.False(main.PanScene.IsTutorial);
             BattleCharController enemy = main.CurrentEnemy;

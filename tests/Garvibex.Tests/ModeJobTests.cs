@@ -291,7 +291,7 @@ namespace Garvibex.Tests
             other.UDID = "rank-friend";
             other.Score = "900";
             PelviRio.NetworkManager.Instance.Send(other);
-            Assert.True(RunUntil(() => Info.GetWantedRank() != null));
+            Assert.True(RunUntil(() => Info.GetWantedRank() != null && Info.GetWantedRank().Exists(score => score.UDID == "rank-friend")));
             world.OnWantedButtonClick();
             Engine.RunFrames(30);
             RankPanel rank = Find<RankPanel>(Canvas + "WantedPanel/RankPanel");

@@ -91,9 +91,16 @@ namespace Garvibex.Tests
         [Fact]
         public void NewPlayerOutOfTheDemoGetsTheStartTutorialsDrawAndItsCharacterInTheTeam()
         {
-            // A new player goes into the demo battle and leaves it for the World by the back key.
+            // A new player goes into the demo battle, skips its tutorial and leaves it for the World by
+            // the back key.
             Login(() => { });
             Assert.True(RunUntil(() => Object.FindObjectOfType<BattleMain>() != null && Object.FindObjectOfType<BattleMain>().PanScene.Fsm.CurrentStateID == 1));
+            Assert.True(RunUntil(() => Object.FindObjectOfType<UIDialogueUnit>() != null));
+            UIDialogueUnit demo = Object.FindObjectOfType<UIDialogueUnit>();
+            demo.SkipTutorial();
+            Engine.RunFrames(10);
+            demo.transform.parent.GetComponentInChildren<ConfBoxPanel>().OnOkButtonClick();
+            Engine.RunFrames(10);
             PlatFormManager.Instance.OnAndroidReturnButtonClick();
             Engine.RunFrames(30);
             Engine.Find("GameManager/GameUIManager/HigherCanvas/ConfBoxPanel").GetComponent<ConfBoxPanel>().OnOkButtonClick();
