@@ -119,8 +119,8 @@ namespace Garvibex
 		}
 
 		/// <summary>
-		/// Records a won level: its best stars and score are kept, and a normal level beyond the
-		/// furthest passed one becomes the current level.
+		/// Records a won level: its best stars and score are kept, and a normal or boss level beyond
+		/// the furthest passed one becomes the current level.
 		/// </summary>
 		public void PassLevel(int levelId, int star, int score)
 		{
@@ -133,9 +133,12 @@ namespace Garvibex
 				m_Scores[levelId] = score;
 			}
 			LevelData data = LevelDataManager.Instance.GetData(levelId);
-			if (data != null && data.LevelType == LevelType.Normal && levelId > m_CurrentLevel)
+			if (data != null && (data.LevelType == LevelType.Normal || data.LevelType == LevelType.High) && levelId > m_CurrentLevel)
 			{
-				m_CurrentLevel = levelId;
+				// A boss index is passed as a whole: its last id is the current level, so the next
+				// level (CurrentLevel + 1) is the index after it.
+				List<int> ids = LevelDataManager.Instance.GetLevelIdsByIndex(data.LevelIndex);
+				m_CurrentLevel = ids[ids.Count - 1];
 				m_CurrentLevelIndex = GameUtility.GetLevelByLevelId(levelId);
 				foreach (int next in LevelDataManager.Instance.GetLevelIdsByIndex(m_CurrentLevelIndex + 1))
 				{
@@ -209,6 +212,14 @@ namespace Garvibex
 			m_UnLockFriends[unlockId].Add(iconIndex);
 		}
 
+		public bool IsUnLockLevel(int levelId)
+		{
+			return m_UnLockedLevels.Contains(levelId);
+		}
+
+		/// <summary>
+		/// Opens the gate being tried; the map takes the new state through RefreshCurrentLevel.
+		/// </summary>
 		public void UnLockLevel()
 		{
 			if (!m_UnLockedLevels.Contains(m_TryUnLockLevel))
@@ -216,6 +227,9 @@ namespace Garvibex
 				m_UnLockedLevels.Add(m_TryUnLockLevel);
 			}
 			UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
+			RefreshCurrentLevelArg arg = new RefreshCurrentLevelArg();
+			arg.Levelid = m_TryUnLockLevel;
+			EventSystem.Instance.FireRefreshCurrentLevelEvent(this, arg);
 		}
 
 		public void ShowUnLockWantedEnemy()

@@ -1,4 +1,4 @@
-// Stand-in engine: Instantiate, copying a GameObject tree with its components and remapping references inside the copy.
+// Stand-in engine: Instantiate, copying a GameObject tree with its components (and their [Serializable] field objects) and remapping references inside the copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -71,9 +71,9 @@ namespace UnityEngine.Host
             return g;
         }
 
-        private static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
+        private static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType)
+            for (Type t = from.GetType(); t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -96,6 +96,14 @@ namespace UnityEngine.Host
             {
                 // Listeners added at run time stay with their object: the copy starts with none.
                 return Activator.CreateInstance(value.GetType());
+            }
+            if (deep && value != null && value.GetType().IsClass && !(value is IEnumerable) && !(value is Delegate)
+                && value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value.GetType().Namespace ?? string.Empty).StartsWith("System"))
+            {
+                // A [Serializable] field object is the copy's own, its fields copied the same way.
+                object copy = Activator.CreateInstance(value.GetType(), true);
+                CopyFields(value, copy, map);
+                return copy;
             }
             if (deep && value is Array array)
             {
