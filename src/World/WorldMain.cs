@@ -63,6 +63,21 @@ namespace Garvibex.World
         }
 
         /// <summary>
+        /// A level button's click: the level ids at an open index go to StartLevel (one normal
+        /// level opens the level panel, a boss index the high-level panel).
+        /// </summary>
+        public void OnLevelClick(int index)
+        {
+            Singleton<AudioManager>.Instance.PlayButtonClick();
+            if (IsLevelOpen(index))
+            {
+                Singleton<GameUIManager>.Instance.StartLevel(LevelDataManager.Instance.GetLevelIdsByIndex(index));
+            }
+        }
+        #endregion
+
+        #region private
+        /// <summary>
         /// A level index passed, or the next one (CurrentLevel + 1's) when no shut gate stands
         /// there.
         /// </summary>
@@ -72,18 +87,6 @@ namespace Garvibex.World
             return index <= current || (index == current + 1 && !IsGateShut(index));
         }
 
-        /// <summary>
-        /// A level button's click: the level ids at the index go to StartLevel (one normal level
-        /// opens the level panel, a boss index the high-level panel).
-        /// </summary>
-        public void OnLevelClick(int index)
-        {
-            Singleton<AudioManager>.Instance.PlayButtonClick();
-            Singleton<GameUIManager>.Instance.StartLevel(LevelDataManager.Instance.GetLevelIdsByIndex(index));
-        }
-        #endregion
-
-        #region private
         /// <summary>
         /// An unlock gate of the table stands at the index and has not been opened.
         /// </summary>
