@@ -140,16 +140,24 @@ namespace Garvibex
 				List<int> ids = LevelDataManager.Instance.GetLevelIdsByIndex(data.LevelIndex);
 				m_CurrentLevel = ids[ids.Count - 1];
 				m_CurrentLevelIndex = GameUtility.GetLevelByLevelId(levelId);
-				foreach (int next in LevelDataManager.Instance.GetLevelIdsByIndex(m_CurrentLevelIndex + 1))
-				{
-					if (UnLockLevelDataManager.Instance.GetData(next) != null && !m_UnLockedLevels.Contains(next))
-					{
-						m_TryUnLockLevel = next;
-					}
-				}
+				TryUnLockNextLevel();
 			}
 			m_FailCount = 0;
 			UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
+		}
+
+		/// <summary>
+		/// A gate of the unlock table at the next level index, not yet opened, is the one tried.
+		/// </summary>
+		private void TryUnLockNextLevel()
+		{
+			foreach (int next in LevelDataManager.Instance.GetLevelIdsByIndex(m_CurrentLevelIndex + 1))
+			{
+				if (UnLockLevelDataManager.Instance.GetData(next) != null && !m_UnLockedLevels.Contains(next))
+				{
+					m_TryUnLockLevel = next;
+				}
+			}
 		}
 
 		public void IncreaseFailCount()
@@ -166,8 +174,9 @@ namespace Garvibex
 			List<int> levelIds = LevelDataManager.Instance.GetLevelIdsByIndex(progress);
 			if (levelIds != null && levelIds.Count > 0)
 			{
-				m_CurrentLevel = levelIds[0];
+				m_CurrentLevel = levelIds[levelIds.Count - 1];
 				m_CurrentLevelIndex = progress;
+				TryUnLockNextLevel();
 				m_FailCount = 0;
 				UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
 			}

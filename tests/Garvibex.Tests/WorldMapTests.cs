@@ -133,12 +133,14 @@ namespace Garvibex.Tests
         }
 
         // The next level is CurrentLevel + 1 (GameManager.IsPlayingLastLevel, LoadingMain): after
-        // Level 9 it is the boss index, after the boss the normal level that follows it.
+        // Level 9 it is the boss index, after the boss the normal level that follows it. A reset
+        // to Level 3 (a friend's message) stands at the gate as a pass does.
         [Fact]
         public void TheBossIndexFollowsLevel9AndLevel11FollowsTheBoss()
         {
             World();
-            Pass(150001, 150003);
+            User.UserLevelData.ResetLevel(3);
+            Assert.Equal(150004, User.UserLevelData.TryUnLockLevel);
             User.UserLevelData.UnLockLevel();
             Pass(150004, 150009);
             BackToWorld();
