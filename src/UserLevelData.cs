@@ -119,8 +119,8 @@ namespace Garvibex
 		}
 
 		/// <summary>
-		/// Records a won level: its best stars and score are kept, and a normal level beyond the
-		/// furthest passed one becomes the current level.
+		/// Records a won level: its best stars and score are kept, and a normal or boss level beyond
+		/// the furthest passed one becomes the current level.
 		/// </summary>
 		public void PassLevel(int levelId, int star, int score)
 		{
@@ -133,20 +133,31 @@ namespace Garvibex
 				m_Scores[levelId] = score;
 			}
 			LevelData data = LevelDataManager.Instance.GetData(levelId);
-			if (data != null && data.LevelType == LevelType.Normal && levelId > m_CurrentLevel)
+			if (data != null && (data.LevelType == LevelType.Normal || data.LevelType == LevelType.High) && levelId > m_CurrentLevel)
 			{
-				m_CurrentLevel = levelId;
+				// A boss index is passed as a whole: its last id is the current level, so the next
+				// level (CurrentLevel + 1) is the index after it.
+				List<int> ids = LevelDataManager.Instance.GetLevelIdsByIndex(data.LevelIndex);
+				m_CurrentLevel = ids[ids.Count - 1];
 				m_CurrentLevelIndex = GameUtility.GetLevelByLevelId(levelId);
-				foreach (int next in LevelDataManager.Instance.GetLevelIdsByIndex(m_CurrentLevelIndex + 1))
-				{
-					if (UnLockLevelDataManager.Instance.GetData(next) != null && !m_UnLockedLevels.Contains(next))
-					{
-						m_TryUnLockLevel = next;
-					}
-				}
+				TryUnLockNextLevel();
 			}
 			m_FailCount = 0;
 			UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
+		}
+
+		/// <summary>
+		/// A gate of the unlock table at the next level index, not yet opened, is the one tried.
+		/// </summary>
+		private void TryUnLockNextLevel()
+		{
+			foreach (int next in LevelDataManager.Instance.GetLevelIdsByIndex(m_CurrentLevelIndex + 1))
+			{
+				if (UnLockLevelDataManager.Instance.GetData(next) != null && !m_UnLockedLevels.Contains(next))
+				{
+					m_TryUnLockLevel = next;
+				}
+			}
 		}
 
 		public void IncreaseFailCount()
@@ -163,8 +174,9 @@ namespace Garvibex
 			List<int> levelIds = LevelDataManager.Instance.GetLevelIdsByIndex(progress);
 			if (levelIds != null && levelIds.Count > 0)
 			{
-				m_CurrentLevel = levelIds[0];
+				m_CurrentLevel = levelIds[levelIds.Count - 1];
 				m_CurrentLevelIndex = progress;
+				TryUnLockNextLevel();
 				m_FailCount = 0;
 				UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
 			}
@@ -209,6 +221,14 @@ namespace Garvibex
 			m_UnLockFriends[unlockId].Add(iconIndex);
 		}
 
+		public bool IsUnLockLevel(int levelId)
+		{
+			return m_UnLockedLevels.Contains(levelId);
+		}
+
+		/// <summary>
+		/// Opens the gate being tried; the map takes the new state through RefreshCurrentLevel.
+		/// </summary>
 		public void UnLockLevel()
 		{
 			if (!m_UnLockedLevels.Contains(m_TryUnLockLevel))
@@ -216,6 +236,9 @@ namespace Garvibex
 				m_UnLockedLevels.Add(m_TryUnLockLevel);
 			}
 			UserDataManager.Instance.WriterToFile(UserDataType.LevelData);
+			RefreshCurrentLevelArg arg = new RefreshCurrentLevelArg();
+			arg.Levelid = m_TryUnLockLevel;
+			EventSystem.Instance.FireRefreshCurrentLevelEvent(this, arg);
 		}
 
 		public void ShowUnLockWantedEnemy()
