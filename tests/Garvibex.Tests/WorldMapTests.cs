@@ -11,49 +11,8 @@ using Object = UnityEngine.Object;
 
 namespace Garvibex.Tests
 {
-    public class WorldMapTests : IDisposable
+    public class WorldMapTests : WorldJobTest
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-worldmap-" + Guid.NewGuid().ToString("N"));
-
-        // Requests still out (to the closed port) end here: the network manager outlives the test.
-        public void Dispose()
-        {
-            System.Collections.IList pending = (System.Collections.IList)typeof(PelviRio.NetworkManager)
-                .GetField("m_InProgramHttp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .GetValue(PelviRio.NetworkManager.Instance);
-            for (int i = 0; i < 500 && pending.Count > 0; i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(2);
-            }
-            Engine.Reset();
-            Directory.Delete(m_Dir, true);
-        }
-
-        private static UserDataManager User
-        {
-            get { return UserDataManager.Instance; }
-        }
-
-        // Guest start from the start scene into the World (no server answers: port 9), past the
-        // demo level.
-        private WorldMainPanel World()
-        {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            Engine.PersistentDataPath = m_Dir;
-            Engine.LoadScene(Engine.StartScene);
-            for (int i = 0; i < 3000 && !GameManager.Instance.InitOk; i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(1);
-            }
-            Engine.RunFrames(60);
-            User.UserInfoData.CompleteTutorial((int)TutorialType.StartGame);
-            Engine.Find("Scene0Manager").GetComponent<Scene0Manager>().GuestLoginButtonClick();
-            return BackToWorld();
-        }
-
         // The World loaded again, as after a battle.
         private static WorldMainPanel BackToWorld()
         {
@@ -68,12 +27,6 @@ namespace Garvibex.Tests
             }
             Engine.RunFrames(10);
             return Engine.Find("WorldMain/WorldMainPanel").GetComponent<WorldMainPanel>();
-        }
-
-        private static T Shown<T>() where T : Object
-        {
-            Engine.RunFrames(20);
-            return Object.FindObjectOfType<T>();
         }
 
         // The player's click on a level of the map; false when nothing there takes it.
