@@ -4,7 +4,9 @@ namespace Garvibex
 {
 	/// <summary>
 	/// A level's board. Each grid is PANHEIGHT rows of PANWIDTH ids in one |-list, top row first;
-	/// an empty grid is all 0 (an empty TransporterConfig stays empty). SpecialBlocks: "id"count|;
+	/// an empty grid is all 0 (an empty TransporterConfig stays empty). A week battle's board
+	/// may run longer (LoadingMain reads up to twice PANHEIGHT rows), every grid as long as its
+	/// PanConfig: the rows below the view come in as the board sinks. SpecialBlocks: "id"count|;
 	/// BigBlocks: "id"x"y"life|; CollectBlocks: "id"value"value|; CollectSpots: "x"y|.
 	/// </summary>
 	public class LevelPanData : CSVData
@@ -126,11 +128,11 @@ namespace Garvibex
 		{
 			CSVUtility cu = new CSVUtility( ItemData );
 			m_Id = cu.GetInt;
-			m_PanConfig = Grid( cu.GetIntList, true );
-			m_BlockConfig = Grid( cu.GetIntList, true );
-			m_BuffConfig = Grid( cu.GetIntList, true );
-			m_ExtraBlocks = Grid( cu.GetIntList, true );
-			m_TransporterConfig = Grid( cu.GetIntList, false );
+			m_PanConfig = Grid( cu.GetIntList, true, CoreDefine.PANHEIGHT );
+			m_BlockConfig = Grid( cu.GetIntList, true, m_PanConfig.Count );
+			m_BuffConfig = Grid( cu.GetIntList, true, m_PanConfig.Count );
+			m_ExtraBlocks = Grid( cu.GetIntList, true, m_PanConfig.Count );
+			m_TransporterConfig = Grid( cu.GetIntList, false, m_PanConfig.Count );
 			foreach( List<int> values in Groups( cu.GetString ) )
 			{
 				m_SpecialBlocks[ values[ 0 ] ] = values[ 1 ];
@@ -155,14 +157,14 @@ namespace Garvibex
 			return true;
 		}
 
-		static List<List<int>> Grid( List<int> ids, bool fill )
+		static List<List<int>> Grid( List<int> ids, bool fill, int rows )
 		{
 			List<List<int>> grid = new List<List<int>>( );
 			if( ids.Count == 0 && !fill )
 			{
 				return grid;
 			}
-			for( int r = 0; r < CoreDefine.PANHEIGHT; r++ )
+			for( int r = 0; r < System.Math.Max( rows, ( ids.Count + CoreDefine.PANWIDTH - 1 ) / CoreDefine.PANWIDTH ); r++ )
 			{
 				List<int> row = new List<int>( );
 				for( int c = 0; c < CoreDefine.PANWIDTH; c++ )

@@ -1,13 +1,14 @@
 using System;
 using UnityEngine;
+using DG.Tweening;
 using Garvibex.Core;
 
 namespace Garvibex.Battle
 {
     /// <summary>
     /// The moving parts of the board: MoveBlock holds the block wrappers and MovePan the cell
-    /// backgrounds. On a week battle's pan the board climbs one row each time the player's
-    /// moves have used up the rows below.
+    /// backgrounds. A week battle's layout may run below the view: once no obstacle is left in
+    /// view, each settled move sinks the board one row, until the layout's last row is in view.
     /// </summary>
     [Serializable]
     public class MoveVariables
@@ -17,6 +18,8 @@ namespace Garvibex.Battle
 
         private bool m_isWeekBattle;
         private bool m_isMoving;
+        private PuzzlePanScene m_panScene;
+        private int m_row;
 
         public bool IsWeekBattle
         {
@@ -26,6 +29,7 @@ namespace Garvibex.Battle
         public void Init(LevelPanData panData, PuzzlePanScene panScene)
         {
             m_isWeekBattle = CoreDefine.IsWeekBattle(panData.Id);
+            m_panScene = panScene;
         }
 
         public void BeginMovePan()
@@ -34,27 +38,76 @@ namespace Garvibex.Battle
         }
 
         /// <summary>
-        /// While the week board moves, the rows follow the blocks' current places.
+        /// The top row leaves, every row climbs one cell and the layout's next row comes in at
+        /// the bottom (a 0 block is a random colour that lines nothing up); the blocks and cells
+        /// then slide up from where they were.
         /// </summary>
         public void CheckMoveNext()
         {
-            if (m_isMoving && MovePan != null && MoveBlock != null)
+            if (!m_isMoving)
             {
-                MovePan.localPosition = MoveBlock.localPosition;
+                return;
+            }
+            CoreBlockPan pan = m_panScene.Pan;
+            LevelPanData config = pan.PanConfig;
+            int next = CoreDefine.PANHEIGHT + m_row;
+            if (next >= config.PanConfig.Count || pan.GetAllObstacleCoords().Count > 0)
+            {
+                return;
+            }
+            m_row++;
+            for (int c = 0; c < CoreDefine.PANWIDTH; c++)
+            {
+                m_panScene.RemoveWrapperAndBlock(new Coordinate(c, CoreDefine.PANHEIGHT - 1));
+                for (int r = CoreDefine.PANHEIGHT - 1; r > 0; r--)
+                {
+                    Coordinate coord = new Coordinate(c, r);
+                    pan.PlaceBlock(pan[new Coordinate(c, r - 1)], coord);
+                    pan.PlacePanBlock(pan.PanBlockArray[c, r - 1], coord);
+                    m_panScene.RefreshCoordinate(coord);
+                }
+                Coordinate bottom = new Coordinate(c, 0);
+                pan.PlacePanBlock(new CorePanBlock(config.PanConfig[next][c], 240000, bottom), bottom);
+                int id = config.BlockConfig[next][c];
+                BlockInitArg arg = new BlockInitArg(pan);
+                arg.Coord = bottom;
+                arg.BuffID = config.BuffConfig[next][c];
+                arg.Id = id != 0 ? id : (int)pan.OnBattleTypes[UnityEngine.Random.Range(0, pan.OnBattleTypes.Length)];
+                pan.GenerateBlock(arg, true);
+                if (id == 0)
+                {
+                    pan[bottom].ChangeUniqueType();
+                }
+                m_panScene.RefreshCoordinate(bottom);
+            }
+            pan.CheckValidMove();
+            MoveBlock.localPosition = new Vector3(0, -CoreDefine.BLOCKLENTH, 0);
+            MovePan.localPosition = MoveBlock.localPosition;
+            MovePan.DOLocalMoveY(0, 0.4f);
+            MoveBlock.DOLocalMoveY(0, 0.4f).OnComplete(RefreshPositions);
+        }
+
+        /// <summary>
+        /// A fall's landing squash, still playing when the move settles, ends where its block
+        /// was before the board sank: once the board is still, every block takes its place.
+        /// </summary>
+        private void RefreshPositions()
+        {
+            foreach (Coordinate coord in m_panScene.Pan.AllCoords)
+            {
+                if (m_panScene[coord] != null)
+                {
+                    m_panScene[coord].RefreshPosition();
+                }
             }
         }
 
         public void Reset(bool isMoving)
         {
             m_isMoving = isMoving;
-            if (MoveBlock != null)
-            {
-                MoveBlock.localPosition = Vector3.zero;
-            }
-            if (MovePan != null)
-            {
-                MovePan.localPosition = Vector3.zero;
-            }
+            m_row = 0;
+            MoveBlock.localPosition = Vector3.zero;
+            MovePan.localPosition = Vector3.zero;
         }
     }
 }

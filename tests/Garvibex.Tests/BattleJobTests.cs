@@ -263,5 +263,26 @@ namespace Garvibex.Tests
             Assert.Equal(30, main.BattleTurn);
             Assert.Equal(LevelPanDataManager.Instance.GetData(200001).BlockConfig, main.PanScene.Pan.PanConfig.BlockConfig);
         }
+
+        [Fact]
+        public void TheWeekBoardSinksARowWhenTheObstaclesInViewAreCleared()
+        {
+            // Layout 200001: the view's bottom row holds a jam at x 0; the row below, out of view, one at x 8.
+            BattleMain main = StartBattle(152001);
+            CoreBlockPan pan = main.PanScene.Pan;
+            Assert.Equal(160002, pan.PanBlockArray[0, 0].ID);
+            Assert.Equal(160001, pan.PanBlockArray[8, 0].ID);
+            for (int i = 0; i < 25 && pan.PanBlockArray[0, 0].ID == 160002; i++)
+            {
+                Coordinate[] swap = FindSwap(pan);
+                Swipe(main, swap[0], swap[1]);
+            }
+            Engine.RunFrames(30);
+            Assert.Equal(160002, pan.PanBlockArray[8, 0].ID);
+            Transform jam = main.PanScene.PanBlockRoot.transform.Cast<Transform>().Single(t => t.gameObject.activeSelf);
+            Assert.Equal((Vector3)CoreUtility.CoordinateToPosition(new Coordinate(8, 0)), jam.localPosition);
+            Assert.Equal(Vector3.zero, main.PanScene.moveVars.MoveBlock.localPosition);
+            Assert.Equal(main.PanScene[new Coordinate(4, 8)].transform.localPosition, pan[new Coordinate(4, 8)].Position);
+        }
     }
 }
