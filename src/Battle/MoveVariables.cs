@@ -39,8 +39,8 @@ namespace Garvibex.Battle
 
         /// <summary>
         /// The top row leaves, every row climbs one cell and the layout's next row comes in at
-        /// the bottom (a 0 block is a random colour that lines nothing up); the blocks and cells
-        /// then slide up from where they were.
+        /// the bottom (a 0 block is a random colour that lines nothing up); a board left with no
+        /// move is shuffled as after any move. The blocks and cells slide up from where they were.
         /// </summary>
         public void CheckMoveNext()
         {
@@ -80,7 +80,10 @@ namespace Garvibex.Battle
                 }
                 m_panScene.RefreshCoordinate(bottom);
             }
-            pan.CheckValidMove();
+            if (!pan.CheckValidMove())
+            {
+                m_panScene.PerformBeforeIdle();
+            }
             MoveBlock.localPosition = new Vector3(0, -CoreDefine.BLOCKLENTH, 0);
             MovePan.localPosition = MoveBlock.localPosition;
             MovePan.DOLocalMoveY(0, 0.4f);
