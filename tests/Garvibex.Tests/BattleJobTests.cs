@@ -277,6 +277,8 @@ namespace Garvibex.Tests
                 Coordinate[] swap = FindSwap(pan);
                 Swipe(main, swap[0], swap[1]);
             }
+            // Cleared, the board sank a row: the next row's jam is at the bottom, drawn there, and
+            // once the slide is over every block sits in its cell.
             Engine.RunFrames(30);
             Assert.Equal(160002, pan.PanBlockArray[8, 0].ID);
             Transform jam = main.PanScene.PanBlockRoot.transform.Cast<Transform>().Single(t => t.gameObject.activeSelf);
