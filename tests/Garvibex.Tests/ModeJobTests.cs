@@ -290,8 +290,11 @@ namespace Garvibex.Tests
             UpdateWantedScoreCmd other = new UpdateWantedScoreCmd();
             other.UDID = "rank-friend";
             other.Score = "900";
+            bool ranked = false;
+            PelviRio.Singleton<EventSystem>.Instance.RefreshRankHandler += (sender, arg) => ranked = true;
             PelviRio.NetworkManager.Instance.Send(other);
-            Assert.True(RunUntil(() => Info.GetWantedRank() != null && Info.GetWantedRank().Exists(score => score.UDID == "rank-friend")));
+            // Its reply carries the rank (reading the rank before it would ask for one itself).
+            Assert.True(RunUntil(() => ranked));
             world.OnWantedButtonClick();
             Engine.RunFrames(30);
             RankPanel rank = Find<RankPanel>(Canvas + "WantedPanel/RankPanel");
