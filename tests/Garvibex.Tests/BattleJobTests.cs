@@ -15,44 +15,6 @@ namespace Garvibex.Tests
 {
     public class BattleJobTests
     {
-        private static BattleMain StartBattle(int levelId)
-        {
-            Engine.Reset(1);
-            Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
-            string dir = Path.Combine(Path.GetTempPath(), "GarvibexBattleJobTests" + Environment.ProcessId);
-            if (Directory.Exists(dir))
-            {
-                Directory.Delete(dir, true);
-            }
-            Directory.CreateDirectory(dir);
-            Engine.PersistentDataPath = dir;
-            Engine.LoadScene(Engine.StartScene);
-            for (int i = 0; i < 3000 && !GameManager.Instance.InitOk; i++)
-            {
-                Engine.RunFrames(1);
-                System.Threading.Thread.Sleep(1);
-            }
-            Engine.RunFrames(60);
-            GameManager.Instance.CurrentLevel = levelId;
-            LevelManager.Instance.LoadLevel(Level.Battle, null);
-            Engine.RunFrames(300);
-            BattleMain main = Object.FindObjectOfType<BattleMain>();
-            Assert.Equal(1, main.PanScene.Fsm.CurrentStateID);
-            return main;
-        }
-
-        private static void Swipe(BattleMain main, Coordinate from, Coordinate to)
-        {
-            GameObject block = main.PanScene[from].gameObject;
-            Engine.Pointer("down", block, Vector2.zero);
-            Engine.Pointer("drag", block, new Vector2(to.x - from.x, to.y - from.y) * 40f);
-            Engine.Pointer("up", block, Vector2.zero);
-            for (int i = 0; i < 900 && (main.PanScene.Fsm.CurrentStateID != 1 || main.PanScene.CurrentStage != PanStage.Running); i++)
-            {
-                Engine.RunFrames(1);
-            }
-        }
-
         // A swap that lines blocks up; "avoid" keeps a target's blocks out of it.
         private static Coordinate[] FindSwap(CoreBlockPan pan, int avoid = 0)
         {
@@ -92,7 +54,7 @@ namespace Garvibex.Tests
             for (int i = 0; i < 30 && EndType() == null; i++)
             {
                 Coordinate[] swap = FindSwap(main.PanScene.Pan);
-                Swipe(main, swap[0], swap[1]);
+                BattleTests.Swipe(main, swap[0], swap[1]);
                 Engine.RunFrames(240);
             }
             Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Exception"));
@@ -102,30 +64,30 @@ namespace Garvibex.Tests
         public void EveryObstacleLevelPlaysToItsEndWithItsObstacleActing()
         {
             // Belts and a transporter: the board shows the belts and plays through.
-            BattleMain main = StartBattle(150006);
+            BattleMain main = BattleTests.StartBattle(150006);
             Assert.NotEmpty(main.PanScene.ExtraRoot.transform.Cast<Transform>());
             PlayToEnd(main);
             Assert.Equal(GameEndType.Win.ToString(), EndType());
 
             // Shields of each colour guard that colour's blocks until they are broken.
-            main = StartBattle(150008);
+            main = BattleTests.StartBattle(150008);
             Assert.NotEmpty(main.PanScene.Pan.ShieldManager.ShieldDict);
             PlayToEnd(main);
             Assert.Equal(GameEndType.Win.ToString(), EndType());
 
             // The bear and lantern stand on the board as special and big blocks.
-            main = StartBattle(150012);
+            main = BattleTests.StartBattle(150012);
             Assert.NotEmpty(main.PanScene.SpecialRoot.transform.Cast<Transform>());
             PlayToEnd(main);
             Assert.Equal(GameEndType.Win.ToString(), EndType());
 
             // The bomb counts down on its block each move and fails the level at zero.
-            main = StartBattle(150013);
+            main = BattleTests.StartBattle(150013);
             CoreBlock bomb = main.PanScene.Pan.BombBlocks[0];
             Text cd = bomb.Wrapper.transform.Find("LifeCD").GetComponent<Text>();
             Assert.Equal("5", cd.text);
             Coordinate[] swap = FindSwap(main.PanScene.Pan);
-            Swipe(main, swap[0], swap[1]);
+            BattleTests.Swipe(main, swap[0], swap[1]);
             Assert.Equal("4", cd.text);
             PlayToEnd(main);
             Assert.Equal(GameEndType.Fail.ToString(), EndType());
@@ -134,18 +96,18 @@ namespace Garvibex.Tests
         [Fact]
         public void TheTopBarShowsTheMovesLeftGoingDownPerSwapAndUpWithTheAddMoveItem()
         {
-            BattleMain main = StartBattle(150001);
+            BattleMain main = BattleTests.StartBattle(150001);
             Text limit = main.PanScene.transform.Find("TargetPanel/LimitText").GetComponent<Text>();
             Assert.Equal("20", limit.text);
             Coordinate[] swap = FindSwap(main.PanScene.Pan);
-            Swipe(main, swap[0], swap[1]);
+            BattleTests.Swipe(main, swap[0], swap[1]);
             Assert.Equal("19", limit.text);
 
             UserDataManager.Instance.UserPackageData.AddItem(new UserItemData(90016, 1));
             for (int i = 0; i < 30 && main.BattleTurn > 0; i++)
             {
                 swap = FindSwap(main.PanScene.Pan, 140001) ?? FindSwap(main.PanScene.Pan);
-                Swipe(main, swap[0], swap[1]);
+                BattleTests.Swipe(main, swap[0], swap[1]);
             }
             Engine.RunFrames(30);
             Assert.Equal("0", limit.text);
@@ -155,7 +117,7 @@ namespace Garvibex.Tests
             Assert.False(main.PanScene.IsClickDisabled);
 
             // A time limit shows the seconds left as they run down.
-            main = StartBattle(150003);
+            main = BattleTests.StartBattle(150003);
             limit = main.PanScene.transform.Find("TargetPanel/LimitText").GetComponent<Text>();
             Engine.RunFrames(60);
             Assert.Equal(Mathf.CeilToInt(main.BattleTime).ToString(), limit.text);
@@ -166,7 +128,7 @@ namespace Garvibex.Tests
         public void TheItemBarShowsTheOwnedItemsAndOneIsUsedFromIt()
         {
             UserItemData hammers = new UserItemData(90015, 2);
-            BattleMain main = StartBattle(150001);
+            BattleMain main = BattleTests.StartBattle(150001);
             UserDataManager.Instance.AddItem(hammers);
             EventSystem.Instance.FireRefreshBattleItemEvent(null, null);
             Transform bar = main.PanScene.ProperManager.transform;
@@ -191,7 +153,7 @@ namespace Garvibex.Tests
         [Fact]
         public void TheDemoTutorialLetsOnlyTheTaughtSwapThroughAndGoesOnAfterIt()
         {
-            BattleMain main = StartBattle(GameUtility.DemoLevelID);
+            BattleMain main = BattleTests.StartBattle(GameUtility.DemoLevelID);
             CoreBlockPan pan = main.PanScene.Pan;
             UIDialogueUnit dialogue = Object.FindObjectOfType<UIDialogueUnit>();
             Text line = dialogue.transform.Find("Content").GetComponent<Text>();
@@ -199,16 +161,16 @@ namespace Garvibex.Tests
 
             // While the line is read no swap goes through, not even the taught one.
             Coordinate[] other = FindSwap(pan);
-            Swipe(main, other[0], other[1]);
-            Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
+            BattleTests.Swipe(main, other[0], other[1]);
+            BattleTests.Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
             Assert.Equal(30, main.BattleTurn);
 
             // Then the board takes the taught swap only, with the line still shown.
             dialogue.OnButtonPress();
             Engine.RunFrames(10);
-            Swipe(main, other[0], other[1]);
+            BattleTests.Swipe(main, other[0], other[1]);
             Assert.Equal(30, main.BattleTurn);
-            Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
+            BattleTests.Swipe(main, new Coordinate(2, 4), new Coordinate(3, 4));
             Assert.Equal(29, main.BattleTurn);
             Engine.RunFrames(30);
             Assert.Equal("Lines of four and five make special blocks.", line.text);
@@ -218,7 +180,7 @@ namespace Garvibex.Tests
         [Fact]
         public void AWonLevelsEndPanelSharesItsPassLevelShot()
         {
-            BattleMain main = StartBattle(150001);
+            BattleMain main = BattleTests.StartBattle(150001);
             string shot = Path.Combine(Engine.PersistentDataPath, "passlevel.png");
             Assert.True(File.Exists(shot));
             PlayToEnd(main);
@@ -241,14 +203,14 @@ namespace Garvibex.Tests
         public void TheWeekBattlePlaysOnItsOwnLayoutAndItsEndPanelsResetBringsTheLayoutBack()
         {
             // The week's activity, which the World's week battle button sets.
-            BattleMain main = StartBattle(152001);
+            BattleMain main = BattleTests.StartBattle(152001);
             UserDataManager.Instance.UserInfoData.WeekBattleId = 8;
             Assert.True(main.PanScene.moveVars.IsWeekBattle);
             Assert.Same(main.PanScene.PanMask.sprite, main.PanScene.PanRootMask.sprite);
             for (int i = 0; i < 40 && main.BattleTurn > 0; i++)
             {
                 Coordinate[] swap = FindSwap(main.PanScene.Pan);
-                Swipe(main, swap[0], swap[1]);
+                BattleTests.Swipe(main, swap[0], swap[1]);
             }
             Engine.RunFrames(30);
             main.AddMovePanel.ExitButtonClick();
@@ -268,14 +230,14 @@ namespace Garvibex.Tests
         public void TheWeekBoardSinksARowWhenTheObstaclesInViewAreCleared()
         {
             // Layout 200001: the view's bottom row holds a jam at x 0; the row below, out of view, one at x 8.
-            BattleMain main = StartBattle(152001);
+            BattleMain main = BattleTests.StartBattle(152001);
             CoreBlockPan pan = main.PanScene.Pan;
             Assert.Equal(160002, pan.PanBlockArray[0, 0].ID);
             Assert.Equal(160001, pan.PanBlockArray[8, 0].ID);
             for (int i = 0; i < 25 && pan.PanBlockArray[0, 0].ID == 160002; i++)
             {
                 Coordinate[] swap = FindSwap(pan);
-                Swipe(main, swap[0], swap[1]);
+                BattleTests.Swipe(main, swap[0], swap[1]);
             }
             // Cleared, the board sank a row: the next row's jam is at the bottom, drawn there, and
             // once the slide is over every block sits in its cell.

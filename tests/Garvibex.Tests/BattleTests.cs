@@ -18,7 +18,7 @@ namespace Garvibex.Tests
 
         // The game as it starts (UI root, tables, user data), then the level loaded through the
         // Loading scene into the Battle scene, played until the board waits for the player.
-        private static BattleMain StartBattle(int levelId)
+        internal static BattleMain StartBattle(int levelId)
         {
             Engine.Reset(1);
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", "http://127.0.0.1:9/");
@@ -45,7 +45,7 @@ namespace Garvibex.Tests
         }
 
         // A swipe on a block toward a neighbour, then the frames until the board waits again.
-        private static void Swipe(BattleMain main, Coordinate from, Coordinate to)
+        internal static void Swipe(BattleMain main, Coordinate from, Coordinate to)
         {
             GameObject block = main.PanScene[from].gameObject;
             Engine.Pointer("down", block, Vector2.zero);

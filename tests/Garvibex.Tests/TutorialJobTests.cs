@@ -12,35 +12,8 @@ using Object = UnityEngine.Object;
 
 namespace Garvibex.Tests
 {
-    public class TutorialJobTests : IDisposable
+    public class TutorialJobTests : WorldJobTest
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-tutorial-" + Guid.NewGuid().ToString("N"));
-
-        // Requests still out (to the closed port) end here: the network manager outlives the test.
-        public void Dispose()
-        {
-            System.Collections.IList pending = (System.Collections.IList)typeof(PelviRio.NetworkManager)
-                .GetField("m_InProgramHttp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .GetValue(PelviRio.NetworkManager.Instance);
-            for (int i = 0; i < 500 && pending.Count > 0; i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(2);
-            }
-            Engine.Reset();
-            Directory.Delete(m_Dir, true);
-        }
-
-        private static UserDataManager User
-        {
-            get { return UserDataManager.Instance; }
-        }
-
-        private static GameUIManager UI
-        {
-            get { return GameUIManager.Instance; }
-        }
-
         private static bool RunUntil(Func<bool> done, int frames = 3000)
         {
             for (int i = 0; i < frames && !done(); i++)

@@ -13,7 +13,7 @@ namespace Garvibex.Tests
     // The job tests that start as a returning guest in the World: their start and what they read.
     public abstract class WorldJobTest : IDisposable
     {
-        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-world-" + Guid.NewGuid().ToString("N"));
+        protected readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-world-" + Guid.NewGuid().ToString("N"));
 
         // Requests still out (to the closed port) end here: the network manager outlives the test.
         public void Dispose()
