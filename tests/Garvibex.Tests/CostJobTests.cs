@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Garvibex.UI;
 using UnityEngine;
@@ -16,7 +14,6 @@ namespace Garvibex.Tests
     public class CostJobTests : IDisposable
     {
         private const string Canvas = "GameManager/GameUIManager/Canvas/";
-        private static GameServer.Server s_Server;
         private static string s_Url;
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-cost-" + Guid.NewGuid().ToString("N"));
 
@@ -63,15 +60,9 @@ namespace Garvibex.Tests
         private WorldMainPanel World(bool server)
         {
             Engine.Reset(1);
-            if (server && s_Server == null)
+            if (server && s_Url == null)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                s_Server = new GameServer.Server();
-                s_Server.Start(port);
-                s_Url = "http://127.0.0.1:" + port + "/";
+                s_Url = TestServer.Start();
             }
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", server ? s_Url : "http://127.0.0.1:9/");
             Engine.PersistentDataPath = m_Dir;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Garvibex.Battle;
 using Garvibex.Core;
@@ -21,7 +19,6 @@ namespace Garvibex.Tests
         private const string Canvas = "GameManager/GameUIManager/Canvas/";
         private const string Front = "GameManager/GameUIManager/FrontCanvas/";
         private const string Higher = "GameManager/GameUIManager/HigherCanvas/";
-        private static GameServer.Server s_Server;
         private static string s_Url;
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-modes-" + Guid.NewGuid().ToString("N"));
 
@@ -66,15 +63,9 @@ namespace Garvibex.Tests
         private Scene0Manager Boot(Action beforeInit = null)
         {
             Engine.Reset(1);
-            if (s_Server == null)
+            if (s_Url == null)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                s_Server = new GameServer.Server();
-                s_Server.Start(port);
-                s_Url = "http://127.0.0.1:" + port + "/";
+                s_Url = TestServer.Start();
             }
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", s_Url);
             Engine.PersistentDataPath = m_Dir;

@@ -16,7 +16,6 @@ namespace Garvibex.Tests
 {
     public class NetworkTests
     {
-        private static GameServer.Server s_Server;
         private static string s_Url;
 
         /// <summary>
@@ -26,13 +25,9 @@ namespace Garvibex.Tests
         private static void StartNetwork()
         {
             Engine.Reset();
-            if (s_Server == null)
+            if (s_Url == null)
             {
-                int port = FreePort(out TcpListener probe);
-                probe.Stop();
-                s_Server = new GameServer.Server();
-                s_Server.Start(port);
-                s_Url = "http://127.0.0.1:" + port + "/";
+                s_Url = TestServer.Start();
             }
             // GameManager hosts the network and pumps it each frame, as in the game.
             NetworkManager.Instance.Init(s_Url, new HandlerFactory(new ProtocolFactoryBase()), GameManager.Instance);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Garvibex.UI;
@@ -20,7 +18,6 @@ namespace Garvibex.Tests
     public class SocialJobTests : IDisposable
     {
         private const string Canvas = "GameManager/GameUIManager/Canvas/";
-        private static GameServer.Server s_Server;
         private static string s_Url;
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "garvibex-social-" + Guid.NewGuid().ToString("N"));
 
@@ -60,15 +57,9 @@ namespace Garvibex.Tests
         private WorldMainPanel GuestStart()
         {
             Engine.Reset(1);
-            if (s_Server == null)
+            if (s_Url == null)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                s_Server = new GameServer.Server();
-                s_Server.Start(port);
-                s_Url = "http://127.0.0.1:" + port + "/";
+                s_Url = TestServer.Start();
             }
             Environment.SetEnvironmentVariable("GARVIBEX_SERVER_URL", s_Url);
             Engine.PersistentDataPath = m_Dir;
