@@ -77,8 +77,16 @@ namespace Garvibex
 			return m_CurrentLevel != 0 && LevelDataManager.Instance.GetData(m_CurrentLevel + 1) == null;
 		}
 
+		/// <summary>
+		/// A boss index is passed as a whole: a win on any of its ids passes each of them.
+		/// </summary>
 		public bool IsLevelPass(int levelId)
 		{
+			LevelData data = LevelDataManager.Instance.GetData(levelId);
+			if (data != null && data.LevelType == LevelType.High)
+			{
+				return LevelDataManager.Instance.GetLevelIdsByIndex(data.LevelIndex).Exists(m_Stars.ContainsKey);
+			}
 			return m_Stars.ContainsKey(levelId);
 		}
 

@@ -5527,6 +5527,10 @@ namespace Garvibex.Core
             {
                 m_shieldManager.RemoveShield(block);
             }
+            else if (CoreDefine.IsBomb(block.ID))
+            {
+                m_bombBlocks.Remove(block);
+            }
         }
 
 

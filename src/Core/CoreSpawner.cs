@@ -162,13 +162,14 @@ namespace Garvibex.Core
         }
 
         /// <summary>
-        /// A new block at fromCoord, above the board, that will fall to toCoord.
+        /// A new block at fromCoord, above the board, that will fall to toCoord; a collect block
+        /// comes only down a column with a collect spot, where it can reach the spot.
         /// </summary>
         public CoreBlock Spawn(Coordinate fromCoord, Coordinate toCoord)
         {
             BlockInitArg arg = new BlockInitArg(m_pan);
             arg.Coord = fromCoord;
-            arg.Id = m_spawnMode == SpawnMode.Normal ? GetCollectId() : 0;
+            arg.Id = m_spawnMode == SpawnMode.Normal && m_pan.PanConfig.CollectSpots.Exists(s => s.x == toCoord.x) ? GetCollectId() : 0;
             if (arg.Id == 0)
             {
                 arg.Id = GetColourId(toCoord);

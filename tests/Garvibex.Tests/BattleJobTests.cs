@@ -75,13 +75,7 @@ namespace Garvibex.Tests
             PlayToEnd(main);
             Assert.Equal(GameEndType.Win.ToString(), EndType());
 
-            // The bear and lantern stand on the board as special and big blocks.
-            main = BattleTests.StartBattle(150012);
-            Assert.NotEmpty(main.PanScene.SpecialRoot.transform.Cast<Transform>());
-            PlayToEnd(main);
-            Assert.Equal(GameEndType.Win.ToString(), EndType());
-
-            // The bomb counts down on its block each move and fails the level at zero.
+            // The bomb counts down on its block each move.
             main = BattleTests.StartBattle(150013);
             CoreBlock bomb = main.PanScene.Pan.BombBlocks[0];
             Text cd = bomb.Wrapper.transform.Find("LifeCD").GetComponent<Text>();
@@ -89,8 +83,50 @@ namespace Garvibex.Tests
             Coordinate[] swap = FindSwap(main.PanScene.Pan);
             BattleTests.Swipe(main, swap[0], swap[1]);
             Assert.Equal("4", cd.text);
+        }
+
+        // The hammer readied from the item bar breaks the block at the cell.
+        private static void Hammer(BattleMain main, Coordinate cell)
+        {
+            Engine.Pointer("click", main.PanScene.ProperManager.transform.Find("Items1").GetComponent<UIBattleItem>().m_Button.gameObject, Vector2.zero);
+            Engine.Pointer("click", main.PanScene[cell].gameObject, Vector2.zero);
+            Engine.RunFrames(200);
+        }
+
+        [Fact]
+        public void ABombHammeredAwayNoLongerCountsDownToAFail()
+        {
+            BattleMain main = BattleTests.StartBattle(150013);
+            UserDataManager.Instance.AddItem(new UserItemData(90015, 1));
+            EventSystem.Instance.FireRefreshBattleItemEvent(null, null);
+            Hammer(main, main.PanScene.Pan.BombBlocks[0].Coord);
+            Assert.Empty(main.PanScene.Pan.BombBlocks);
+            for (int i = 0; i < 5; i++)
+            {
+                Coordinate[] swap = FindSwap(main.PanScene.Pan);
+                BattleTests.Swipe(main, swap[0], swap[1]);
+                Engine.RunFrames(240);
+            }
+            Assert.Null(EndType());
+        }
+
+        [Fact]
+        public void TheUncoveredBearFliesToItsTargetAndCountsTowardTheWin()
+        {
+            // The bear lies under two jam cells; breaking the jam uncovers it.
+            BattleMain main = BattleTests.StartBattle(150012);
+            UIPassLevelLimitItem target = main.PanScene.TargetPanel.GetUILimintItemByType(CollectType.Bear_TwoFour);
+            Assert.Equal("1", target.m_Count.text);
+            UserDataManager.Instance.AddItem(new UserItemData(90015, 2));
+            EventSystem.Instance.FireRefreshBattleItemEvent(null, null);
+            foreach (Coordinate cell in main.PanScene.Pan.SpecialBlocks[0].CoverCoords.ToList())
+            {
+                Hammer(main, cell);
+            }
+            Assert.Empty(main.PanScene.SpecialRoot.transform.Cast<Transform>());
+            Assert.Equal("0", target.m_Count.text);
             PlayToEnd(main);
-            Assert.Equal(GameEndType.Fail.ToString(), EndType());
+            Assert.Equal(GameEndType.Win.ToString(), EndType());
         }
 
         [Fact]

@@ -233,7 +233,8 @@ namespace Garvibex.Tests
 
             boss.OnQuickPassLevelClick();
             Assert.Equal(GameUtility.GetString(StringType.NeedPassLevel), Shown<MessagePanel>().m_Text.text);
-            User.UserLevelData.PassLevel(150010, 3, 100);
+            // A win on either of the index's two ids passes the boss for the sweep.
+            User.UserLevelData.PassLevel(150011, 3, 100);
             boss.OnQuickPassLevelClick();
             Assert.Equal(GameUtility.GetString(StringType.HighLevel_NeedSweepItem), Shown<MessagePanel>().m_Text.text);
             User.AddItem(GameUtility.SweepItemId, 1);
