@@ -428,8 +428,9 @@ namespace Garvibex.Battle
                     WantedData enemy = m_levelData.WantedEnemyList[i];
                     Singleton<UserDataManager>.Instance.AddItem(i > before ? enemy.FirstDrop : enemy.NormalDrop);
                 }
-                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
+                // The end panel records the best score; the save follows it.
                 GameUIManager.Instance.OpenWantedEndPanel(before, beat, m_score, null);
+                Singleton<UserDataManager>.Instance.WriterToFile(UserDataType.InfoData);
                 return;
             }
             if (m_levelData.LevelType == LevelType.WeekBattle)

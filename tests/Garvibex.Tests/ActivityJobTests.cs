@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Garvibex.UI;
@@ -76,6 +77,7 @@ namespace Garvibex.Tests
             }
             UI.RefreshNewMask(NewMaskType.StarQuest);
             Assert.True(UI.GetIsNewMask(NewMaskType.StarQuest));
+            Assert.True(map.m_StarQuestButton.transform.Find("NewMask").gameObject.activeSelf);
             panel.OnExitButtonClick();
             map.OnStarQuestButtonClick();
             scene1 = Quest(Shown<StarQuestPanel>(), "Scene 1");
@@ -84,6 +86,7 @@ namespace Garvibex.Tests
             Quest(panel, "Scene 1").OnClick();
             Assert.Equal(coin + 10, User.UserCurrencyData.Coin);
             Assert.False(UI.GetIsNewMask(NewMaskType.StarQuest));
+            Assert.False(map.m_StarQuestButton.transform.Find("NewMask").gameObject.activeSelf);
             Assert.True(Quest(panel, "Scene 1").m_CompleteObj.activeSelf);
         }
 
@@ -141,6 +144,30 @@ namespace Garvibex.Tests
             Assert.Equal(cash + 1000, User.UserCurrencyData.Cash);
             Assert.Equal((cash + 1000).ToString(), Text(store, "CashText"));
             Assert.Equal(1, User.UserInfoData.GetDailyTaskCount(DailyTaskType.BuyCashItem));
+        }
+
+        [Fact]
+        public void StoreTogglesShowOnePageAtATimeAndTooFewCoinsForAnItemShowTheCoinPage()
+        {
+            WorldMainPanel map = World();
+            User.AddCoin(-User.UserCurrencyData.Coin);
+            map.OnStoreButtonClick();
+            StorePanel store = Shown<StorePanel>();
+            List<Toggle> toggles = store.m_ToggleManager.m_Toggles;
+            Engine.Pointer("click", toggles[1].gameObject, Vector2.zero);
+            Engine.Pointer("click", toggles[2].gameObject, Vector2.zero);
+            Assert.Equal(new[] { false, false, true }, toggles.ConvertAll(t => t.isOn));
+            Engine.Pointer("click", toggles[2].gameObject, Vector2.zero);
+            Assert.True(toggles[2].isOn);
+            Assert.True(store.transform.Find("ItemPage").gameObject.activeSelf);
+            Assert.False(store.transform.Find("CoinPage").gameObject.activeSelf);
+
+            store.OnProductClick(0);
+            Shown<BuyItemPanel>().OnBuyButtonClick();
+            Shown<ConfBoxPanel>().OnOkButtonClick();
+            Assert.Equal(new[] { false, true, false }, toggles.ConvertAll(t => t.isOn));
+            Assert.True(store.transform.Find("CoinPage").gameObject.activeSelf);
+            Assert.False(store.transform.Find("ItemPage").gameObject.activeSelf);
         }
 
         // The server's clock at the hour of today (local time).

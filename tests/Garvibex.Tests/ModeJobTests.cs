@@ -182,6 +182,10 @@ namespace Garvibex.Tests
             Assert.Equal(coin + 10 + 20, UserDataManager.Instance.UserCurrencyData.Coin);
             Assert.True(RunUntil(() => Info.GetWantedRank() != null));
             Assert.Contains(Info.GetWantedRank(), s => s.UDID == Info.UDID && s.Score == main.Score.ToString());
+
+            // The best score is in the save: the data read again at a restart holds it.
+            UserDataManager.Instance.Init();
+            Assert.Equal(main.Score, Info.WantedScore);
         }
 
         [Fact]

@@ -130,7 +130,11 @@ namespace Garvibex.Tests
             panel.OnExitButtonClick();
             Assert.True(Info.IsFriend("bee"));
             Assert.Equal(energy + 1, UserDataManager.Instance.UserPackageData.GetItemCount(GameUtility.SmEnergyItem));
+            // The energy gift goes once, however often the box is closed.
+            world.OnNoticeButtonClick();
+            panel.OnExitButtonClick();
             Assert.True(RunUntil(() => Engine.Log.FindAll(line => line.Contains("Respond sendfriendsmessage code:RespondSuccess")).Count == 2));
+            Assert.False(RunUntil(() => Engine.Log.FindAll(line => line.Contains("Respond sendfriendsmessage code:RespondSuccess")).Count == 3, 300));
 
             // The other side gets the answers once; this side's box stays empty on the next fetch.
             JsonArray answers = (JsonArray)Other("fetchuserinfo", "{\"UDID\":\"bee\"}")["Notices"];

@@ -28,7 +28,17 @@ namespace PelviRio.UI
                 {
                     if (isOn)
                     {
+                        // One of many: the others go off before the manager hears of it.
+                        for (int j = 0; j < m_Toggles.Count; j++)
+                        {
+                            m_Toggles[j].isOn = j == toggleIndex;
+                        }
                         OnToggleClick(toggleIndex);
+                    }
+                    else if (!m_Toggles.Exists(t => t.isOn))
+                    {
+                        // A click on the toggle that is on keeps it on.
+                        m_Toggles[toggleIndex].SetIsOnWithoutNotify(true);
                     }
                 });
             }
@@ -40,10 +50,7 @@ namespace PelviRio.UI
         /// </summary>
         public void ToggleClick(int index)
         {
-            for (int i = 0; i < m_Toggles.Count; i++)
-            {
-                m_Toggles[i].isOn = i == index;
-            }
+            m_Toggles[index].isOn = true;
         }
 
         /// <summary>

@@ -54,6 +54,26 @@ namespace UnityEngine.Host
             { "WeekBattleButton", new[] { typeof(UI.Image) } },
         };
 
+        // "Script/child" -> the badge types of the panel that button opens: the child carries a NewMaskItem,
+        // Single for one type, Multi for more (a menu button for the buttons it folds out). The menus
+        // hold character, package, character store and notice, friend, wanted.
+        private static readonly Dictionary<string, string> s_Badges = new Dictionary<string, string>
+        {
+            { "WorldMainPanel/ActiveButton", "Sign SevenDayReward DailyTask SpeLoginReward" },
+            { "WorldMainPanel/StarQuestButton", "StarQuest" },
+            { "WorldMainPanel/CallStoreButton", "FreeCall DivCanCallCard" },
+            { "WorldMainPanel/WorldTreeButton", "WorldTree" },
+            { "WorldMainPanel/WeekBattleButton", "WeekBattleCanPlay" },
+            { "WorldMainPanel/SlotButton", "Slot" },
+            { "WorldMainPanel/CharButtons0", "OnBattle CharLvUp NewEquip" },
+            { "WorldMainPanel/CharButtons1", "CompoundItem" },
+            { "WorldMainPanel/CharButtons2", "CharStore CharReward" },
+            { "WorldMainPanel/CharMenuButton", "OnBattle CharLvUp NewEquip CompoundItem CharStore CharReward" },
+            { "WorldMainPanel/InfoButtons0", "SystemNotice FriendNotice" },
+            { "WorldMainPanel/InfoButtons2", "WantedCanPlay" },
+            { "WorldMainPanel/InfoMenuButton", "SystemNotice FriendNotice WantedCanPlay" },
+        };
+
         // Prefab name -> the prefabs it holds as children (the GameManager prefab holds the UI root).
         private static readonly Dictionary<string, string[]> s_PrefabChildren = new Dictionary<string, string[]>
         {
@@ -345,6 +365,20 @@ namespace UnityEngine.Host
             }
         }
 
+        private static void Badge(GameObject button, string[] types)
+        {
+            Component item = button.AddComponent(Script("NewMaskItem"));
+            FieldInfo kind = item.GetType().GetField("m_Type");
+            FieldInfo sign = item.GetType().GetField("m_SignType");
+            IList multi = (IList)item.GetType().GetField("m_MultiType").GetValue(item);
+            kind.SetValue(item, Enum.Parse(kind.FieldType, types.Length == 1 ? "Single" : "Multi"));
+            sign.SetValue(item, Enum.Parse(sign.FieldType, types[0]));
+            foreach (string t in types)
+            {
+                multi.Add(Enum.Parse(sign.FieldType, t));
+            }
+        }
+
         private static bool HoldsObjects(Type t)
         {
             return !t.IsValueType && !t.IsArray && !t.IsGenericType && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
@@ -384,6 +418,10 @@ namespace UnityEngine.Host
             if (c is MonoBehaviour && script.Assembly != typeof(Object).Assembly)
             {
                 Fill(c, new List<Type>(chain) { script });
+            }
+            if (s_Badges.TryGetValue(chain[chain.Count - 1].Name + "/" + n, out string badges))
+            {
+                Badge(child, badges.Split(' '));
             }
             Type extra = type != typeof(GameObject) && s_PrefabScripts.TryGetValue(n, out string extraName) ? Script(extraName) : null;
             if (extra != null && extra != script)

@@ -23,6 +23,11 @@ namespace UnityEngine.UI
             }
         }
 
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            m_IsOn = value;
+        }
+
         public void OnPointerClick(PointerEventData eventData)
         {
             if (interactable && enabled)
