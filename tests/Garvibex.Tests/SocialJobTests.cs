@@ -122,6 +122,7 @@ namespace Garvibex.Tests
             panel.ToggleClick((int)NoticeType.AddFriendNotice);
             FetchUserInfo();
             Assert.True(RunUntil(() => panel.m_Gird.Items.Count == 1));
+            Assert.True(world.m_InfoButtons[0].transform.Find("NewMask").gameObject.activeSelf);
             int energy = UserDataManager.Instance.UserPackageData.GetItemCount(GameUtility.SmEnergyItem);
             Answer(panel, NoticeType.AddFriendNotice, 0);
             Answer(panel, NoticeType.RequestEnergyNotice, 0);
@@ -142,6 +143,7 @@ namespace Garvibex.Tests
             Assert.Empty((JsonArray)Other("fetchuserinfo", "{\"UDID\":\"bee\"}")["Notices"]);
             FetchUserInfo();
             Assert.False(UserDataManager.Instance.UserNoticeBoxData.HadNewFriendNotice());
+            Assert.False(world.m_InfoButtons[0].transform.Find("NewMask").gameObject.activeSelf);
         }
 
         [Fact]
