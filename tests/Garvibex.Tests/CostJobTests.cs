@@ -7,6 +7,7 @@ using UnityEngine.Host;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Garvibex.Tests.TestScreen;
 
 namespace Garvibex.Tests
 {
@@ -31,16 +32,6 @@ namespace Garvibex.Tests
         private static GameConfigDataManager Config
         {
             get { return GameConfigDataManager.Instance; }
-        }
-
-        private static bool RunUntil(Func<bool> done, int frames = 3000)
-        {
-            for (int i = 0; i < frames && !done(); i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(4);
-            }
-            return done();
         }
 
         // What is on screen once open and close animations are over.

@@ -9,6 +9,7 @@ using UnityEngine.Host;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Garvibex.Tests.TestScreen;
 
 namespace Garvibex.Tests
 {
@@ -44,11 +45,6 @@ namespace Garvibex.Tests
         {
             Engine.RunFrames(30);
             return (T)Object.FindObjectOfType(typeof(T));
-        }
-
-        private static string TextOf(Component panel, string child)
-        {
-            return panel.transform.Find(child).GetComponent<Text>().text;
         }
 
         private static bool Shown(Component c)

@@ -11,6 +11,7 @@ using UnityEngine.Host;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Garvibex.Tests.TestScreen;
 
 namespace Garvibex.Tests
 {
@@ -26,27 +27,6 @@ namespace Garvibex.Tests
         {
             Engine.Reset();
             Directory.Delete(m_Dir, true);
-        }
-
-        private static bool RunUntil(Func<bool> done, int frames = 3000)
-        {
-            for (int i = 0; i < frames && !done(); i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(4);
-            }
-            return done();
-        }
-
-        private static T Find<T>(string path) where T : Component
-        {
-            GameObject go = Engine.Find(path);
-            return go == null ? null : go.GetComponent<T>();
-        }
-
-        private static string TextOf(Component panel, string child)
-        {
-            return panel.transform.Find(child).GetComponent<Text>().text;
         }
 
         private static string Message()

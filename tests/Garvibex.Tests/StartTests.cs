@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.Host;
 using UnityEngine.UI;
 using Xunit;
+using static Garvibex.Tests.TestScreen;
 
 namespace Garvibex.Tests
 {
@@ -22,17 +23,6 @@ namespace Garvibex.Tests
             {
                 Directory.Delete(m_Dir, true);
             }
-        }
-
-        // Frames at 1 ms of wall time each, so the update check's reply can come in.
-        private static bool RunUntil(Func<bool> done, int frames = 3000)
-        {
-            for (int i = 0; i < frames && !done(); i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(1);
-            }
-            return done();
         }
 
         // The start scene as the player opens it; no update or game server answers (port 9).

@@ -9,21 +9,12 @@ using UnityEngine.Host;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Garvibex.Tests.TestScreen;
 
 namespace Garvibex.Tests
 {
     public class TutorialJobTests : WorldJobTest
     {
-        private static bool RunUntil(Func<bool> done, int frames = 3000)
-        {
-            for (int i = 0; i < frames && !done(); i++)
-            {
-                Engine.RunFrames(1);
-                Thread.Sleep(1);
-            }
-            return done();
-        }
-
         // The start scene, no server answering (port 9); the player is set up before the guest login.
         private void Login(Action player)
         {

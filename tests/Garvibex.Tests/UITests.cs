@@ -10,6 +10,7 @@ using Garvibex.Battle;
 using Garvibex.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Garvibex.Tests.TestScreen;
 
 namespace Garvibex.Tests
 {
@@ -32,11 +33,6 @@ namespace Garvibex.Tests
             GameDataManager.Instance.Init();
             Engine.RunFrames(10);
             return GameUIManager.Instance;
-        }
-
-        private static string TextOf(Component panel, string child)
-        {
-            return panel.transform.Find(child).GetComponent<Text>().text;
         }
 
         private class PanelCase
