@@ -6,7 +6,6 @@ using Garvibex.UI;
 using PelviRio;
 using UnityEngine;
 using UnityEngine.Host;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using static Garvibex.Tests.TestScreen;

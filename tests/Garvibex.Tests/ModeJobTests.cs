@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using Garvibex.Battle;
 using Garvibex.Core;
 using Garvibex.UI;

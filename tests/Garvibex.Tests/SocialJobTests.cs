@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using Garvibex.UI;
 using PelviRio.UI;
 using SimpleJson;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using Garvibex.Battle;
 using Garvibex.UI;
 using PelviRio;
