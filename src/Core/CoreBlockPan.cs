@@ -748,6 +748,11 @@ namespace Garvibex.Core
                 if(id != 0)
                 {
                     availTypes.Remove((BlockType)id);
+                    if (availTypes.Count == 0)
+                    {
+                        Debug.Log("Error to Change Unique Type Error");
+                        break;
+                    }
                 }
                 //选择
                 randomNum = Random.Range(0, availTypes.Count);
@@ -2629,6 +2634,7 @@ namespace Garvibex.Core
                 FallPath path = new FallPath(this);
                 CalculatePath(path,coord, caculatedCoords);
                 CoreBlock droped = path.FromBlock;
+                DiscardSpawnedBlock(droped);
 
                 if (droped != null && droped.Data.EliminateData.EliminateType == CoreEliminateType.Collect)
                 {
@@ -2736,6 +2742,7 @@ namespace Garvibex.Core
                             }
                             else
                             {
+                                DiscardSpawnedBlock(droped);
                                 break;
                             }
                         }
@@ -3046,6 +3053,15 @@ namespace Garvibex.Core
                 GameDebug.LogError("Fall block should not be Null , Please Check ");
             }
             return block;
+        }
+
+        private void DiscardSpawnedBlock(CoreBlock block)
+        {
+            if (block != null && m_generatedBlocks.ContainsKey(block.Coord) && m_generatedBlocks[block.Coord] == block)
+            {
+                CheckBeforeRemove(block);
+                m_generatedBlocks.Remove(block.Coord);
+            }
         }
 
         private void CheckPath(List<PathFindNode> findNodes, Dictionary<Coordinate, CoreBlock> caculatedCoords, List<PathCheckNode> pathCheckNodes)
