@@ -132,12 +132,13 @@ namespace Garvibex.Core
         }
 
         /// <summary>
-        /// The child and parent in the first-priority direction; a transporter entry has no Up
-        /// child, so GetPreviewCoord throws there.
+        /// The child and parent in the first-priority direction; an Up parent pairs with the
+        /// Down child.
         /// </summary>
         public Coordinate GetPreviewCoord()
         {
-            return m_children[m_directionOrder[0]];
+            Direction dir = m_directionOrder[0];
+            return m_children[dir == Direction.Up ? Direction.Down : dir];
         }
 
         public Coordinate GetNextCoord()
