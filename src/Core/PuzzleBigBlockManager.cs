@@ -135,16 +135,22 @@ namespace Garvibex.Core
        
         public void RefreshAll(bool isIgnoreAnim = false)
         {
-            foreach (var wrapper in BigBlockWrappers.Values)
+            List<Coordinate> droppedCoords = new List<Coordinate>();
+            foreach (var pair in BigBlockWrappers)
             {
+                var wrapper = pair.Value;
                 if (m_coreManager.BigBlocks.ContainsKey(wrapper.Coord))
                 {
                     wrapper.Refresh(isIgnoreAnim);
                 }
                 else
                 {
-                    wrapper.Remove();
+                    droppedCoords.Add(pair.Key);
                 }
+            }
+            foreach (var coord in droppedCoords)
+            {
+                RemoveWrapper(coord);
             }
         }
 
