@@ -1328,7 +1328,7 @@ namespace Garvibex.Core
 
                 bool explode = 
 
-                    (explodeData1.ExplodeType != FindBlockMethods.None && explodeData1.ExplodeType != FindBlockMethods.None &&
+                    (explodeData1.ExplodeType != FindBlockMethods.None && explodeData1.ExplodeType != FindBlockMethods.Self &&
                         explodeData2.ExplodeType != FindBlockMethods.None && explodeData2.ExplodeType != FindBlockMethods.Self);
 
                 // A force-switch swap that does not make a plain match only places the wrappers
@@ -4429,12 +4429,10 @@ namespace Garvibex.Core
                 {
                     var w = m_blockWrapperArray [i, j];
                     if (w != null) {
-                        w.PlayEmotion (EmotionType.Emotion_Sad);
+                        w.PlayEmotion (EmotionType.Emotion_Happy);
                     }
                 }
             }
-            m_currentStage = PanStage.End;
-            CheckRecordFailCount ();
         }
 
         void HandleBattleFailed(object obj, System.EventArgs arg)
