@@ -97,10 +97,15 @@ namespace Garvibex
 
         public static List<T> Shuffle<T>(List<T> list)
         {
-            // A random comparer is inconsistent, so the order is not uniformly shuffled and the
-            // sort may throw on some inputs; the list is sorted in place and the same instance
+            // Fisher-Yates shuffle; the list is shuffled in place and the same instance
             // returned.
-            list.Sort((a, b) => UnityEngine.Random.Range(-1, 2));
+            for (int i = list.Count - 1; i > 0; i--)
+            {
+                int j = UnityEngine.Random.Range(0, i + 1);
+                T temp = list[i];
+                list[i] = list[j];
+                list[j] = temp;
+            }
             return list;
         }
 
