@@ -440,7 +440,7 @@ namespace PelviRio
                 // branch here.
                 if (request.ContentType == "application/json")
                 {
-                    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                    HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asynchronousResult);
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
 
@@ -570,7 +570,7 @@ namespace PelviRio
         private void GetUrlImageReceive(IAsyncResult asynchronousResult)
         {
             HttpWebRequest request = (HttpWebRequest)asynchronousResult.AsyncState;
-            string Url = request.Address.AbsoluteUri;
+            string Url = request.RequestUri.OriginalString;
             try
             {
                 HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asynchronousResult);
