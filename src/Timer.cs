@@ -28,6 +28,8 @@ namespace Garvibex
             // another event being skipped.
             for(int i=eventList.Count-1; i>=0; --i)
             {
+                if (i >= eventList.Count)
+                    continue;
                 TimerEvent evt = eventList[i];
                 evt.UpdateTick();
             }
