@@ -132,7 +132,7 @@ namespace Garvibex.UI
         {
             base.DoSomethingAfterOpenAnim();
             // Reactivates rows hidden when the panel last closed.
-            for (int i = 0; i < m_PreViewItem.Count; i++)
+            for (int i = 0; i < m_PreViewRect.Count; i++)
             {
                 m_PreViewItem[i].gameObject.SetActive(true);
             }
