@@ -95,9 +95,8 @@ namespace Garvibex.UI
         /// </summary>
         void StartShowNext()
         {
-            // This bound counts slots, not rewards: fewer rewards than slots would index past the
-            // reward list.
-            if (m_CurrentIndex < m_Item.Count)
+            // This bound counts both slots and rewards, so the chain ends at the shorter list.
+            if (m_CurrentIndex < m_Item.Count && m_CurrentIndex < m_Reward.Count)
             {
                 CallStoreItemData data = m_Reward[m_CurrentIndex];
                 if (data != null)
