@@ -2289,19 +2289,24 @@ namespace Garvibex.UI
         void TutorialEndCallBack()
         {
             
+            int endId = m_InTutorialId;
             if (m_TutorialCallBack != null)
             {
                 if (m_InTutorialId == 170001)
                 {
                     PelviRio.Singleton<UserDataManager>.Instance.UserCharacterData.ForStartGame();
                 }
-                m_TutorialCallBack.Invoke();
+                PelviRio.Callback endCallBack = m_TutorialCallBack;
                 m_TutorialCallBack = null;
+                endCallBack.Invoke();
                 TutorialEndArg arg = new TutorialEndArg();
-                arg.ID = m_InTutorialId;
+                arg.ID = endId;
                 PelviRio.Singleton<EventSystem>.Instance.FireTutorialEndEvent(this, arg);
             }
-            m_InTutorialId = 0;
+            if (m_InTutorialId == endId)
+            {
+                m_InTutorialId = 0;
+            }
         }
         /// <summary>
         /// Clears the tutorial state without invoking the stored callback and announces the forced
