@@ -134,8 +134,11 @@ namespace Garvibex.UI
                     // Shown only when both levels resolved.
                     ShowPanelDirect(UIPanelType.HighLevelPanel, false);
                 }
-                // Runs even when a level lookup failed, so levelData1 may be null here.
-                m_LevelCost.text = levelData1.LevelCost.ToString();
+                // Runs whenever the first level resolved, even if the second lookup failed.
+                if (levelData1 != null)
+                {
+                    m_LevelCost.text = levelData1.LevelCost.ToString();
+                }
             }
         }
 
