@@ -99,6 +99,10 @@ namespace Garvibex.UI
                         {
                             showtype = arg.showType;
                         }
+                        else
+                        {
+                            showtype = NewMaskShowType.FxMask;
+                        }
                     }
                     else
                     {
