@@ -61,14 +61,18 @@ namespace Garvibex.UI
         {
             PackageItemData itemData = (PackageItemData)data;
 
-            // The slot redraws only when the item id, the count or the effect flag changes. The
-            // same data passed again keeps the current display and skips the rebuild.
-            if (m_Data == null
+            // The slot always keeps the latest data, and redraws only when the item id, the count,
+            // the limit, the state, the addition callback or the effect flag changes.
+            bool changed = m_Data == null
                 || ((m_Data != null)&&(m_Data.Data.EquipItemId != itemData.Data.EquipItemId ||
                 m_Data.Data.EquipItemCount != itemData.Data.EquipItemCount ||
-                m_Data.ShowCompoundEffect!=itemData.ShowCompoundEffect)))
+                m_Data.Data.EquipItemLimiteCount != itemData.Data.EquipItemLimiteCount ||
+                m_Data.Data.ItemState != itemData.Data.ItemState ||
+                m_Data.ContainAdditionCb() != itemData.ContainAdditionCb() ||
+                m_Data.ShowCompoundEffect!=itemData.ShowCompoundEffect));
+            m_Data = itemData;
+            if (changed)
             {
-                m_Data = itemData;
                 Refresh();
             }
         }
@@ -220,6 +224,10 @@ namespace Garvibex.UI
                     m_CompoundEffect.SetActive(false);
                 }
                 m_Count.text = string.Empty;
+                if (m_AdditionBtn != null)
+                {
+                    m_AdditionBtn.SetActive(false);
+                }
                 m_TipText.gameObject.SetActive(false);
                 m_TodayTip.enabled = false;
                 HideStar();
