@@ -57,17 +57,21 @@ namespace Garvibex.UI
                         }
                         break;
 
-                    // The store and divination rows set only button.enabled and never touch the
-                    // lock image or SetActive, so they rely on the prefab's defaults.
+                    // The store and divination rows always hide the lock image and show an
+                    // enabled button.
                     case QuickGainType.CallStore:
                         m_LevelDefaultText.text = GameUtility.GetString(StringType.Common_CallStore);
                         m_ButtonText.text = GameUtility.GetString(StringType.QuickGain_Go);
                         m_Button.enabled = true;
+                        m_LockImage.enabled = false;
+                        m_Button.gameObject.SetActive(true);
                         break;
                     case QuickGainType.Divination:
                         m_LevelDefaultText.text = GameUtility.GetString(StringType.Common_Divination);
                         m_ButtonText.text = GameUtility.GetString(StringType.QuickGain_Go);
                         m_Button.enabled = true;
+                        m_LockImage.enabled = false;
+                        m_Button.gameObject.SetActive(true);
                         break;
                     default:
                         break;

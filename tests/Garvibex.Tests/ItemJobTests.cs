@@ -155,6 +155,15 @@ namespace Garvibex.Tests
             rows[2].OnClick();
             Assert.True(Shown(Panel<CallStorePanel>()));
             Assert.False(Shown(package));
+
+            // A row that last showed a locked level shows the store's button when reused for it.
+            GameUIManager.Instance.OpenQuickGainPanel(95101, UIPanelType.None);
+            Assert.False(Panel<QuickGainPanel>().GetComponentsInChildren<QuickGainItem>()[1].m_Button.gameObject.activeSelf);
+            GameUIManager.Instance.OpenQuickGainPanel(90013, UIPanelType.None);
+            rows = Panel<QuickGainPanel>().GetComponentsInChildren<QuickGainItem>();
+            Assert.Equal(GameUtility.GetString(StringType.Common_CallStore), TextOf(rows[1], "LevelDefaultText"));
+            Assert.True(rows[1].m_Button.gameObject.activeSelf);
+            Assert.False(rows[1].m_LockImage.enabled);
         }
 
         [Fact]
