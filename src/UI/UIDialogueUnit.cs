@@ -118,6 +118,7 @@ namespace Garvibex.UI
                 }
                 else
                 {
+                    m_ClickImage.raycastTarget = true;
                     End();
                 }
             }
