@@ -85,13 +85,13 @@ namespace Garvibex.UI
             m_IsShared = 0;
             int cash = 0;
             int good = 0;
-            // good keeps only the Count of the last limit entry, but cash adds PerCashCount times
+            // good sums the Count of every limit entry, and cash adds PerCashCount times
             // each entry's count. For example, counts 2 and 3 at 10 per item give cash 50 and good
-            // 3.
+            // 5.
             for (int i = 0; i < limitList.Count; i++)
             {
-                good = limitList[i].Count;
-                cash += m_CurrentLevelData.WeekBattle.PerCashCount * good;
+                good += limitList[i].Count;
+                cash += m_CurrentLevelData.WeekBattle.PerCashCount * limitList[i].Count;
             }
 
             m_CollectValue = good;
