@@ -131,6 +131,10 @@ namespace Garvibex.UI
 
         protected void RefreshTime()
         {
+            if (m_SeedData == null)
+            {
+                return;
+            }
             TimeSpan currentLeft = Singleton<TimeManager>.Instance.GetLeftTime((m_starttime));
             int max = m_SeedData.GrowTime;
             // A negative left time means time elapsed. If -90 minutes remain and GrowTime is 120,
@@ -167,7 +171,7 @@ namespace Garvibex.UI
 
         private void RefreshImage()
         {
-            if (CanGet)
+            if (CanGet && m_SeedData != null)
             {
                 m_FruitImage.sprite = SpriteUtility.GetSprite(m_SeedData.FruitIcon);
             }
