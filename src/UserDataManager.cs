@@ -533,6 +533,7 @@ namespace Garvibex
                             UserDataManager.Instance.UserInfoData.UDID = oldudid;
                             UserDataManager.Instance.UserInfoData.Name = oldname;
                         }
+                        WriterToFile(UserDataType.InfoData);
                         GameUIManager.Instance.CloseSyncSocialPanel();
                         GameUIManager.Instance.RefreshAllNewMask();
 
