@@ -990,7 +990,7 @@ namespace Garvibex
                 YeSDKHelper.YeSDKReportRoleInfo();
             }
             RegisterBICmd cmd = new RegisterBICmd();
-            cmd.UDID = (string)Singleton<UserDataManager>.Instance.UserInfoData.UDID;
+            cmd.UDID = Singleton<UserDataManager>.Instance.UserInfoData.UDID;
             cmd.CID = GetChannelTypeString();
             cmd.SCID = GetSDKExtra();
             NetworkManager.Instance.Send(cmd);
@@ -1004,7 +1004,7 @@ namespace Garvibex
             }
 
             LoginBICmd cmd = new LoginBICmd();
-            cmd.UDID = (string)Singleton<UserDataManager>.Instance.UserInfoData.UDID;
+            cmd.UDID = Singleton<UserDataManager>.Instance.UserInfoData.UDID;
             cmd.Level = Singleton<UserDataManager>.Instance.UserLevelData.CurrentLevelIndex;
             cmd.CID = GetChannelTypeString();
             cmd.SCID = GetSDKExtra();

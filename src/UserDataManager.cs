@@ -513,20 +513,20 @@ namespace Garvibex
                     {
                         // The social binding is kept across the reset so the account stays linked
                         // after the data is cleared.
-                        var udid = (UserDataManager.Instance.UserInfoData.Socialtype);
-                        var socialid = (UserDataManager.Instance.UserInfoData.SocialUDID);
+                        var socialtype = UserDataManager.Instance.UserInfoData.Socialtype;
+                        var socialid = UserDataManager.Instance.UserInfoData.SocialUDID;
                         string oldudid = string.Empty;
                         string oldname = string.Empty;
                         // A player who has not started yet keeps the local id and name; otherwise
                         // they are reset with the rest.
                         if (IsPlayerFirstInGame)//player not start game
                         {
-                            oldudid = (string)UserDataManager.Instance.UserInfoData.UDID;
-                            oldname = (string)UserDataManager.Instance.UserInfoData.Name;
+                            oldudid = UserDataManager.Instance.UserInfoData.UDID;
+                            oldname = UserDataManager.Instance.UserInfoData.Name;
                         }
 
                         ClearAllData();
-                        UserDataManager.Instance.UserInfoData.Socialtype = (udid);
+                        UserDataManager.Instance.UserInfoData.Socialtype = socialtype;
                         UserDataManager.Instance.UserInfoData.SocialUDID = socialid;
                         if (!string.IsNullOrEmpty(oldudid))
                         {

@@ -34,7 +34,7 @@ namespace Garvibex.UI
         {
             RefreshTime();
             m_SocialId.text = string.Format("type:{0},Id:{1}", UserDataManager.Instance.UserInfoData.Socialtype.ToString(), UserDataManager.Instance.UserInfoData.SocialUDID);
-            m_UDID.text = " UDID: " + (string)UserDataManager.Instance.UserInfoData.UDID;
+            m_UDID.text = " UDID: " + UserDataManager.Instance.UserInfoData.UDID;
             ShowPanel(UIPanelType.None, true, true);
         }
 

@@ -34,7 +34,7 @@ namespace Garvibex.UI
                 m_ShareItemImage.sprite = itemsprite;
                 m_ShareItemImage.enabled = true;
             }
-            m_UDIDText.text = (string)UserDataManager.Instance.UserInfoData.UDID;
+            m_UDIDText.text = UserDataManager.Instance.UserInfoData.UDID;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Garvibex.UI
         /// </summary>
         public void InitPanel()
         {
-            m_UDIDText.text = (string)UserDataManager.Instance.UserInfoData.UDID;
+            m_UDIDText.text = UserDataManager.Instance.UserInfoData.UDID;
             m_LevelText.text = GameManager.Instance.CurrentIndex.ToString();
         }
     }
