@@ -53,6 +53,13 @@ namespace Garvibex
         {
             if (m_IsInit)
             {
+                // A full bar has nothing to refill, so the next refill's count starts when
+                // energy is spent.
+                if (Singleton<UserDataManager>.Instance.UserCurrencyData.Energy >= MaxEnergy)
+                {
+                    m_LastTimer = 0;
+                    return;
+                }
                 m_LastTimer += Time.deltaTime;
                 if (m_LastTimer >= ReplySec)
                 {
