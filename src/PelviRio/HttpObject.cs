@@ -8,6 +8,7 @@ namespace PelviRio
     public class HttpObject
     {
         private string m_Id;
+        private HttpWebRequest m_Request;
         private string m_UUID;
         private float m_Timer;
         private bool m_IsDispose;
@@ -15,6 +16,7 @@ namespace PelviRio
         public HttpObject(string id, HttpWebRequest request, float timeout)
         {
             m_Id = id;
+            m_Request = request;
             m_Timer = timeout;
         }
 
@@ -22,6 +24,11 @@ namespace PelviRio
         public string Id
         {
             get { return m_Id; }
+        }
+
+        public HttpWebRequest Request
+        {
+            get { return m_Request; }
         }
 
         public string UUID

@@ -521,6 +521,16 @@ namespace PelviRio
             {
 
                 Debug.LogError("respond:" + e.Message);
+                // The reply is lost with its HTTPUUID, so the request's entry is found by itself.
+                HttpObject http;
+                lock (m_lock)
+                {
+                    http = m_InProgramHttp.Find(obj => obj.Request == request);
+                }
+                if (http != null)
+                {
+                    DisposeHttpObj(http.UUID);
+                }
                 // Shaped like a server reply so that CallExecuteByJson routes it by CmdId.
                 SimpleJson.JsonObject message = new SimpleJson.JsonObject();
                 message.Add("CmdId", CmdId);

@@ -191,6 +191,13 @@ namespace Garvibex.Tests
             // The connection dropped later reaches the handler once more, as a failed link.
             silent.Stop();
             RunUntil(() => reply.code != CmdCode.TimeOut);
+            Assert.Equal(CmdCode.LinkFail, reply.code);
+
+            // A refused link ends its request with the failure, so the next check may go at once.
+            reply = null;
+            Assert.True(NetworkManager.Instance.Send(check));
+            RunUntil(() => reply != null);
+            Assert.True(NetworkManager.Instance.Send(check));
             EventSystem.Instance.CheckOrderBackHandler -= collect;
             NetworkManager.Instance.SetServerURL(ServerType.Pay, s_Url);
             Assert.Equal(CmdCode.LinkFail, reply.code);
