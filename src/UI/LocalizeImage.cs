@@ -11,8 +11,8 @@ namespace Garvibex.UI
         public string m_SpriteName;
 
         /// <summary>
-        /// The sprite is loaded before the language suffix is added, so the first image uses the
-        /// unsuffixed name; later refresh events use the suffixed one.
+        /// The sprite is loaded before the language suffix is added; GetLocalizeSprite adds the
+        /// suffix itself, so the first image is already in the user's language.
         /// </summary>
         void Awake()
         {
