@@ -522,14 +522,16 @@ namespace PelviRio
 
                 Debug.LogError("respond:" + e.Message);
                 // The reply is lost with its HTTPUUID, so the request's entry is found by itself.
-                HttpObject http;
                 lock (m_lock)
                 {
-                    http = m_InProgramHttp.Find(obj => obj.Request == request);
-                }
-                if (http != null)
-                {
-                    DisposeHttpObj(http.UUID);
+                    for (int i = 0; i < m_InProgramHttp.Count; i++)
+                    {
+                        if (m_InProgramHttp[i].Request == request)
+                        {
+                            DisposeHttpObj(m_InProgramHttp[i].UUID);
+                            break;
+                        }
+                    }
                 }
                 // Shaped like a server reply so that CallExecuteByJson routes it by CmdId.
                 SimpleJson.JsonObject message = new SimpleJson.JsonObject();
